@@ -1,0 +1,115 @@
+using System;
+using UnityEngine.UI;
+using UnityEngine;
+using UnityEngine.UI.Extensions.ColorPicker;
+
+namespace JALNERO.Editors.UI.Mission.Forms
+{
+    public class ColorPickerFormController : BaseFormElement
+    {
+
+        public Text formName;
+        public ColorPickerControl colorPickerControl;
+        public Image colorOutput;
+
+        /// <summary>
+        /// Listeners are removed before adding to avoid duplicates. The picker starts hidden.
+        /// </summary>
+        public void Awake()
+        {
+
+            colorPickerControl.onValueChanged.RemoveListener(fireValueChangedEvent);
+            colorPickerControl.onValueChanged.RemoveListener(updateColor);
+
+            colorPickerControl.onValueChanged.AddListener(fireValueChangedEvent);
+            colorPickerControl.onValueChanged.AddListener(updateColor);
+
+            colorPickerControl.gameObject.SetActive(false);
+        }
+
+
+        public Color getValue()
+        {
+
+            return colorPickerControl.CurrentColor;
+
+        }
+
+
+
+        public void togglePicker()
+        {
+            colorPickerControl.gameObject.SetActive(!colorPickerControl.gameObject.activeSelf);
+        }
+
+
+        public void hidePicker()
+        {
+            colorPickerControl.gameObject.SetActive(false);
+        }
+
+
+
+
+        public void updateColor(Color c)
+        {
+
+            colorOutput.color = c;
+
+        }
+
+
+        /// <summary>
+        /// Parses strings like "RGBA(1.000, 0.500, 0.000, 1.000)". A component that fails to parse
+        /// becomes 0.5. Fewer than four comma parts throws, and parsing uses the current culture.
+        /// </summary>
+        public void setValue(string stringVersion)
+        {
+
+            string[] splitVals = stringVersion.Replace("RGBA(", "").Replace(")", "").Split(',');
+
+            float n1;
+            if (!float.TryParse(splitVals[0], out n1))
+            {
+                n1 = 0.5f;
+
+            }
+
+            float n2;
+            if (!float.TryParse(splitVals[1], out n2))
+            {
+                n2 = 0.5f;
+
+            }
+
+            float n3;
+            if (!float.TryParse(splitVals[2], out n3))
+            {
+                n3 = 0.5f;
+
+            }
+
+            float n4;
+            if (!float.TryParse(splitVals[3], out n4))
+            {
+                n4 = 0.5f;
+
+            }
+
+          
+
+            Color setColor = new Color(n1, n2, n3, n4);
+
+       
+
+
+            // Setting CurrentColor raises the picker's change event, which also updates
+            // colorOutput.
+            colorPickerControl.CurrentColor = setColor;
+
+        }
+
+
+
+    }
+}
