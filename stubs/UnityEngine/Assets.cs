@@ -10,8 +10,8 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public virtual int width { get; protected set; }
-        public virtual int height { get; protected set; }
+        public int width { get; internal set; }
+        public int height { get; internal set; }
     }
 
     public class Texture2D : Texture
@@ -33,7 +33,8 @@ namespace UnityEngine
             return true;
         }
 
-        public void ReadPixels(Rect source, int destX, int destY) { }
+        /// <summary>Takes the image of the active render target.</summary>
+        public void ReadPixels(Rect source, int destX, int destY) => png = RenderTexture.active?.image;
         public void Apply() { }
     }
 

@@ -30,6 +30,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList()) c.step();
             LeanTween.update();
             foreach (Behaviour b in behaviours.Where(b => b.started && b.isActiveAndEnabled)) b.sendMessage("LateUpdate");
+            Input.endFrame();
         }
 
         /// <summary>Runs frames until no coroutine or tween is pending, at most maxFrames.</summary>

@@ -1,0 +1,162 @@
+// Stand-in for Unity's UI package (UnityEngine.UI, a host that is not rebuilt): the controls. Each holds
+// its state in serialized fields (so Instantiate copies it) and raises its events as Unity's do: the
+// setters fire onValueChanged when the value changes, the ...WithoutNotify methods do not. The events
+// are created fresh by the field initialisers and are not copied.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField]
+        private bool m_Interactable = true;
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set => m_Interactable = value;
+        }
+
+        /// <summary>True while this object is the selected one of the scene's event system.</summary>
+        internal bool selected
+        {
+            get
+            {
+                EventSystem system = EventSystem.find();
+                return system != null && system.currentSelectedGameObject == gameObject;
+            }
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        private readonly ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick => m_OnClick;
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField]
+        private bool m_IsOn;
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set => setIsOn(value, true);
+        }
+
+        public void SetIsOnWithoutNotify(bool value) => setIsOn(value, false);
+
+        private void setIsOn(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField]
+        protected string m_Text = "";
+
+        private readonly OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public OnChangeEvent onValueChanged => m_OnValueChanged;
+
+        public string text
+        {
+            get => m_Text;
+            set => setText(value, true);
+        }
+
+        public void SetTextWithoutNotify(string input) => setText(input, false);
+
+        /// <summary>Being edited: here, while it is the selected object.</summary>
+        public bool isFocused => selected;
+
+        private void setText(string value, bool sendCallback)
+        {
+            if (m_Text == value) return;
+            m_Text = value ?? "";
+            if (sendCallback) m_OnValueChanged.Invoke(m_Text);
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField]
+            private string m_Text;
+
+            public OptionData() { }
+            public OptionData(string text) { m_Text = text; }
+
+            public string text
+            {
+                get => m_Text;
+                set => m_Text = value;
+            }
+        }
+
+        public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField]
+        private List<OptionData> m_Options = new List<OptionData>();
+
+        [SerializeField]
+        private int m_Value;
+
+        private readonly DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public List<OptionData> options
+        {
+            get => m_Options;
+            set => m_Options = value;
+        }
+
+        public DropdownEvent onValueChanged => m_OnValueChanged;
+
+        public int value
+        {
+            get => m_Value;
+            set => setValue(value, true);
+        }
+
+        public void SetValueWithoutNotify(int input) => setValue(input, false);
+
+        /// <summary>As Unity's: no change without options or when equal; then clamped to the options.</summary>
+        private void setValue(int value, bool sendCallback)
+        {
+            if (value == m_Value || m_Options.Count == 0) return;
+            m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string option in options) m_Options.Add(new OptionData(option));
+        }
+
+        /// <summary>Empties the list and resets the value to 0 without an event, as Unity's does.</summary>
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+        }
+    }
+}
