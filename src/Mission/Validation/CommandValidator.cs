@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using JALNERO.Core.Attributes;
+using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.DFScript.Exceptions;
 using JALNERO.Core.DFScript.Missions;
@@ -59,13 +60,12 @@ namespace JALNERO.Editors.Mission.Validation
             List<ValidationError> errors = new List<ValidationError>();
 
             string commandName = command.command.ToString();
-            // Commands are resolved by name to a class in the DFCore assembly; an unknown name
+            // Commands are resolved by name to a class of the mission command pool; an unknown name
             // throws rather than reporting a validation error.
-            Type miType = Type.GetType("DF.Core.DFScript.Missions.Commands." + commandName + ", DFCore");
+            Type miType = Type.GetType(string.Format(MissionData.commandPool, commandName));
             if (miType == null)
             {
-                throw new UnknownCommandException("Unknown command: DF.Core.DFScript.Missions.Commands." +
-                                                  commandName + ", DFCore");
+                throw new UnknownCommandException("Unknown command: " + string.Format(MissionData.commandPool, commandName));
             }
 
             MemberInfo[] members = miType.GetMembers();
@@ -135,11 +135,10 @@ namespace JALNERO.Editors.Mission.Validation
 
         string getParameterByName(string commandName, string parameterName)
         {
-            Type miType = Type.GetType("DF.Core.DFScript.Missions.Commands." + commandName + ", DFCore");
+            Type miType = Type.GetType(string.Format(MissionData.commandPool, commandName));
             if (miType == null)
             {
-                throw new UnknownCommandException("Unknown command: DF.Core.DFScript.Missions.Commands." + commandName +
-                                                  ", DFCore");
+                throw new UnknownCommandException("Unknown command: " + string.Format(MissionData.commandPool, commandName));
             }
 
             MemberInfo[] members = miType.GetMembers();

@@ -12,21 +12,21 @@ namespace JALNERO.Editors.Mission.Validation {
             List<ValidationError> rewardErrors = new List<ValidationError>();
 
             switch (reward.rewardType) {
-                // BLUEPRINT, ITEM and PART all need a prefab name, so they share one check and one
-                // message.
-                case AwardFactory.AwardType.BLUEPRINT:
+                // Blueprint, turret (Blockbuster) and module awards all need a prefab name, so they
+                // share one check and one message.
+                case AwardFactory.AwardType.BlueprintAward:
                     rewardErrors.AddRange(blueprintExistCheck(reward));
                     break;
-                case AwardFactory.AwardType.ITEM:
+                case AwardFactory.AwardType.BlockbusterAward:
                     rewardErrors.AddRange(blueprintExistCheck(reward));
                     break;
-                case AwardFactory.AwardType.PART:
+                case AwardFactory.AwardType.ModuleAward:
                     rewardErrors.AddRange(blueprintExistCheck(reward));
                     break;
-                case AwardFactory.AwardType.RESOURCES:
+                case AwardFactory.AwardType.ResourcesAward:
                     rewardErrors.AddRange(resourceExistCheck(reward));
                     break;
-                case AwardFactory.AwardType.SHIP:
+                case AwardFactory.AwardType.ShipAward:
                     rewardErrors.AddRange(shipExistCheck(reward));
                     break;
             }
@@ -36,8 +36,8 @@ namespace JALNERO.Editors.Mission.Validation {
 
         private List<ValidationError> blueprintExistCheck(MissionData.MissionRewardData reward) {
             List<ValidationError> errors = new List<ValidationError>();
-            // Only rewardPrefabName is read here, so a blank name for items or parts also reports
-            // a missing blueprint type.
+            // Only rewardPrefabName is read here, so a blank name for turrets or modules also
+            // reports a missing blueprint type.
             if (reward.rewardPrefabName.Trim().Length == 0) {
                 errors.Add(new ValidationError(ValidationError.ErrorCodes.RewardError, reward, "Mission blueprint reward is missing blueprint type."));
             }

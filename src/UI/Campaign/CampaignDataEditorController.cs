@@ -399,6 +399,10 @@ namespace JALNERO.Editors.UI.Campaign
             return new List<StarFleet>();
         }
 
+        public void secondaryAction(StarSystem starSystem)
+        {
+        }
+
         public void PointerEnterHub(StarSystem starSystem)
         {
         }

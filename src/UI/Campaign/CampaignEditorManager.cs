@@ -123,7 +123,7 @@ namespace JALNERO.Editors.UI.Campaign
         /// </summary>
         public void updateStarmap(StarmapData starmapData)
         {
-            starmapUI.init(state, StarmapUI.Mode.Editor);
+            starmapUI.init(state, StarmapUI.Mode.editor);
             starmapUI.updateVisiblityUI(state.factionStates.localPlayerFaction);
 
             campaignStarmap = state.starMap;

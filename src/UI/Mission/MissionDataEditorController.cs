@@ -198,7 +198,7 @@ namespace JALNERO.Editors.UI.Mission
             // script controllers on the same event are ignored.
             if (e.scriptController is MissionData)
             {
-                missionEditorManager.setFileDirty();
+                missionEditorManager.setFileDirty(true);
                 RunValidation();
             }
         }
@@ -208,7 +208,7 @@ namespace JALNERO.Editors.UI.Mission
         /// </summary>
         void externalDataChangeHandler(object sender, EditorEventArgsCommand e)
         {
-            missionEditorManager.setFileDirty();
+            missionEditorManager.setFileDirty(true);
         }
         
         /// <summary>
@@ -321,13 +321,13 @@ namespace JALNERO.Editors.UI.Mission
                     if (missionEditorManager.missionData.starSystem != newStarSystem.refName)
                     {
                         missionEditorManager.missionData.starSystem = newStarSystem.refName;
-                        EditorEvents.GetInstance().FireMissionStarSystemChange();
+                        EditorEvents.GetInstance().FireMissionStarSystemChange(missionEditorManager.state.starMap.findByRefName(newStarSystem.refName));
                     }
                 }
                 
                 missionEditorManager.missionData.generateShipsActive = gsActiveField.isOn;
                 missionEditorManager.missionData.generateShipsOnlyIfVisible  = gsActiveVisibleField.isOn;
-                missionEditorManager.missionData.generateShipsFleetFactionId = gsFactionField.getValue<Faction>().factionId;
+                missionEditorManager.missionData.generateShipsFleetFactionId = gsFactionField.getValue<Core.Data.Faction>().factionId;
                 int validateTest;
                 // Text that is not an integer stores 0 turns, for example an empty field.
                 if (!int.TryParse(gsTurnsField.text, out validateTest))
@@ -366,7 +366,7 @@ namespace JALNERO.Editors.UI.Mission
 
                 missionEditorManager.missionData.itemGroupsInPreview = itemGroupsInPreview.getValue();
                
-                missionEditorManager.missionData.itemGroupsFactionInPreview = itemGroupsFactionPreview.getValue<Faction>().factionId;
+                missionEditorManager.missionData.itemGroupsFactionInPreview = itemGroupsFactionPreview.getValue<Core.Data.Faction>().factionId;
                 missionEditorManager.missionData.techInPreview = techInPreview.getValue();
                 
                 // Fires missionDataChangeHandler, which marks the file dirty and re-validates.
@@ -523,7 +523,7 @@ namespace JALNERO.Editors.UI.Mission
 
         public void clearMissionStarSystem()
         {
-            EditorEvents.GetInstance().FireMissionStarSystemChange();
+            EditorEvents.GetInstance().FireMissionStarSystemChange(null);
         }
 
         public void setMissionStarSystem(StarSystem starSystem)

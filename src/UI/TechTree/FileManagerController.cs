@@ -60,7 +60,7 @@ namespace JALNERO.Editors.UI.TechTree
 
         public void saveAsHandler()
         {
-            loadBoxController.init("Save tech tree", techTreeEditorManager.editorLauncherManager.campaignPackage.techTreePath, this, "*."+GameData.extension, null, LoadBoxController.FileboxMode.save);
+            loadBoxController.init("Save tech tree", techTreeEditorManager.editorLauncherManager.campaignPackage.techTreePath, this, "*."+GameData.extension, null, LoadBoxController.FileboxMode.Save);
         }
 
         public void receiveLoadedFile(FileInfo file)

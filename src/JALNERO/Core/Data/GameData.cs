@@ -1,4 +1,5 @@
 using Defective.JSON;
+using JALNERO.Core.Attributes;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +18,11 @@ namespace JALNERO.Core.Data
         /// <summary>Extension of the data files, without the dot.</summary>
         public static string extension = "json";
 
+        /// <summary>Every piece of game content that tech can unlock, by prefab name; filled at boot.</summary>
+        public static Dictionary<string, IGameDataTechUnlock> globalTechList = new Dictionary<string, IGameDataTechUnlock>();
+
         public string refName;
+        [ExposeInEditor]
         public string displayName;
 
         /// <summary>The entries stored in the file under T's class name.</summary>

@@ -18,7 +18,8 @@ namespace JALNERO.Editors.UI.Common.Validation
             Exception,
             Nodes,
             RewardError,
-            FactionDataError
+            FactionDataError,
+            Unknown
         };
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
     /// </summary>
     public class BaseEditor : MonoBehaviour, IHasPorts, UnityEngine.EventSystems.IPointerEnterHandler, UnityEngine.EventSystems.IPointerExitHandler
     {
-        public GameState.State state;
+        public Core.GameState.State state;
         public BaseEditorFormReferences formRefs;
 
         public RectTransform contents;

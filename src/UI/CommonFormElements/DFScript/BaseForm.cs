@@ -3,13 +3,13 @@ using System;
 using System.Reflection;
 using System.Linq;
 using JALNERO.Core.Data;
-using JALNERO.Core.Data.DFScript.DFScriptController;
+using static JALNERO.Core.Data.DFScript.DFScriptController;
 using JALNERO.Core.Attributes;
 using JALNERO.Core.Starmap;
 using JALNERO.Core.DFScript.Common.ProxyTypes;
 using JALNERO.Core.Data.InventoryParts;
 using JALNERO.Core.Data.Ship;
-using JALNERO.Core.Data.MissionData;
+using static JALNERO.Core.Data.MissionData;
 using JALNERO.UI;
 using JALNERO.Editors.UI.Mission.Forms;
 using JALNERO.Editors.UI.Mission.Forms.GenericMultiSelectors;
@@ -476,7 +476,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 StarSystemLocalSelectorController ddssc = createOrFindDropDown<StarSystemLocalSelectorController>(memberInfo);
                 retval = ddssc.gameObject;
-                ddssc.init(memberInfo.Name, state);
+                ddssc.init(memberInfo.Name, state, dataSource as MissionData);
                 ddssc.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -488,7 +488,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 StarSystemGlobalSelectorController ddssc = createOrFindDropDown<StarSystemGlobalSelectorController>(memberInfo);
                 retval = ddssc.gameObject;
-                ddssc.init(memberInfo.Name, state);
+                ddssc.init(memberInfo.Name, state, dataSource as CampaignData);
                 ddssc.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -500,7 +500,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 TimerSelectorController ss = createOrFindDropDown<TimerSelectorController>(memberInfo);
                 retval = ss.gameObject;
-                ss.init(memberInfo.Name);
+                ss.init(memberInfo.Name, dataSource as MissionData);
                 ss.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -512,7 +512,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 ObjectiveSelectorController ss = createOrFindDropDown<ObjectiveSelectorController>(memberInfo);
                 retval = ss.gameObject;
-                ss.init(memberInfo.Name);
+                ss.init(memberInfo.Name, dataSource as DFScriptController);
                 ss.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -524,7 +524,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 TriggerSelectorController ss = createOrFindDropDown<TriggerSelectorController>(memberInfo);
                 retval = ss.gameObject;
-                ss.init(memberInfo.Name);
+                ss.init(memberInfo.Name, dataSource as DFScriptController);
                 ss.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -620,7 +620,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 ItemGroupSingleSelectorController ts = createOrFindDropDown<ItemGroupSingleSelectorController>(memberInfo);
                 retval = ts.gameObject;
-                ts.init(memberInfo.Name);
+                ts.init(memberInfo.Name, dataSource as DFScriptController);
                 ts.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -632,7 +632,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 MissionSelectorController ts = createOrFindDropDown<MissionSelectorController>(memberInfo);
                 retval = ts.gameObject;
-                ts.init(memberInfo.Name);
+                ts.init(memberInfo.Name, dataSource as CampaignData);
                 ts.onValueChanged.RemoveListener(formUpdateHandler);
                 if (fieldData != null)
                 {
@@ -784,7 +784,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 TextFieldFormController textField = createOrFindTextField<TextFieldFormController>(memberInfo);
                 retval = textField.gameObject;
                 textField.formName.text = memberInfo.Name;
-                if(editorFieldOptions != null && Array.IndexOf(editorFieldOptions.options, EditorFieldOptions.EditorFieldOption.multiline) != -1)
+                if(editorFieldOptions != null && Array.IndexOf(editorFieldOptions.options, EditorFieldOptions.EditorFieldOption.MultiLine) != -1)
                 {
                     textField.textField.lineType = TMPro.TMP_InputField.LineType.MultiLineNewline;
                     RectTransform inputRT = (RectTransform)textField.textField.transform;

@@ -116,7 +116,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             addTriggerButtonContainer.transform.SetAsLastSibling();
         }
 
-        public void removeActuator(JALNERO.Editors.UI.UITools.BaseEditor tec)
+        public void removeActuator(BaseEditor tec)
         {
             // Removes the editor first, then the data. Remove deletes only the first matching
             // entry and does nothing if the entry is missing.

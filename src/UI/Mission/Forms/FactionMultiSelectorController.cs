@@ -15,7 +15,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
     public class FactionMultiSelectorController : BaseFormElement
     {
         public TextMeshProUGUI formName;
-        public Replacements.GBDropdown factionsDropDown;
+        public CommonFormElements.Replacements.GBDropdown factionsDropDown;
 
         private List<Faction> dropDownFactions;
 

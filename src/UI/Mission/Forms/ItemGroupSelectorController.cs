@@ -17,7 +17,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
     {
         private MissionData missionData;
 
-        public Replacements.GBDropdown itemGroupsDropDown;
+        public CommonFormElements.Replacements.GBDropdown itemGroupsDropDown;
 
         private List<ItemGroupData> dropDownMissionItemGroups;
 

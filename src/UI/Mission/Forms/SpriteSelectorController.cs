@@ -4,7 +4,6 @@ using JALNERO.Core.Data;
 using JALNERO.Core.DFScript.Missions;
 using JALNERO.Core.Events.Args;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.Events.Args;
 using JALNERO.Editors.UI.Files;
 using JALNERO.Editors.UI.Missions;
 using JALNERO.Editors.UI.Tech;
@@ -67,7 +66,7 @@ namespace JALNERO.Editors.UI.Mission.Forms {
                     this,
                     "png,jpg,jpeg,tiff,tif,tga,bmp,psd",
                     null,
-                    LoadBoxController.FileboxMode.load,
+                    LoadBoxController.FileboxMode.Open,
                     true,
                     this.editorLauncherManager.campaignPackage.assetBundle
                 );

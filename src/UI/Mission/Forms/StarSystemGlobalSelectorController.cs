@@ -5,7 +5,6 @@ using JALNERO.Core.Events.Args;
 using JALNERO.Core.GameState;
 using JALNERO.Core.Starmap;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.Events.Args;
 using JALNERO.UI;
 using TMPro;
 using UnityEngine;

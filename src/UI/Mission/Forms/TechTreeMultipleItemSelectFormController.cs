@@ -3,7 +3,6 @@ using JALNERO.Core.Data;
 using JALNERO.Core.Data.GameState.StateData;
 using JALNERO.Core.Events.Args;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.Events.Args;
 using JALNERO.Editors.UI.Chars;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;

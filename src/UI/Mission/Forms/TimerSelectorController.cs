@@ -4,7 +4,6 @@ using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.Events.Args;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.Events.Args;
 using JALNERO.UI;
 using TMPro;
 using UnityEngine;

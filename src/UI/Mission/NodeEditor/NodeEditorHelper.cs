@@ -659,6 +659,36 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			//Nothing needed for this implementation
 		}
 
+		public bool containsCommand(DFScriptController.CommandData commandData)
+		{
+			return getEditorForCommand(commandData) != null;
+		}
+
+		public void openEventEditor(DFScriptController.CommandData commandData)
+		{
+			BaseEditor editor = getEditorForCommand(commandData);
+			if (editor is ObjectiveEditorController oec) oec.editEventsButtonClick(commandData);
+			else if (editor is TriggerEditorController tec) tec.editEventsButtonClick(commandData);
+			else if (editor is TimerEditorController timer) timer.editEventsButtonClick(commandData);
+		}
+
+		/// <summary>
+		/// The first node editor whose objective, trigger or timer holds a command of that refName.
+		/// </summary>
+		private BaseEditor getEditorForCommand(DFScriptController.CommandData commandData)
+		{
+			foreach (BaseEditor editor in editors.Keys)
+			{
+				if ((editor as ObjectiveEditorController)?.objectiveData.hasCommand(commandData.refName) == true
+					|| (editor as TriggerEditorController)?.triggerData.hasCommand(commandData.refName) == true
+					|| (editor as TimerEditorController)?.missionTimerData.hasCommand(commandData.refName) == true)
+				{
+					return editor;
+				}
+			}
+			return null;
+		}
+
 		public void removeEditor(ObjectiveEditorController oec)
 		{
 			GameObject.Destroy(editors[oec].gameObject);

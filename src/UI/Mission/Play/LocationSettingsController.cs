@@ -3,7 +3,6 @@ using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFEditor;
 using JALNERO.Core.Data.StarmapData;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.UI.CommonFormElements.Text;
 using JALNERO.Editors.UI.Fleet;
 using JALNERO.UI;
 using JALNERO.UI.Animation;
@@ -52,7 +51,7 @@ namespace JALNERO.Editors.UI.Mission.Play
             // The play settings panel is hidden while the fleet editor is open and shown again
             // when data returns.
             playSettingsController.gameObject.SetActive(false);
-            fleetEditorController.init("Edit location fleet", this, starSystemOverrideData.populateItems, startCarrierDriveFirst: false, singleShipSelection: false, emptyAvailable: false, requireAnyShips: true, addFleetAvailable: false, limitToCurrentFleet: false);
+            fleetEditorController.init("Edit location fleet", this, starSystemOverrideData.populateItems, singleMode: false);
         }
 
         public void recieveFleetData(Core.Data.ItemGroupData ships)

@@ -181,7 +181,7 @@ namespace JALNERO.Editors.UI.Mission.Play
             locationDropdownField.ClearOptions();
             locationDropdownField.AddOptions(dropdownOptions);
 
-            starmapUI.init(missionDataEditorController.missionEditorManager.state, StarmapUI.Mode.Editor);
+            starmapUI.init(missionDataEditorController.missionEditorManager.state, StarmapUI.Mode.editor);
             starmapUI.updateVisiblityUI(missionDataEditorController.missionEditorManager.state.factionStates.localPlayerFaction);
 
             // The arrive-via options depend on the start location, so they must be rebuilt before

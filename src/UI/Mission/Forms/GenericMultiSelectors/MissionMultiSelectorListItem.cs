@@ -1,7 +1,6 @@
 using JALNERO.Core.Data;
 using JALNERO.Core.Events.Args;
 using JALNERO.Editors.Events;
-using JALNERO.Editors.Events.Args;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using JALNERO.Core.Data.DFScript;
 using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.CommonFormElements;
 using JALNERO.UI.WindowTools.Window;
-using my_namespace;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
