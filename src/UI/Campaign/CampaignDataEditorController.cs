@@ -1,7 +1,7 @@
 using JALNERO.Core.Data;
 using JALNERO.Core.Data.GameState.StateData;
 using JALNERO.Core.Events.Args;
-using JALNERO.Core.GameState.GameOptions;
+using static JALNERO.Core.GameState.GameOptions;
 using JALNERO.Core.Starmap;
 using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.Fleet;

@@ -7,7 +7,7 @@ using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.GameState;
 using JALNERO.Core.Supervisor;
 using JALNERO.Editors.UI.Files;
-using JALNERO.Sys;
+using DF.Sys;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -25,9 +25,9 @@ using JALNERO.Editors.UI.Mission.RewardsList;
 using JALNERO.UI.Common.Starmap;
 using JALNERO.UI.Widgets.Tabs;
 using JALNERO.Core.Events.Args;
-using JALNERO.Core.Data.StarmapData;
+using static JALNERO.Core.Data.StarmapData;
 using JALNERO.Core.Supervisor;
-using JALNERO.Sys;
+using DF.Sys;
 
 namespace JALNERO.Editors.UI.Mission
 {
@@ -488,7 +488,7 @@ namespace JALNERO.Editors.UI.Mission
 
         public void registerChange()
         {
-            missionEditorManager.setFileDirty();
+            missionEditorManager.setFileDirty(true);
         }
 
         public StarSystem getSelectedStarSystem()

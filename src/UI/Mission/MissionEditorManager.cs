@@ -1,6 +1,6 @@
 using System.IO;
 using JALNERO.Service;
-using JALNERO.Sys;
+using DF.Sys;
 using JALNERO.WebTools;
 using System.Collections.Generic;
 using JALNERO.Core.Data;

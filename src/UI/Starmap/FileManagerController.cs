@@ -1,5 +1,5 @@
 using JALNERO.Editors.UI.Files;
-using JALNERO.Sys;
+using DF.Sys;
 using System.IO;
 using UnityEngine;
 

@@ -10,7 +10,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static JALNERO.Core.Data.GameState.StateData;
+using JALNERO.Core.Data.GameState.StateData;
 
 namespace JALNERO.Editors.UI.Tech
 {

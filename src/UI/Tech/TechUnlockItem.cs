@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static JALNERO.Core.Data.GameState.StateData;
+using JALNERO.Core.Data.GameState.StateData;
 
 namespace JALNERO.Editors.UI.Tech
 {

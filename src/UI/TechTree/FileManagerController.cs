@@ -1,6 +1,6 @@
 using JALNERO.Editors.UI.Files;
 using UnityEngine;
-using JALNERO.Sys;
+using DF.Sys;
 using JALNERO.Core.Data;
 using System.IO;
 using UnityEngine.UI;

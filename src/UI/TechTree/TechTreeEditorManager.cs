@@ -3,7 +3,7 @@ using System.IO;
 using JALNERO.Core.Data;
 using JALNERO.Core.Data.GameState.StateData;
 using System.Collections.Generic;
-using JALNERO.Sys;
+using DF.Sys;
 using JALNERO.Editors.UI.Campaign;
 using JALNERO.Editors.Events;
 using JALNERO.UI.CampaignManager.TechTree;

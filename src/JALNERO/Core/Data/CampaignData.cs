@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.Data.GameState.StateData;
+using JALNERO.Core.GameState;
 
 namespace JALNERO.Core.Data
 {
@@ -23,6 +24,7 @@ namespace JALNERO.Core.Data
         public bool hideInBuilds;
 
         public int playerStartingValue;
+        public GameOptions.StartLocation startLocation;
         public string startLocationSystem = "";
         /// <summary>refName of the system the starting fleet arrives from.</summary>
         public string startingFleetArrivedFrom = "";

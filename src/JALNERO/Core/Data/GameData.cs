@@ -25,6 +25,13 @@ namespace JALNERO.Core.Data
         [ExposeInEditor]
         public string displayName;
 
+        private CampaignPackage campaignPackage;
+
+        /// <summary>The package the data belongs to, once it is set.</summary>
+        public CampaignPackage getCampaignPackage() => campaignPackage;
+
+        public void setCampaignPackage(CampaignPackage package) => campaignPackage = package;
+
         /// <summary>The entries stored in the file under T's class name.</summary>
         public static List<JSONObject> load<T>(FileInfo file) where T : GameData
         {

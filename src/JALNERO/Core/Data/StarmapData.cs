@@ -33,6 +33,8 @@ namespace JALNERO.Core.Data
             /// <summary>The ships in the system when a game starts, owned by populateItemsOwnerId.</summary>
             public List<ShipPresetData> populateItems = new List<ShipPresetData>();
             public int populateItemsOwnerId;
+            /// <summary>The mission placed in the system, if any.</summary>
+            public MissionData missionData;
         }
     }
 }

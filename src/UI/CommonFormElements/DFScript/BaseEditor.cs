@@ -22,6 +22,8 @@ using TMPro;
 
 namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 {
+    using Faction = JALNERO.Core.Data.Faction;
+
     /// <summary>
     /// I... think this is how we're going to do our "nodes"?
     /// </summary>

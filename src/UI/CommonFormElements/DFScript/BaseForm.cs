@@ -27,6 +27,8 @@ using Input = JALNERO.Core.Data.DFScript.DFScriptController.Input;
 
 namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 {
+    using Faction = JALNERO.Core.Data.Faction;
+
     /// <summary>
     /// This form builds one input control per editable field of a GameData type and reads the
     /// values back. It also toggles fields by show-if conditions, writes a one-line summary and

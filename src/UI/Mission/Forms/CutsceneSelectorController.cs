@@ -6,7 +6,7 @@ using JALNERO.Editors.UI.Files;
 using JALNERO.Editors.UI.Mission.Play;
 using JALNERO.Sys.Platform;
 using JALNERO.Core.Config;
-using JALNERO.Sys;
+using DF.Sys;
 
 namespace JALNERO.Editors.UI.Mission.Forms
 {

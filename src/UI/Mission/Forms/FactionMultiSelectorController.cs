@@ -8,6 +8,8 @@ using JALNERO.UI;
 using UnityEngine;
 namespace JALNERO.Editors.UI.Mission.Forms
 {
+    using Faction = JALNERO.Core.Data.Faction;
+
     /// <summary>
     /// Keeps a set of chosen factions, shown as removable list items, and offers every other active
     /// faction except its own in a dropdown. Refreshes when a faction change is reported.

@@ -6,6 +6,8 @@ using UnityEngine.UI;
 
 namespace JALNERO.Editors.UI.Mission.Forms
 {
+    using Faction = JALNERO.Core.Data.Faction;
+
     /// <summary>
     /// One removable row in the faction multi-selector. It keeps its label in step with renames of
     /// its own faction.

@@ -8,6 +8,8 @@ using JALNERO.Editors.Events;
 
 namespace JALNERO.Editors.UI.Mission.Forms
 {
+    using Faction = JALNERO.Core.Data.Faction;
+
     public class FactionSelectorController : DropDownController
     {
         public void init(string labelText, FactionData factionData)

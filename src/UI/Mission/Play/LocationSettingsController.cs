@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFEditor;
-using JALNERO.Core.Data.StarmapData;
+using static JALNERO.Core.Data.StarmapData;
 using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.Fleet;
 using JALNERO.UI;

@@ -14,7 +14,7 @@ using JALNERO.UI.Common.Tabs;
 using DFWindowTools.Scripts.Modules.ObjectPool;
 using DFWindowTools.Scripts.Venues;
 using TMPro;
-using JALNERO.Core.Data.StarmapData;
+using static JALNERO.Core.Data.StarmapData;
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.Data.DFEditor;
 using DFWindowTools.Scripts.Venues.Directions;

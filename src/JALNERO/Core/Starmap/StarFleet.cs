@@ -1,0 +1,7 @@
+namespace JALNERO.Core.Starmap
+{
+    /// <summary>A fleet moving on the star map.</summary>
+    public class StarFleet
+    {
+    }
+}

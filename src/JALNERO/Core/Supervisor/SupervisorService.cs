@@ -1,0 +1,62 @@
+// Stands in for the game: starting and unloading a match runs the game itself, a host that is not
+// rebuilt here. matchInit and jumpMatchInit record what they were asked to start and print the
+// campaign data handed to them as JSON; the editor then goes on.
+using System;
+using JALNERO.Core.Data;
+
+namespace JALNERO.Core.Supervisor
+{
+    /// <summary>Runs matches of the game, and the game's event hub.</summary>
+    public class SupervisorService : Service<SupervisorService>
+    {
+        public enum GameMode
+        {
+            TacticalMap,
+            Campaign
+        }
+
+        /// <summary>The campaign folder the editor reopens when it comes back from a test run; "" for none.</summary>
+        public static string recoverToCampaign = "";
+        /// <summary>The mission file the mission editor reopens; "" for none.</summary>
+        public static string recoverToMission = "";
+
+        public GameEvents events = new GameEvents();
+
+        /// <summary>What the last match was started with.</summary>
+        public GameMode startedGameMode { get; private set; }
+        public GameType startedGameType { get; private set; }
+        public CampaignData startedCampaignData { get; private set; }
+        public bool matchRunning { get; private set; }
+
+        /// <param name="missionData">the mission to play (the editor passes null)</param>
+        /// <param name="campaignData">the campaign to play, or null for a quick test</param>
+        public void matchInit(GameType gameType, MissionData missionData, CampaignData campaignData)
+        {
+            start(GameMode.TacticalMap, gameType, campaignData);
+        }
+
+        /// <summary>Starts a match straight away, as a test run from the editor does.</summary>
+        /// <param name="missionData">the mission to play (the editor passes null: the campaign data spawns it)</param>
+        /// <param name="newGame">true to start afresh rather than from a saved game</param>
+        /// <param name="starmapData">another star map than the campaign's (the editor passes null)</param>
+        public void jumpMatchInit(GameMode gameMode, GameType gameType, MissionData missionData, bool newGame, StarmapData starmapData, CampaignData campaignData)
+        {
+            start(gameMode, gameType, campaignData);
+        }
+
+        public void matchUnload()
+        {
+            matchRunning = false;
+        }
+
+        private void start(GameMode gameMode, GameType gameType, CampaignData campaignData)
+        {
+            startedGameMode = gameMode;
+            startedGameType = gameType;
+            startedCampaignData = campaignData;
+            matchRunning = true;
+            string json = campaignData == null ? "null" : campaignData.getJSONObject(false).ToString();
+            Console.WriteLine("[game] match " + gameMode + " " + gameType + ": " + json);
+        }
+    }
+}
