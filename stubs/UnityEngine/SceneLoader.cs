@@ -51,7 +51,7 @@ namespace UnityEngine
 
             foreach (KeyValuePair<Type, Component> pair in shared)
             {
-                if (type.IsAssignableFrom(pair.Key)) return pair.Value;
+                if (type.IsAssignableFrom(pair.Key) && !type.IsInterface && type.Assembly != typeof(SceneLoader).Assembly) return pair.Value;
             }
             if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type))
             {
@@ -63,8 +63,8 @@ namespace UnityEngine
             GameObject child = new GameObject(field.Name);
             child.transform.SetParent(owner.transform, false);
             if (field.Name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
-            Type component = type == typeof(GameObject) && templates.TryGetValue(field.Name, out Type t) ? t : type;
-            Component made = typeof(Transform).IsAssignableFrom(component) ? child.transform : child.GetComponent(component) ?? child.AddComponent(component);
+            Type component = type != typeof(GameObject) ? type : templates.TryGetValue(field.Name, out Type t) ? t : typeof(Transform);
+            Component made = typeof(Transform).IsAssignableFrom(component) ? child.transform : child.AddComponent(component);
             foreach (Component c in child.GetComponents<Component>()) fill(c, shared, templates, depth + 1);
             return type == typeof(GameObject) ? child : (object)made;
         }
