@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JALNERO.Editors.Unity;
 using JALNERO.Editors.Unity.Mission;
 using JALNERO.Editors.UI;
 using JALNERO.Editors.UI.Campaign;
@@ -17,6 +18,7 @@ using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -57,34 +59,69 @@ namespace JALNERO.Editors.Player
             launcher.launcher = launcher.gameObject;
             add<UI.Launcher.FileManagerController>(shared, launcher.launcher, "FileManager");
             launcher.starmapEditor = container(canvas, "starmapEditor");
-            add<StarmapEditorManager>(shared, launcher.starmapEditor, "StarmapEditor");
+            StarmapEditorManager starmap = add<StarmapEditorManager>(shared, launcher.starmapEditor, "StarmapEditor");
             launcher.campaignEditor = container(canvas, "campaignEditor");
-            add<CampaignEditorManager>(shared, launcher.campaignEditor, "CampaignEditor");
+            CampaignEditorManager campaign = add<CampaignEditorManager>(shared, launcher.campaignEditor, "CampaignEditor");
             launcher.missionEditor = container(canvas, "missionEditor");
-            add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
+            MissionEditorManager mission = add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
-            add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
+            TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
             launcher.factionEditor = container(canvas, "factionEditor");
-            add<FactionEditorManager>(shared, launcher.factionEditor, "FactionEditor");
+            FactionEditorManager faction = add<FactionEditorManager>(shared, launcher.factionEditor, "FactionEditor");
 
-            GameObject modals = child(canvas, "Modals", typeof(ModalBackgroundController));
+            GameObject modals = child(canvas, "Modals");
+            // Added, not made with the object, so its Awake (which collects the modals) waits for the scene, when all are in place.
+            modals.AddComponent<ModalBackgroundController>();
             GameObject upload = container(modals, "upload");
             foreach (Type type in new[] { typeof(UploaderManager), typeof(Authenticator), typeof(AuthScreens), typeof(EmailAuth), typeof(SteamAuth) })
             {
                 shared[type] = upload.AddComponent(type);
             }
-            add<BackConfirmModal>(shared, container(modals, "backConfirm"), null);
+            // Each editor's back button opens a back-confirm modal of its own, whose onConfirm is that editor's backToHomeConfirmed.
+            starmap.backConfirmModal = backConfirm(modals, "starmapBackConfirm", starmap.backToHomeConfirmed);
+            campaign.backConfirmModal = backConfirm(modals, "campaignBackConfirm", campaign.backToHomeConfirmed);
+            mission.backConfirmModal = backConfirm(modals, "missionBackConfirm", mission.backToHomeConfirmed);
+            techTree.backConfirmModal = backConfirm(modals, "techTreeBackConfirm", techTree.backToHomeConfirmed);
+            faction.backConfirmModal = backConfirm(modals, "factionBackConfirm", faction.backToHomeConfirmed);
             add<GenericModalController>(shared, container(modals, "genericModal"), null);
             add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
             add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
             add<TechEditorController>(shared, container(modals, "techPicker"), null);
-            child(canvas, "quit", typeof(QuitButtonController));
+            QuitButtonController quit = child(canvas, "quit").AddComponent<QuitButtonController>();
 
             SceneLoader.Fill(scene, shared, templates);
+            // Hidden until asked for: the quit prompt and the sign-in panels a modal shows.
+            AuthScreens auth = (AuthScreens)shared[typeof(AuthScreens)];
+            foreach (GameObject panel in new[] { quit.quitConfirmContainer, auth.busyScreen, auth.errorScreen, auth.successScreen, auth.agreeScreen })
+            {
+                panel.SetActive(false);
+            }
             scene.SetActive(true);
             return scene;
+        }
+
+        /// <summary>A test scene holding QuickBoot, with a MissionDataHolder when runMission is given.</summary>
+        public static GameObject QuickBootScene(bool? runMission)
+        {
+            GameObject scene = new GameObject("Scene");
+            scene.SetActive(false);
+            if (runMission != null)
+            {
+                child(scene, "MissionDataHolder").AddComponent<MissionDataHolder>().runMission = runMission.Value;
+            }
+            child(scene, "QuickBoot").AddComponent<QuickBoot>();
+            scene.SetActive(true);
+            return scene;
+        }
+
+        private static BackConfirmModal backConfirm(GameObject modals, string name, UnityAction onConfirm)
+        {
+            BackConfirmModal modal = container(modals, name).AddComponent<BackConfirmModal>();
+            modal.onConfirm = new UnityEvent();
+            modal.onConfirm.AddListener(onConfirm);
+            return modal;
         }
 
         private static GameObject child(GameObject parent, string name, params Type[] components)

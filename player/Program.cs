@@ -17,6 +17,8 @@ namespace JALNERO.Editors.Player
     ///   set &lt;target&gt;.&lt;field&gt; &lt;value&gt;    typing into a field, ticking a box, picking an option
     ///   show [&lt;target&gt;]                 the active objects under it, with their texts and values
     ///   reload                          the scene loaded again, as when the game hands back after a test run
+    ///   wait &lt;seconds&gt;                  time passing with no input
+    ///   quickboot [runMission]          a test scene holding QuickBoot, with a MissionDataHolder when runMission is given
     /// A target is a component type or an object name, optionally after its parents' names
     /// ("missionEditor/FileManagerController"). After each command the frames run until no
     /// coroutine or tween is pending.
@@ -69,6 +71,13 @@ namespace JALNERO.Editors.Player
                     // What the game does when a test run ends: it hands back to the editor scene.
                     Load();
                     break;
+                case "wait" when words.Count == 2:
+                    for (float end = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); Time.time < end;) FrameLoop.Step();
+                    break;
+                case "quickboot":
+                    FrameLoop.Clear();
+                    scene = EditorScene.QuickBootScene(words.Count > 1 ? bool.Parse(words[1]) : (bool?)null);
+                    break;
                 case "call" when words.Count >= 3:
                     call(words[1], words[2], words.Skip(3).ToArray());
                     break;
@@ -83,7 +92,7 @@ namespace JALNERO.Editors.Player
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission]");
                     break;
             }
         }
