@@ -83,6 +83,19 @@ namespace JALNERO.Editors.Player
             child(canvas, "quit", typeof(QuitButtonController));
 
             SceneLoader.Fill(scene, shared, templates);
+            // The upload modal's panels hold their texts and fields and start hidden; its screens show
+            // them as needed. A terms link opens its address.
+            AuthScreens auth = (AuthScreens)shared[typeof(AuthScreens)];
+            auth.agreeLinkTemplate.AddComponent<LinkLauncher>();
+            foreach ((GameObject panel, Component[] parts) in new[] {
+                (auth.busyScreen, new Component[] { auth.busyDescription }), (auth.errorScreen, new Component[] { auth.errorDescription }),
+                (auth.successScreen, new Component[] { auth.successDescription }), (auth.emailRequestScreen, new Component[] { auth.emailInputField }),
+                (auth.emailCodeRequestScreen, new Component[] { auth.emailCodeInputField }), (auth.loggedInScreen, new Component[] { auth.userName }),
+                (auth.agreeScreen, new Component[] { auth.agreeDescription, auth.agreeLinkTemplate.transform, auth.agreeYesButtonText, auth.agreeNoButtonText, auth.agreeYesButton, auth.agreeNoButton }) })
+            {
+                foreach (Component part in parts) part.transform.SetParent(panel.transform, false);
+                panel.SetActive(false);
+            }
             scene.SetActive(true);
             return scene;
         }

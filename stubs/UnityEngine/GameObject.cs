@@ -47,8 +47,6 @@ namespace UnityEngine
         /// <summary>Runs Awake/OnEnable or OnDisable on this object and its children as they change state.</summary>
         internal void hierarchyActivationChanged(bool nowActive)
         {
-            if (nowActive && !active) return;
-            if (!nowActive && !active) return;
             foreach (Component c in components.ToList())
             {
                 if (c is Behaviour b)
@@ -58,7 +56,8 @@ namespace UnityEngine
             }
             foreach (Transform child in transform.children.ToList())
             {
-                child.gameObject.hierarchyActivationChanged(nowActive);
+                // A child inactive itself was not, and does not become, active in the hierarchy.
+                if (child.gameObject.active) child.gameObject.hierarchyActivationChanged(nowActive);
             }
         }
 
