@@ -72,6 +72,20 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void ProfileTheServiceLacksShowsTheErrorAndUploadsNothing()
+        {
+            CampaignPackage package = open();
+            package.campaignData.modIoId = 7;
+            File.WriteAllText(package.campaignDataPath, package.campaignData.getJSONObject(false).ToString());
+            run.Do("call FileManager loadHandler", "set LoadBoxController.fileNameField Up", "call LoadBoxController confirm", "call upload SetActive true");
+            signIn();
+
+            Assert.Equal("No mod profile with id 7", screens.errorDescription.text);
+            Assert.False(screens.busyScreen.activeSelf);
+            Assert.False(Directory.Exists(Path.Combine(service, "profiles")));
+        }
+
+        [Fact]
         public void InvalidCampaignIsStoppedWithItsMessages()
         {
             open(withAssets: false);
