@@ -92,12 +92,21 @@ namespace JALNERO.Editors.Player
             QuitButtonController quit = child(canvas, "quit").AddComponent<QuitButtonController>();
 
             SceneLoader.Fill(scene, shared, templates);
-            // Hidden until asked for: the quit prompt and the sign-in panels a modal shows.
+            // The upload modal's panels hold their texts and fields and start hidden; its screens show
+            // them as needed. A terms link opens its address.
             AuthScreens auth = (AuthScreens)shared[typeof(AuthScreens)];
-            foreach (GameObject panel in new[] { quit.quitConfirmContainer, auth.busyScreen, auth.errorScreen, auth.successScreen, auth.agreeScreen })
+            auth.agreeLinkTemplate.AddComponent<LinkLauncher>();
+            foreach ((GameObject panel, Component[] parts) in new[] {
+                (auth.busyScreen, new Component[] { auth.busyDescription }), (auth.errorScreen, new Component[] { auth.errorDescription }),
+                (auth.successScreen, new Component[] { auth.successDescription }), (auth.emailRequestScreen, new Component[] { auth.emailInputField }),
+                (auth.emailCodeRequestScreen, new Component[] { auth.emailCodeInputField }), (auth.loggedInScreen, new Component[] { auth.userName }),
+                (auth.agreeScreen, new Component[] { auth.agreeDescription, auth.agreeLinkTemplate.transform, auth.agreeYesButtonText, auth.agreeNoButtonText, auth.agreeYesButton, auth.agreeNoButton }) })
             {
+                foreach (Component part in parts) part.transform.SetParent(panel.transform, false);
                 panel.SetActive(false);
             }
+            // Hidden until asked for: the quit prompt.
+            quit.quitConfirmContainer.SetActive(false);
             scene.SetActive(true);
             return scene;
         }
