@@ -78,11 +78,18 @@ namespace JALNERO.Editors.Player
             add<GenericModalController>(shared, container(modals, "genericModal"), null);
             add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
-            add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
+            FleetEditorController fleetEditor = add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
+            fleetEditor.fleetEditorUI = fleetEditor.gameObject;
             add<TechEditorController>(shared, container(modals, "techPicker"), null);
             child(canvas, "quit", typeof(QuitButtonController));
 
             SceneLoader.Fill(scene, shared, templates);
+            // The fleet editor's add buttons close its two lists; a row's count field and slots sit in their parts.
+            fleetEditor.addShipButton.transform.SetParent(fleetEditor.verticalList.transform, false);
+            fleetEditor.addShipButtonGrid.transform.SetParent(fleetEditor.gridList.transform, false);
+            Ship row = fleetEditor.shipTemplate.GetComponent<Ship>();
+            row.countField.transform.SetParent(row.countContainer.transform, false);
+            row.slotTemplate.transform.SetParent(row.slotsList.transform, false);
             scene.SetActive(true);
             return scene;
         }

@@ -80,6 +80,10 @@ namespace JALNERO.Editors.UI.Fleet
 
             List<string> optionNames = new List<string>();
 
+            // Recreated without destroying earlier slot objects, so calling init twice on one row
+            // leaves the old slots in the scene.
+            shipSlots = new List<ShipSlot>();
+
             for (int i = 0; i < optionNameMapping.Count; i++) {
                 
                 optionNames.Add(optionNameMapping[i].displayName);
@@ -94,10 +98,6 @@ namespace JALNERO.Editors.UI.Fleet
 
             shipDropDown.options.Clear();
             shipDropDown.AddOptions(optionNames);
-
-            // Recreated without destroying earlier slot objects, so calling init twice on one row
-            // leaves the old slots in the scene.
-            shipSlots = new List<ShipSlot>();
 
             // Configure UI if we are loading a ship in and not starting fresh
             if (incomingMissionItemData != null) {

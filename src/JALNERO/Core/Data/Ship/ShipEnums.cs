@@ -16,7 +16,8 @@ namespace JALNERO.Core.Data.Ship
         subsystem_turret,
         subsystem_module,
         subsystem_fighter,
-        Hangar
+        /// <summary>A hangar slot: the same slot kind as subsystem_fighter, under the name hull slots are made with.</summary>
+        Hangar = subsystem_fighter
     }
 
     /// <summary>Turret port sizes, smallest first: a slot takes turrets of its size or smaller.</summary>
