@@ -87,7 +87,8 @@ namespace JALNERO.Editors.Player
             add<GenericModalController>(shared, container(modals, "genericModal"), null);
             add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
-            add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
+            FleetEditorController fleetEditor = add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
+            fleetEditor.fleetEditorUI = fleetEditor.gameObject;
             add<TechEditorController>(shared, container(modals, "techPicker"), null);
             QuitButtonController quit = child(canvas, "quit").AddComponent<QuitButtonController>();
 
@@ -107,6 +108,12 @@ namespace JALNERO.Editors.Player
             }
             // Hidden until asked for: the quit prompt.
             quit.quitConfirmContainer.SetActive(false);
+            // The fleet editor's add buttons close its two lists; a row's count field and slots sit in their parts.
+            fleetEditor.addShipButton.transform.SetParent(fleetEditor.verticalList.transform, false);
+            fleetEditor.addShipButtonGrid.transform.SetParent(fleetEditor.gridList.transform, false);
+            Ship row = fleetEditor.shipTemplate.GetComponent<Ship>();
+            row.countField.transform.SetParent(row.countContainer.transform, false);
+            row.slotTemplate.transform.SetParent(row.slotsList.transform, false);
             scene.SetActive(true);
             return scene;
         }
