@@ -4,6 +4,8 @@ using JALNERO.Editors.Unity.Mission;
 using JALNERO.Editors.UI;
 using JALNERO.Editors.UI.Campaign;
 using JALNERO.Editors.UI.CommonFormElements;
+using JALNERO.Editors.UI.CommonFormElements.DFScript;
+using JALNERO.Editors.UI.CommonFormElements.Replacements;
 using JALNERO.Editors.UI.Faction;
 using JALNERO.Editors.UI.Files;
 using JALNERO.Editors.UI.Fleet;
@@ -16,6 +18,7 @@ using JALNERO.Editors.UI.Common.ItemGroups;
 using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -83,6 +86,15 @@ namespace JALNERO.Editors.Player
             child(canvas, "quit", typeof(QuitButtonController));
 
             SceneLoader.Fill(scene, shared, templates);
+            // The forms' dropdown template (a GameObject) holds its label and dropdown, as the prefab does.
+            foreach (BaseEditorFormReferences refs in scene.GetComponentsInChildren<BaseEditorFormReferences>(true))
+            {
+                child(refs.dropDownTemplate, "label", typeof(TextMeshProUGUI));
+                child(refs.dropDownTemplate, "dropDownField", typeof(GBDropdown));
+            }
+            // A faction slot's form scrolls its contents.
+            FactionEditorController slot = launcher.factionEditor.GetComponentInChildren<FactionEditorController>(true);
+            slot.scrollRect.content = slot.contents;
             scene.SetActive(true);
             return scene;
         }

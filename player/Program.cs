@@ -18,8 +18,8 @@ namespace JALNERO.Editors.Player
     ///   show [&lt;target&gt;]                 the active objects under it, with their texts and values
     ///   reload                          the scene loaded again, as when the game hands back after a test run
     /// A target is a component type or an object name, optionally after its parents' names
-    /// ("missionEditor/FileManagerController"). After each command the frames run until no
-    /// coroutine or tween is pending.
+    /// ("missionEditor/FileManagerController"); "name#k" is the k-th shown object of that name
+    /// among its siblings. After each command the frames run until no coroutine or tween is pending.
     /// </summary>
     public static class Program
     {
@@ -112,7 +112,7 @@ namespace JALNERO.Editors.Player
             List<object> found = new List<object>();
             foreach (GameObject go in all(scene))
             {
-                if (go.name == last && parentsMatch(go.transform.parent, path)) found.Add(go);
+                if (named(go.transform, last) && parentsMatch(go.transform.parent, path)) found.Add(go);
                 if (!parentsMatch(go.transform, path)) continue;
                 found.AddRange(go.GetComponents<Component>().Where(c => c.GetType().Name == last || c.GetType().FullName.EndsWith("." + last)));
             }
@@ -127,11 +127,20 @@ namespace JALNERO.Editors.Player
         {
             for (int i = path.Length - 2; i >= 0; i--)
             {
-                while (t != null && t.name != path[i]) t = t.parent;
+                while (t != null && !named(t, path[i])) t = t.parent;
                 if (t == null) return false;
                 t = t.parent;
             }
             return true;
+        }
+
+        /// <summary>Whether t is named word, or, for "name#k", is the k-th active object of that name among its siblings.</summary>
+        private static bool named(Transform t, string word)
+        {
+            int hash = word.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(word.Substring(hash + 1), out int k)) return t.name == word;
+            string name = word.Substring(0, hash);
+            return t.name == name && t.parent != null && t.parent.Cast<Transform>().Where(s => s.name == name && s.gameObject.activeInHierarchy).ElementAtOrDefault(k - 1) == t;
         }
 
         private static IEnumerable<GameObject> all(GameObject go)
