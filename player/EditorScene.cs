@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JALNERO.Editors.Unity.Mission;
 using JALNERO.Editors.UI;
 using JALNERO.Editors.UI.Campaign;
@@ -16,6 +17,8 @@ using JALNERO.Editors.UI.Common.ItemGroups;
 using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
+using JALNERO.UI.CampaignManager.Starmap;
+using JALNERO.UI.Editors.Starmap;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -57,7 +60,12 @@ namespace JALNERO.Editors.Player
             launcher.launcher = launcher.gameObject;
             add<UI.Launcher.FileManagerController>(shared, launcher.launcher, "FileManager");
             launcher.starmapEditor = container(canvas, "starmapEditor");
-            add<StarmapEditorManager>(shared, launcher.starmapEditor, "StarmapEditor");
+            StarmapEditorManager starmap = add<StarmapEditorManager>(shared, launcher.starmapEditor, "StarmapEditor");
+            // The system panel beside the map: the map hands it the hub clicks.
+            starmap.starmapUI = child(starmap.gameObject, "starmapUI").AddComponent<StarmapUI>();
+            HubEditorController hubEditor = child(launcher.starmapEditor, "hubEditor").AddComponent<HubEditorController>();
+            hubEditor.starMapUI = starmap.starmapUI;
+            starmap.starmapUI.hubDataDisplayer = hubEditor;
             launcher.campaignEditor = container(canvas, "campaignEditor");
             add<CampaignEditorManager>(shared, launcher.campaignEditor, "CampaignEditor");
             launcher.missionEditor = container(canvas, "missionEditor");
@@ -83,6 +91,11 @@ namespace JALNERO.Editors.Player
             child(canvas, "quit", typeof(QuitButtonController));
 
             SceneLoader.Fill(scene, shared, templates);
+            foreach (Transform field in hubEditor.transform.Cast<Transform>().ToList())
+            {
+                // The system's fields sit in the form that shows once a system is selected.
+                if (field.gameObject != hubEditor.nothingSelectedMessage && field.gameObject != hubEditor.formContainer) field.SetParent(hubEditor.formContainer.transform, false);
+            }
             scene.SetActive(true);
             return scene;
         }

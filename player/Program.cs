@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace JALNERO.Editors.Player
@@ -109,6 +110,9 @@ namespace JALNERO.Editors.Player
         {
             string[] path = target.Split('/');
             string last = path[path.Length - 1];
+            // "name[N]" picks the Nth (from 0) of several objects of that name, e.g. rows made from one template.
+            int bracket = last.LastIndexOf('['), pick = -1;
+            if (bracket > 0 && last.EndsWith("]") && int.TryParse(last.Substring(bracket + 1, last.Length - bracket - 2), out int n)) { pick = n; last = last.Substring(0, bracket); }
             List<object> found = new List<object>();
             foreach (GameObject go in all(scene))
             {
@@ -118,6 +122,7 @@ namespace JALNERO.Editors.Player
             }
             List<object> active = found.Where(o => (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy).ToList();
             List<object> result = active.Count > 0 ? active : found;
+            if (pick >= 0) result = result.Skip(pick).Take(1).ToList();
             if (result.Count == 0) throw new ArgumentException("nothing is named " + target);
             return result;
         }
@@ -195,6 +200,7 @@ namespace JALNERO.Editors.Player
                 else if (type.IsEnum) value = Enum.Parse(type, text, true);
                 else if (type == typeof(DirectoryInfo)) value = new DirectoryInfo(text);
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
+                else if (type == typeof(PointerEventData)) value = new PointerEventData(null) { button = (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), text, true) };
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }

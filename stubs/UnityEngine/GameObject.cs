@@ -41,14 +41,15 @@ namespace UnityEngine
             if (active == value || destroyed) return;
             bool was = activeInHierarchy;
             active = value;
-            if (was != activeInHierarchy) hierarchyActivationChanged(!was);
+            if (was != activeInHierarchy) hierarchyActivationChanged(!was, true);
         }
 
         /// <summary>Runs Awake/OnEnable or OnDisable on this object and its children as they change state.</summary>
-        internal void hierarchyActivationChanged(bool nowActive)
+        /// <param name="self">whether this object's own flag changed: it is then disabled though no longer active itself</param>
+        internal void hierarchyActivationChanged(bool nowActive, bool self = false)
         {
             if (nowActive && !active) return;
-            if (!nowActive && !active) return;
+            if (!nowActive && !active && !self) return;
             foreach (Component c in components.ToList())
             {
                 if (c is Behaviour b)

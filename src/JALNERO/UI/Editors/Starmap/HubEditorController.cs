@@ -107,6 +107,10 @@ namespace JALNERO.UI.Editors.Starmap
         /// </summary>
         void OnEnable()
         {
+            // The map is loaded anew on each enable, so no system of the last one stays selected.
+            starSystem = null;
+            formContainer.SetActive(false);
+            nothingSelectedMessage.SetActive(true);
             itemOwnerField.options = new List<TMP_Dropdown.OptionData>();
             indexToFactionId = new Dictionary<int, int>();
             for (int i = 0; i < starmapEditorManager.state.factionStates.factionDataCollection.factions.Count; i++)
@@ -311,13 +315,11 @@ namespace JALNERO.UI.Editors.Starmap
             starmapEditorManager.setFileDirty(true);
         }
 
-        /// <summary>
-        /// Unlike receiveLoadedFile, this does not mark the file dirty.
-        /// </summary>
         public void clearMission()
         {
             missionField.text = "[none]";
             starSystem.missionData = null;
+            starmapEditorManager.setFileDirty(true);
         }
 
         public StarSystem getSelectedStarSystem()

@@ -12,7 +12,9 @@ namespace JALNERO.UI.CampaignManager.Starmap.Views
     {
         public Text label;
         public Image line;
+        [System.NonSerialized]
         public HubView from;
+        [System.NonSerialized]
         public HubView to;
 
         public void init(HubView from, HubView to)
