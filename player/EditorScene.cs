@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JALNERO.Editors.Unity;
+using System.Linq;
 using JALNERO.Editors.Unity.Mission;
 using JALNERO.Editors.UI;
 using JALNERO.Editors.UI.Campaign;
@@ -20,6 +21,8 @@ using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
 using TMPro;
+using JALNERO.UI.CampaignManager.Starmap;
+using JALNERO.UI.Editors.Starmap;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -63,6 +66,11 @@ namespace JALNERO.Editors.Player
             add<UI.Launcher.FileManagerController>(shared, launcher.launcher, "FileManager");
             launcher.starmapEditor = container(canvas, "starmapEditor");
             StarmapEditorManager starmap = add<StarmapEditorManager>(shared, launcher.starmapEditor, "StarmapEditor");
+            // The system panel beside the map: the map hands it the hub clicks.
+            starmap.starmapUI = child(starmap.gameObject, "starmapUI").AddComponent<StarmapUI>();
+            HubEditorController hubEditor = child(launcher.starmapEditor, "hubEditor").AddComponent<HubEditorController>();
+            hubEditor.starMapUI = starmap.starmapUI;
+            starmap.starmapUI.hubDataDisplayer = hubEditor;
             launcher.campaignEditor = container(canvas, "campaignEditor");
             CampaignEditorManager campaign = add<CampaignEditorManager>(shared, launcher.campaignEditor, "CampaignEditor");
             launcher.missionEditor = container(canvas, "missionEditor");
@@ -126,6 +134,11 @@ namespace JALNERO.Editors.Player
             // A faction slot's form scrolls its contents.
             FactionEditorController slot = launcher.factionEditor.GetComponentInChildren<FactionEditorController>(true);
             slot.scrollRect.content = slot.contents;
+            foreach (Transform field in hubEditor.transform.Cast<Transform>().ToList())
+            {
+                // The system's fields sit in the form that shows once a system is selected.
+                if (field.gameObject != hubEditor.nothingSelectedMessage && field.gameObject != hubEditor.formContainer) field.SetParent(hubEditor.formContainer.transform, false);
+            }
             scene.SetActive(true);
             return scene;
         }

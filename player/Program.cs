@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace JALNERO.Editors.Player
@@ -213,6 +214,7 @@ namespace JALNERO.Editors.Player
                 else if (type.IsEnum) value = Enum.Parse(type, text, true);
                 else if (type == typeof(DirectoryInfo)) value = new DirectoryInfo(text);
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
+                else if (type == typeof(PointerEventData)) value = new PointerEventData(null) { button = (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), text, true) };
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
