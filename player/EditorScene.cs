@@ -40,7 +40,8 @@ namespace JALNERO.Editors.Player
             { "shipRewardTemplate", typeof(ShipRewardListItem) },
             { "blueprintRewardTemplate", typeof(BlueprintRewardListItem) },
             { "agreeLinkTemplate", typeof(Text) },
-            { "addButtonTemplate", typeof(Button) },
+            { "addButtonTemplate", typeof(EventTrigger) },
+            { "techTreeRowTemplate", typeof(HorizontalLayoutGroup) },
         };
 
         public static GameObject Load()
@@ -65,6 +66,7 @@ namespace JALNERO.Editors.Player
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
+            add<TechTreeFormPanelController>(shared, launcher.techTreeEditor, "TechTreeFormPanel");
             launcher.factionEditor = container(canvas, "factionEditor");
             add<FactionEditorManager>(shared, launcher.factionEditor, "FactionEditor");
 
@@ -79,10 +81,18 @@ namespace JALNERO.Editors.Player
             add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
             add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
-            add<TechEditorController>(shared, container(modals, "techPicker"), null);
+            TechEditorController techPicker = add<TechEditorController>(shared, container(modals, "techPicker"), null);
             child(canvas, "quit", typeof(QuitButtonController));
 
             SceneLoader.Fill(scene, shared, templates);
+            // The tech tree's own fields sit in its form container, where the form looks for them;
+            // the tech picker's faction dropdown switches the faction shown.
+            TechTreeDataEditorController techTreeForm = scene.GetComponentInChildren<TechTreeDataEditorController>(true);
+            foreach (Component field in new Component[] { techTreeForm.nameField, techTreeForm.descriptionField, techTreeForm.orderField, techTreeForm.reverseEngineeredTechField })
+            {
+                field.transform.SetParent(techTreeForm.formContainer.transform, false);
+            }
+            techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
             scene.SetActive(true);
             return scene;
         }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace JALNERO.Editors.Player
@@ -17,9 +18,10 @@ namespace JALNERO.Editors.Player
     ///   set &lt;target&gt;.&lt;field&gt; &lt;value&gt;    typing into a field, ticking a box, picking an option
     ///   show [&lt;target&gt;]                 the active objects under it, with their texts and values
     ///   reload                          the scene loaded again, as when the game hands back after a test run
+    ///   key &lt;KeyCode&gt; down|up            holding or letting go a key (a pointer click's argument: left|right)
     /// A target is a component type or an object name, optionally after its parents' names
-    /// ("missionEditor/FileManagerController"). After each command the frames run until no
-    /// coroutine or tween is pending.
+    /// ("missionEditor/FileManagerController"), "#n" after it for the n-th of that name. After each
+    /// command the frames run until no coroutine or tween is pending.
     /// </summary>
     public static class Program
     {
@@ -76,6 +78,9 @@ namespace JALNERO.Editors.Player
                     int dot = words[1].LastIndexOf('.');
                     set(words[1].Substring(0, dot), words[1].Substring(dot + 1), string.Join(" ", words.Skip(2)));
                     break;
+                case "key" when words.Count == 3:
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down");
+                    break;
                 case "show":
                     foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : new[] { scene })
                     {
@@ -83,7 +88,7 @@ namespace JALNERO.Editors.Player
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | key <KeyCode> down|up");
                     break;
             }
         }
@@ -109,6 +114,9 @@ namespace JALNERO.Editors.Player
         {
             string[] path = target.Split('/');
             string last = path[path.Length - 1];
+            // "name#n" is the n-th object of that name, counted from 1 in the order show prints them.
+            int hash = last.LastIndexOf('#'), nth = hash > 0 && int.TryParse(last.Substring(hash + 1), out int n) ? n : 0;
+            if (nth > 0) last = last.Substring(0, hash);
             List<object> found = new List<object>();
             foreach (GameObject go in all(scene))
             {
@@ -118,8 +126,8 @@ namespace JALNERO.Editors.Player
             }
             List<object> active = found.Where(o => (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy).ToList();
             List<object> result = active.Count > 0 ? active : found;
-            if (result.Count == 0) throw new ArgumentException("nothing is named " + target);
-            return result;
+            if (result.Count < Math.Max(nth, 1)) throw new ArgumentException("nothing is named " + target);
+            return nth > 0 ? new List<object> { result[nth - 1] } : result;
         }
 
         /// <summary>Whether the names before the last one in the path are those of t or its parents, in order.</summary>
@@ -195,6 +203,7 @@ namespace JALNERO.Editors.Player
                 else if (type.IsEnum) value = Enum.Parse(type, text, true);
                 else if (type == typeof(DirectoryInfo)) value = new DirectoryInfo(text);
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
+                else if (type == typeof(PointerEventData)) value = new PointerEventData(null) { button = (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), text, true) };
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }

@@ -48,7 +48,6 @@ namespace UnityEngine
         internal void hierarchyActivationChanged(bool nowActive)
         {
             if (nowActive && !active) return;
-            if (!nowActive && !active) return;
             foreach (Component c in components.ToList())
             {
                 if (c is Behaviour b)

@@ -22,9 +22,7 @@ namespace JALNERO.Editors.UI.Tech
         private List<TechFactionData> techFactionData;
 
         /// <summary>
-        /// Maps a dropdown option index to a factionId. Only active factions get options, so the
-        /// key is the index into the full faction list, not the option position, and the two differ
-        /// once an inactive faction comes before an active one.
+        /// Maps a dropdown option index to a factionId. Only active factions get options.
         /// </summary>
         private Dictionary<int, int> indexToFactionId = new Dictionary<int, int>();
         public State state;
@@ -87,13 +85,12 @@ namespace JALNERO.Editors.UI.Tech
                     if (state.factionStates.factionDataCollection.factions[i].active)
                     {
                         factionOptions.Add(state.factionStates.factionDataCollection.factions[i].name);
-                        indexToFactionId.Add(i, state.factionStates.factionDataCollection.factions[i].factionId);
+                        indexToFactionId.Add(factionOptions.Count - 1, state.factionStates.factionDataCollection.factions[i].factionId);
                     }
                 }
                 factionSelector.gameObject.SetActive(true);
                 factionSelector.AddOptions(factionOptions);
-                // Opens on the local player's faction, but the dropdown's shown value is not set
-                // here, so it can point at a different faction than the one listed.
+                factionSelector.SetValueWithoutNotify(indexToFactionId.First(option => option.Value == state.factionStates.localPlayerFaction.factionId).Key);
                 initForFaction(state.factionStates.localPlayerFaction.factionId); // Local player's faction
             }
             else
@@ -119,8 +116,6 @@ namespace JALNERO.Editors.UI.Tech
 
         // When a faction is switched using the faction selector dropdown, use the menu index to select the final factionId and initialize for that factionId
         public void selectFaction(int menuIndex) {
-            // Throws KeyNotFoundException for a menu index that was never stored as a key, which
-            // happens when inactive factions come before active ones.
             initForFaction(indexToFactionId[menuIndex]);
         }
         // Initialize for a particular factionId

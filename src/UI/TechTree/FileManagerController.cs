@@ -72,9 +72,8 @@ namespace JALNERO.Editors.UI.TechTree
 
         public void receiveSaveFilename(string fileName)
         {
-            // loadedFile is not updated here, so a later Save after Save As still opens the dialog
-            // when nothing was loaded.
             techTreeEditorManager.save(fileName);
+            loadedFile = new FileInfo(fileName);
         }
 
         public void receiveLoadedFile(AssetBundleFileInfo file)
