@@ -48,7 +48,8 @@ namespace JALNERO.Editors.Player
             { "shipRewardTemplate", typeof(ShipRewardListItem) },
             { "blueprintRewardTemplate", typeof(BlueprintRewardListItem) },
             { "agreeLinkTemplate", typeof(Text) },
-            { "addButtonTemplate", typeof(Button) },
+            { "addButtonTemplate", typeof(EventTrigger) },
+            { "techTreeRowTemplate", typeof(HorizontalLayoutGroup) },
         };
 
         public static GameObject Load()
@@ -78,6 +79,7 @@ namespace JALNERO.Editors.Player
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
+            add<TechTreeFormPanelController>(shared, launcher.techTreeEditor, "TechTreeFormPanel");
             launcher.factionEditor = container(canvas, "factionEditor");
             FactionEditorManager faction = add<FactionEditorManager>(shared, launcher.factionEditor, "FactionEditor");
 
@@ -100,7 +102,7 @@ namespace JALNERO.Editors.Player
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
             FleetEditorController fleetEditor = add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
             fleetEditor.fleetEditorUI = fleetEditor.gameObject;
-            add<TechEditorController>(shared, container(modals, "techPicker"), null);
+            TechEditorController techPicker = add<TechEditorController>(shared, container(modals, "techPicker"), null);
             QuitButtonController quit = child(canvas, "quit").AddComponent<QuitButtonController>();
 
             SceneLoader.Fill(scene, shared, templates);
@@ -139,6 +141,14 @@ namespace JALNERO.Editors.Player
                 // The system's fields sit in the form that shows once a system is selected.
                 if (field.gameObject != hubEditor.nothingSelectedMessage && field.gameObject != hubEditor.formContainer) field.SetParent(hubEditor.formContainer.transform, false);
             }
+            // The tech tree's own fields sit in its form container, where the form looks for them;
+            // the tech picker's faction dropdown switches the faction shown.
+            TechTreeDataEditorController techTreeForm = scene.GetComponentInChildren<TechTreeDataEditorController>(true);
+            foreach (Component field in new Component[] { techTreeForm.nameField, techTreeForm.descriptionField, techTreeForm.orderField, techTreeForm.reverseEngineeredTechField })
+            {
+                field.transform.SetParent(techTreeForm.formContainer.transform, false);
+            }
+            techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
             scene.SetActive(true);
             return scene;
         }

@@ -20,6 +20,7 @@ namespace JALNERO.Editors.Player
     ///   reload                          the scene loaded again, as when the game hands back after a test run
     ///   wait &lt;seconds&gt;                  time passing with no input
     ///   quickboot [runMission]          a test scene holding QuickBoot, with a MissionDataHolder when runMission is given
+    ///   key &lt;KeyCode&gt; down|up            holding or letting go a key (a pointer click's argument: left|right)
     /// A target is a component type or an object name, optionally after its parents' names
     /// ("missionEditor/FileManagerController"); "name#k" is the k-th shown object of that name
     /// among its siblings. After each command the frames run until no coroutine or tween is pending.
@@ -86,6 +87,9 @@ namespace JALNERO.Editors.Player
                     int dot = words[1].LastIndexOf('.');
                     set(words[1].Substring(0, dot), words[1].Substring(dot + 1), string.Join(" ", words.Skip(2)));
                     break;
+                case "key" when words.Count == 3:
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down");
+                    break;
                 case "show":
                     foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : new[] { scene })
                     {
@@ -93,7 +97,7 @@ namespace JALNERO.Editors.Player
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission]");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission] | key <KeyCode> down|up");
                     break;
             }
         }

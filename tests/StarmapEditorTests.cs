@@ -67,7 +67,7 @@ namespace JALNERO.Editor.Tests
 
             click("sol");
             run.Do("set HubEditorController.nameField Changed", "call StarmapEditorManager backToHome");
-            Assert.True(EditorRun.Find<BackConfirmModal>().gameObject.activeSelf);
+            Assert.True(manager.backConfirmModal.gameObject.activeSelf);
             run.Do("call BackConfirmModal cancel");
             Assert.True(manager.isActiveAndEnabled);
             run.Do("call StarmapEditorManager backToHome", "call BackConfirmModal backHome");
