@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace JALNERO.Editors.Player
@@ -17,13 +18,17 @@ namespace JALNERO.Editors.Player
     ///   set &lt;target&gt;.&lt;field&gt; &lt;value&gt;    typing into a field, ticking a box, picking an option
     ///   show [&lt;target&gt;]                 the active objects under it, with their texts and values
     ///   reload                          the scene loaded again, as when the game hands back after a test run
+    ///   key &lt;key&gt; [down|up]             holds or lets go a key; without down or up, presses it once
     /// A target is a component type or an object name, optionally after its parents' names
-    /// ("missionEditor/FileManagerController"). After each command the frames run until no
+    /// ("missionEditor/FileManagerController"), each optionally with "#n" for the n-th of several
+    /// ("commandNode#2/TextFieldFormController#3"). After each command the frames run until no
     /// coroutine or tween is pending.
     /// </summary>
     public static class Program
     {
         private static GameObject scene;
+        /// <summary>The object the last drag began on: what a pointer event drops.</summary>
+        private static GameObject dragged;
 
         public static void Main()
         {
@@ -76,6 +81,11 @@ namespace JALNERO.Editors.Player
                     int dot = words[1].LastIndexOf('.');
                     set(words[1].Substring(0, dot), words[1].Substring(dot + 1), string.Join(" ", words.Skip(2)));
                     break;
+                case "key" when words.Count >= 2:
+                    KeyCode key = Enum.Parse<KeyCode>(words[1], true);
+                    if (words.Count == 2 || words[2] == "down") Input.SetKey(key, true);
+                    if (words.Count == 2 || words[2] == "up") Input.SetKey(key, false);
+                    break;
                 case "show":
                     foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : new[] { scene })
                     {
@@ -83,7 +93,7 @@ namespace JALNERO.Editors.Player
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | key <key> [down|up]");
                     break;
             }
         }
@@ -105,12 +115,20 @@ namespace JALNERO.Editors.Player
         }
 
         /// <summary>The objects a target names: active ones first, else inactive ones.</summary>
-        private static List<object> find(string target)
+        private static List<object> find(string target, GameObject root = null)
         {
             string[] path = target.Split('/');
-            string last = path[path.Length - 1];
+            int anchor = Array.FindIndex(path, p => p.Contains('#'));
+            if (anchor >= 0 && anchor < path.Length - 1)
+            {
+                // The rest of the path is looked for under the one object picked by number.
+                object picked = find(string.Join("/", path.Take(anchor + 1)), root)[0];
+                return find(string.Join("/", path.Skip(anchor + 1)), picked as GameObject ?? ((Component)picked).gameObject);
+            }
+            string[] pick = path[path.Length - 1].Split('#');
+            string last = path[path.Length - 1] = pick[0];
             List<object> found = new List<object>();
-            foreach (GameObject go in all(scene))
+            foreach (GameObject go in all(root ?? scene))
             {
                 if (go.name == last && parentsMatch(go.transform.parent, path)) found.Add(go);
                 if (!parentsMatch(go.transform, path)) continue;
@@ -118,6 +136,7 @@ namespace JALNERO.Editors.Player
             }
             List<object> active = found.Where(o => (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy).ToList();
             List<object> result = active.Count > 0 ? active : found;
+            if (pick.Length > 1) result = result.Skip(int.Parse(pick[1]) - 1).Take(1).ToList();
             if (result.Count == 0) throw new ArgumentException("nothing is named " + target);
             return result;
         }
@@ -178,7 +197,9 @@ namespace JALNERO.Editors.Player
                         fits = i >= args.Length ? (values[i] = parameters[i].DefaultValue) != null || true : tryParse(args[i], parameters[i].ParameterType, out values[i]);
                     }
                     if (!fits) continue;
+                    if (methodName == "OnBeginDrag") dragged = (owner as Component)?.gameObject;
                     object result = method.Invoke(owner, values);
+                    if (methodName == "OnEndDrag") dragged = null;
                     if (result != null && method.ReturnType != typeof(void)) Console.WriteLine(result);
                     return;
                 }
@@ -195,6 +216,9 @@ namespace JALNERO.Editors.Player
                 else if (type.IsEnum) value = Enum.Parse(type, text, true);
                 else if (type == typeof(DirectoryInfo)) value = new DirectoryInfo(text);
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
+                else if (type == typeof(PointerEventData)) value = pointer(text);
+                else if (type == typeof(Vector3) || type == typeof(Vector2)) value = type == typeof(Vector2) ? (Vector2)vector(text) : vector(text);
+                else if (type == typeof(Color)) value = new Color(numbers(text)[0], numbers(text)[1], numbers(text)[2], numbers(text + ",1")[3]);
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
@@ -202,6 +226,27 @@ namespace JALNERO.Editors.Player
             {
                 return false;
             }
+        }
+
+        /// <summary>"x,y" or "x,y,z".</summary>
+        private static Vector3 vector(string text)
+        {
+            float[] v = numbers(text + ",0");
+            return new Vector3(v[0], v[1], v[2]);
+        }
+
+        /// <summary>Comma-separated numbers; a colour is "r,g,b" or "r,g,b,a".</summary>
+        private static float[] numbers(string text) => text.Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+
+        /// <summary>
+        /// A pointer event of a button ("left", "right"), with "@x,y" the screen point the pointer
+        /// moves to first; it carries the object the last drag began on.
+        /// </summary>
+        private static PointerEventData pointer(string text)
+        {
+            string[] parts = text.Split('@');
+            if (parts.Length > 1) Input.mousePosition = vector(parts[1]);
+            return new PointerEventData(EventSystem.current) { button = Enum.Parse<PointerEventData.InputButton>(parts[0], true), pointerDrag = dragged };
         }
 
         /// <summary>Types into a field, ticks a box or picks an option, as the user would; plain fields are set.</summary>

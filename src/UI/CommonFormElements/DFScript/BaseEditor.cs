@@ -879,6 +879,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     shipDataRefs = new List<ShipDataReference>();
                 }
+                else if (fieldData is string)
+                {
+                    // Parameters hold the prefab names comma-joined, as getAsString writes them.
+                    shipDataRefs = fieldData.ToString().Split(',').Where(x => x != "").Select(x => new ShipDataReference() { shipDataPrefabName = x }).ToList();
+                }
                 else
                 {
                     shipDataRefs = (List<ShipDataReference>)fieldData;
@@ -888,7 +893,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 shipDataMultiControl.onValueChanged.RemoveListener(formUpdateHandler);
                 if(fieldData != null)
                 {
-                    shipDataMultiControl.setValue((List<ShipDataReference>)fieldData);
+                    shipDataMultiControl.setValue(shipDataRefs);
                 }
                 
                 shipDataMultiControl.onValueChanged.AddListener(formUpdateHandler);

@@ -628,22 +628,27 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			return editor;
 		}
 
-		/// <summary>
-		/// Unlike the other add methods, a failure here leaves the created window in place.
-		/// </summary>
 		private BaseEditor addCommandEditor(DFScriptController.CommandData mcd)
 		{
 			WindowController win = null;
 			CommandEditorController editor = null;
-			win = nodeEditorWindow.CreateWindow(nodeTemplates.commandEditorTemplate);
-			win.restore();
-			win.setMoveCallback(nodeWindowMoveCallback);
-			win.SetTitle(mcd.command);
-			win.SetIcon(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
-			win.SetWindowBackground(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
-			CommandInfo.fillUnspecifiedFields(mcd, scriptController.getCommandPool());
-			editor = win.GetComponentInChildren<CommandEditorController>();
-			editor.init(this, scriptController, mcd, this.state);
+			try
+			{
+				win = nodeEditorWindow.CreateWindow(nodeTemplates.commandEditorTemplate);
+				win.restore();
+				win.setMoveCallback(nodeWindowMoveCallback);
+				win.SetTitle(mcd.command);
+				win.SetIcon(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
+				win.SetWindowBackground(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
+				CommandInfo.fillUnspecifiedFields(mcd, scriptController.getCommandPool());
+				editor = win.GetComponentInChildren<CommandEditorController>();
+				editor.init(this, scriptController, mcd, this.state);
+			}
+			catch (Exception e)
+			{
+				nodeEditorWindow.DestroyWindow(win);
+				throw e;
+			}
 			editors.Add(editor, win);
 			win.SetWindowHelper(new NodeHelper(win, this));
 			return editor;

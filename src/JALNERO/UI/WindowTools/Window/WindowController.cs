@@ -27,6 +27,7 @@ namespace JALNERO.UI.WindowTools.Window
         public Image iconImage;
         public Image backgroundImage;
         public GameObject body;
+        [NonSerialized]
         public WindowContextMenu rightClickMenuCurrent;
 
         [SerializeField]
