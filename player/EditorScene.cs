@@ -98,6 +98,12 @@ namespace JALNERO.Editors.Player
                 child(refs.dropDownTemplate, "label", typeof(TextMeshProUGUI));
                 refs.audioSelectorTemplate.gameObject.AddComponent<AudioSource>();
             }
+            foreach (ScrollRect scroll in scene.GetComponentsInChildren<ScrollRect>(true))
+            {
+                // A scroll view's viewport holds its content.
+                scroll.viewport = scroll.viewport ?? (RectTransform)child(scroll.gameObject, "viewport").transform;
+                scroll.content = scroll.content ?? (RectTransform)child(scroll.viewport.gameObject, "content").transform;
+            }
             foreach (BaseEditor editor in scene.GetComponentsInChildren<BaseEditor>(true))
             {
                 // A form's fields sit in its contents, which collapse; its summary in the line shown instead.

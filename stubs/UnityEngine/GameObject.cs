@@ -41,14 +41,16 @@ namespace UnityEngine
             if (active == value || destroyed) return;
             bool was = activeInHierarchy;
             active = value;
-            if (was != activeInHierarchy) hierarchyActivationChanged(!was);
+            if (was != activeInHierarchy) hierarchyActivationChanged(!was, true);
         }
 
-        /// <summary>Runs Awake/OnEnable or OnDisable on this object and its children as they change state.</summary>
-        internal void hierarchyActivationChanged(bool nowActive)
+        /// <summary>
+        /// Runs Awake/OnEnable or OnDisable on this object and its children as they change state;
+        /// a child inactive itself is not changed. root: the object that SetActive switched.
+        /// </summary>
+        internal void hierarchyActivationChanged(bool nowActive, bool root = false)
         {
-            if (nowActive && !active) return;
-            if (!nowActive && !active) return;
+            if (!active && !root) return;
             foreach (Component c in components.ToList())
             {
                 if (c is Behaviour b)

@@ -467,13 +467,15 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			{
 				if (scriptController.editorInfo.nodePositions[i].nodeRefName == editor.dataSource.refName)
 				{
+					// The position is restored first: toggling stores the window's position, via the
+					// collapse handler, in this same entry.
+					editors[editor].transform.localPosition = scriptController.editorInfo.nodePositions[i].position;
 					// toggleExpand is called only when the current and saved open states differ,
 					// so it acts as a switch to the saved state.
 					if (editor.isOpen() != scriptController.editorInfo.nodePositions[i].open)
 					{
 						editor.toggleExpand(true);
 					}
-					editors[editor].transform.localPosition = scriptController.editorInfo.nodePositions[i].position;
 				}
 			}
 		}
@@ -737,6 +739,8 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			else if (ed.dataSource is MissionData.MissionTimerData)
 			{
 				((MissionData)scriptController).missionTimers.Remove(((MissionData.MissionTimerData)ed.dataSource));
+				Service<EditorEvents>.GetInstance().FireMissionTimerDataChange(((MissionData.MissionTimerData)ed.dataSource));
+				Service<EditorEvents>.GetInstance().FireScriptControllerDataChange(scriptController, null, true);
 			}
 			else if (ed.dataSource is DFScriptController.CommandData)
 			{
