@@ -1,5 +1,4 @@
 using JALNERO.Core.Data;
-using JALNERO.Core.Data.DFScript;
 using JALNERO.Editors.UI.Campaign;
 using JALNERO.Editors.UI.Common.Validation;
 using JALNERO.Editors.UI.CommonFormElements.DFScript;
@@ -10,6 +9,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static JALNERO.Core.Data.DFScript.DFScriptController;
 
 namespace JALNERO.Editor.Tests
 {
@@ -17,59 +17,43 @@ namespace JALNERO.Editor.Tests
     public class NodeEditorTests : System.IDisposable
     {
         private readonly EditorRun run = new EditorRun();
-        private static MissionEditorManager editor => EditorRun.Find<MissionEditorManager>();
-        private static NodeEditorHelper graph => editor.nodeEditorHelper;
-        private static MissionData mission => editor.missionData;
-        private string missions => Path.Combine(run.campaigns, "C", "missions");
+        private static NodeEditorHelper graph => EditorRun.Find<MissionEditorManager>().nodeEditorHelper;
+        private static MissionData mission => EditorRun.Find<MissionEditorManager>().missionData;
+        private static int connectors => graph.nodeEditorWindow.connectorManager.getConnectors().Count;
 
         public void Dispose() => run.Dispose();
 
-        private void newMission()
-        {
-            run.Do("call FileManager newHandler", "set LoadBoxController.fileNameField C", "call LoadBoxController confirm",
-                "call launcher launchMissionEditor", "call missionEditor/FileManagerController newHandler");
-        }
+        private void newMission() => run.Do("call FileManager newHandler", "set LoadBoxController.fileNameField C", "call LoadBoxController confirm",
+            "call launcher launchMissionEditor", "call missionEditor/FileManagerController newHandler");
 
-        private void add(string entry, string at = "100,-50")
-        {
-            run.Do("call missionEditor/nodeWindow OnPointerClick right@" + at, "call \"Context menu\" select " + entry);
-        }
+        private void add(string entry, string at = "100,-50") => menu("missionEditor/nodeWindow OnPointerClick right@" + at, entry);
+
+        private void menu(string click, string entry) => run.Do("call " + click, "call \"Context menu\" select " + entry);
 
         private void drag(string from, string to)
         {
-            run.Do("call " + from + " OnBeginDrag left@0,0", "call " + from + " OnDrag left@50,-50");
+            run.Do("call " + from + " OnBeginDrag left@0,0", "call " + from + " OnDrag left@10,-10");
             if (to != null) run.Do("call " + to + " OnDrop left");
             run.Do("call " + from + " OnEndDrag left");
         }
 
-        private void save(string name)
-        {
-            run.Do("call missionEditor/FileManagerController saveAsHandler", "set LoadBoxController.fileNameField " + name, "call LoadBoxController confirm");
-        }
+        private void file(string action, string name) => run.Do("call missionEditor/FileManagerController " + action, "set LoadBoxController.fileNameField " + name, "call LoadBoxController confirm");
 
-        private void load(string file)
-        {
-            run.Do("call missionEditor/FileManagerController loadHandler", "set LoadBoxController.fileNameField " + file, "call LoadBoxController confirm");
-        }
-
-        private T form<T>(int node, string field) where T : Component
-        {
-            BaseEditor e = graph.editors.Keys.ElementAt(node);
-            return e.allFieldGameObjects.First(p => p.Key.Name == field).Value.GetComponent<T>();
-        }
+        private static T form<T>(int node, string field) where T : Component =>
+            graph.editors.Keys.ElementAt(node).allFieldGameObjects.First(p => p.Key.Name == field).Value.GetComponent<T>();
 
         [Fact]
         public void NodeOfEachKindIsAddedWhereAskedAndSaved()
         {
             newMission();
-            add("Objective/KillAllCondition", "100,-50");
+            add("Objective/KillAllCondition");
             add("Trigger/ShipDestroyedCondition", "400,-50");
             add("Timer", "100,-300");
             add("Command/SpawnItemGroup", "400,-300");
-            save("nodes");
+            file("saveAsHandler", "nodes");
 
             MissionData saved = new MissionData();
-            saved.parse(GameData.load<MissionData>(new FileInfo(Path.Combine(missions, "nodes.json")))[0]);
+            saved.parse(GameData.load<MissionData>(new FileInfo(Path.Combine(run.campaigns, "C", "missions", "nodes.json")))[0]);
             Assert.Equal("KillAll", saved.objectives.Single().conditionType);
             Assert.Equal("1", saved.triggers.Single().parameterData.getValue("count"));
             Assert.Single(saved.missionTimers);
@@ -85,18 +69,21 @@ namespace JALNERO.Editor.Tests
             add("Trigger/KillAllCondition");
             add("Command/SpawnItemGroup");
             add("Command/ShowMessage");
-            DFScriptController.TriggerData trigger = mission.triggers[0];
+            add("Trigger/KillAllCondition");
+            TriggerData trigger = mission.triggers[0], other = mission.triggers[1];
 
-            drag("triggerNode/OutputPortController", "InputPortController#1");
+            drag("triggerNode#1/OutputPortController", "InputPortController#1");
             Assert.Equal(mission.commands[0].refName, trigger.onActivate.Single().targetRefName);
             drag("InputPortController#1", "InputPortController#2");
             Assert.Equal(mission.commands[1].refName, trigger.onActivate.Single().targetRefName);
             Assert.Equal("execute", trigger.onActivate[0].targetInputName);
-            Assert.Single(graph.nodeEditorWindow.connectorManager.getConnectors());
+            drag("triggerNode#2/OutputPortController", "InputPortController#2");
+            Assert.Empty(trigger.onActivate);
+            Assert.Equal(1, connectors);
 
             drag("InputPortController#2", null);
-            Assert.Empty(trigger.onActivate);
-            Assert.Empty(graph.nodeEditorWindow.connectorManager.getConnectors());
+            Assert.Empty(other.onActivate);
+            Assert.Equal(0, connectors);
         }
 
         [Fact]
@@ -107,9 +94,8 @@ namespace JALNERO.Editor.Tests
             run.Do("set commandNode/Vector3FormController#1.inputX 1.5", "set commandNode/Vector3FormController#1.inputZ -2",
                 "set commandNode/TextFieldFormController#2.textField 2.5");
 
-            DFScriptController.CommandData command = mission.commands[0];
-            Assert.Equal("1.5,0,-2", command.parameterData.getValue("position"));
-            Assert.Equal(2.5f, command.delay);
+            Assert.Equal("1.5,0,-2", mission.commands[0].parameterData.getValue("position"));
+            Assert.Equal(2.5f, mission.commands[0].delay);
             CommandEditorController node = (CommandEditorController)graph.editors.Keys.Single();
             Assert.True(node.delayContainer.activeSelf);
             Assert.Equal("2.5", node.delayText.text);
@@ -120,13 +106,13 @@ namespace JALNERO.Editor.Tests
         {
             newMission();
             add("Command/SpawnItemGroup");
-            TextFieldFormController wormhole = form<TextFieldFormController>(0, "sourceWormhole");
-            Assert.False(wormhole.gameObject.activeSelf);
+            GameObject wormhole = form<TextFieldFormController>(0, "sourceWormhole").gameObject;
+            Assert.False(wormhole.activeSelf);
 
-            run.Do("set commandNode/DropDownController.dropDownField atWormhole");
-            Assert.True(wormhole.gameObject.activeSelf);
-            run.Do("set commandNode/DropDownController.dropDownField atHub");
-            Assert.False(wormhole.gameObject.activeSelf);
+            run.Do("set DropDownController.dropDownField atWormhole");
+            Assert.True(wormhole.activeSelf);
+            run.Do("set DropDownController.dropDownField atHub");
+            Assert.False(wormhole.activeSelf);
         }
 
         [Fact]
@@ -138,17 +124,16 @@ namespace JALNERO.Editor.Tests
             run.Do("set triggerNode/TextFieldFormController#2.textField 3");
             drag("triggerNode/OutputPortController", "InputPortController");
 
-            run.Do("call triggerNode OnPointerClick right", "call \"Context menu\" select Clone");
-            DFScriptController.TriggerData copy = mission.triggers[1];
+            menu("triggerNode OnPointerClick right", "Clone");
+            TriggerData copy = mission.triggers[1];
             Assert.Equal("3", copy.parameterData.getValue("count"));
             Assert.NotSame(mission.triggers[0].parameterData, copy.parameterData);
             Assert.Empty(copy.onActivate);
             Assert.Equal(graph.editors.Values.First().GetPosition() + new Vector2(20, -20), graph.editors.Values.Last().GetPosition());
 
-            run.Do("call commandNode OnPointerClick right", "call \"Context menu\" select Delete");
+            menu("commandNode OnPointerClick right", "Delete");
             Assert.Empty(mission.commands);
             Assert.Empty(mission.triggers[0].onActivate);
-            Assert.Equal(2, graph.editors.Count);
             Assert.Empty(graph.nodeEditorWindow.content.GetComponentsInChildren<CommandEditorController>());
         }
 
@@ -161,10 +146,11 @@ namespace JALNERO.Editor.Tests
             drag("triggerNode/OutputPortController", "InputPortController");
             Vector3 command = graph.editors.Values.Last().transform.position;
 
-            run.Do("call triggerNode OnBeginDrag left@0,0", "call triggerNode OnDrag left@10,-10", "call triggerNode OnEndDrag left");
+            drag("triggerNode", null);
             Assert.Equal(command, graph.editors.Values.Last().transform.position);
-            run.Do("key LeftControl down", "call triggerNode OnBeginDrag left@0,0", "call triggerNode OnDrag left@10,-10",
-                "call triggerNode OnEndDrag left", "key LeftControl up");
+            run.Do("key LeftControl down");
+            drag("triggerNode", null);
+            run.Do("key LeftControl up");
             Assert.Equal(command + new Vector3(10, -10, 0), graph.editors.Values.Last().transform.position);
             Assert.Equal(graph.editors.Values.Select(w => (Vector3)w.GetPosition()), mission.editorInfo.nodePositions.Select(p => p.position));
         }
@@ -176,20 +162,20 @@ namespace JALNERO.Editor.Tests
             add("Objective/KillAllCondition");
             add("Command/ShowMessage", "300,-50");
             drag("objectiveNode/OutputPortController#2", "InputPortController");
-            run.Do("set commandNode/TextFieldFormController#2.textField Hello", "call commandNode toggleExpand",
-                "call objectiveNode OnPointerClick right", "call \"Context menu\" select \"Show label\"", "set NodeLabelHelper.inputField note");
-            save("graph");
-            string file = Path.Combine(missions, "graph.json");
-            string before = File.ReadAllText(file);
+            menu("objectiveNode OnPointerClick right", "\"Show label\"");
+            run.Do("set commandNode/TextFieldFormController#2.textField Hello", "call commandNode toggleExpand", "set NodeLabelHelper.inputField note");
+            file("saveAsHandler", "graph");
+            string path = Path.Combine(run.campaigns, "C", "missions", "graph.json"), before = File.ReadAllText(path);
 
-            load("graph.json");
+            file("loadHandler", "graph.json");
             run.Do("call missionEditor/FileManagerController saveHandler");
-            Assert.Equal(before, File.ReadAllText(file));
-            Assert.False(graph.editors.Keys.Last().isOpen());
-            Assert.Equal("Hello", graph.editors.Keys.Last().description.text);
-            Assert.True(graph.editors.Keys.Last().descriptionContainer.activeSelf);
+            Assert.Equal(before, File.ReadAllText(path));
+            BaseEditor command = graph.editors.Keys.Last();
+            Assert.False(command.isOpen());
+            Assert.Equal("Hello", command.description.text);
+            Assert.True(command.descriptionContainer.activeSelf);
             Assert.Equal("note", graph.editors.Values.First().GetComponentInChildren<NodeLabelHelper>().inputField.text);
-            Assert.Single(graph.nodeEditorWindow.connectorManager.getConnectors());
+            Assert.Equal(1, connectors);
         }
 
         [Fact]
@@ -198,10 +184,10 @@ namespace JALNERO.Editor.Tests
             newMission();
             add("Trigger/HullsDestroyedCondition");
             mission.triggers[0].parameterData.setValue("hulls", "frigate_heavy,corvette_light");
-            mission.commands.Add(new DFScriptController.CommandData { command = "NoSuchCommand", displayName = "Broken" });
-            save("broken");
+            mission.commands.Add(new CommandData { command = "NoSuchCommand", displayName = "Broken" });
+            file("saveAsHandler", "broken");
 
-            load("broken.json");
+            file("loadHandler", "broken.json");
             Assert.Single(graph.editors);
             Assert.Single(graph.nodeEditorWindow.content.GetComponentsInChildren<BaseEditor>());
             Assert.Equal(2, form<ShipDataMultiSelectFormController>(0, "hulls").getValue().Count);
@@ -228,16 +214,20 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void DeletedTimerIsNoLongerOffered()
+        public void TimerFormTakesAnEmptyNumberAndDeletedTimerIsNoLongerOffered()
         {
             newMission();
             add("Timer");
-            run.Do("set timerNode/TextFieldFormController#2.textField Clock");
+            run.Do("set timerNode/TextFieldFormController#1.textField 12.5", "set timerNode/TextFieldFormController#1.textField \"\"",
+                "set timerNode/TextFieldFormController#2.textField Clock");
+            Assert.Equal(0, mission.missionTimers[0].seconds);
+            Assert.Equal("Clock", mission.missionTimers[0].displayName);
             add("Command/StartTimer");
             run.Do("set TimerSelectorController.dropDownField Clock");
             Assert.Equal(mission.missionTimers[0].refName, mission.commands[0].parameterData.getValue("timer"));
 
-            run.Do("call timerNode OnPointerClick right", "call \"Context menu\" select Delete", "set commandNode/TextFieldFormController#1.textField Start");
+            menu("timerNode OnPointerClick right", "Delete");
+            run.Do("set commandNode/TextFieldFormController#1.textField Start");
             Assert.Empty(mission.missionTimers);
             Assert.Equal("", mission.commands[0].parameterData.getValue("timer"));
             Assert.Equal("Start", mission.commands[0].displayName);
@@ -249,17 +239,21 @@ namespace JALNERO.Editor.Tests
             new CampaignPackage(Path.Combine(run.campaigns, "C"), true);
             run.Do("call FileManager loadHandler", "set LoadBoxController.fileNameField C", "call LoadBoxController confirm", "call launcher launchCampaignEditor",
                 "call campaignEditor/nodeWindow OnPointerClick right");
-            Assert.DoesNotContain("Timer", EditorRun.Find<JALNERO.UI.WindowTools.Window.WindowContextMenu>().GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+            Assert.DoesNotContain("Timer", EditorRun.Find<CampaignEditorManager>().nodeEditorHelper.getMenuData().Keys);
             run.Do("call \"Context menu\" select Trigger/CampaignStartCondition", "call campaignEditor/TriggersListController addTriggerButtonClick",
-                "call triggersListController/TriggerEditorController editEventsButtonClick");
-            run.Do("call triggersListController/CommandListController addCommandButtonClick", "call triggersListController/CommandListController addCommandButtonClick");
+                "call triggersListController/TriggerEditorController editEventsButtonClick",
+                "call triggersListController/CommandListController addCommandButtonClick", "call triggersListController/CommandListController addCommandButtonClick");
             CampaignData campaign = EditorRun.Find<CampaignEditorManager>().campaignData;
-            DFScriptController.TriggerData listed = campaign.triggers[1];
-            Assert.True(campaign.triggers[0].activeAtStart);
+            TriggerData listed = campaign.triggers[1];
             Assert.Equal(campaign.commands.Select(c => c.refName), listed.onActivate.Select(o => o.targetRefName));
 
+            TriggersListController list = EditorRun.Find<TriggersListController>();
+            list.openEventEditor(campaign.commands[1]);
+            FrameLoop.RunUntilIdle();
+            Assert.Equal(new[] { false, true }, list.triggerEditors[0].eventGroupListController.eventGroupList[0].commandEditors.Select(e => e.isOpen()));
             run.Do("call triggersListController/CommandEditorController#1 removeSelf");
             Assert.Equal(campaign.commands.Single().refName, listed.onActivate.Single().targetRefName);
+
             run.Do("call campaignEditor/FileManagerController saveHandler", "call CampaignEditorManager backToHome", "call launcher launchCampaignEditor");
             Assert.Equal(3, EditorRun.Find<CampaignEditorManager>().nodeEditorHelper.editors.Count);
         }

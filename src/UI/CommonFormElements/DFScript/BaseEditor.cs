@@ -1025,9 +1025,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         }
 
         /// <summary>
-        /// Unparseable input falls back to a default: false for bool, 0 for int, false for float
-        /// and an empty string for enums. The non-float fallbacks for enum and float make SetValue
-        /// throw on those fields.
+        /// Unparseable input falls back to a default: false for bool, 0 for int and float and an
+        /// empty string for enums. The enum fallback makes SetValue throw on that field.
         /// </summary>
         protected object parseStringToGameDataType(FieldInfo fieldInfo, object value)
         {
@@ -1065,7 +1064,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                     {
                         return parsedSingle;
                     }
-                    return false;
+                    return 0f;
                 default:
                     return value;
             }
