@@ -14,12 +14,17 @@ using JALNERO.Editors.UI.Fleet;
 using JALNERO.Editors.UI.Launcher;
 using JALNERO.Editors.UI.Launcher.Auth;
 using JALNERO.Editors.UI.Mission;
+using JALNERO.Editors.UI.Mission.Forms;
+using JALNERO.Editors.UI.Mission.NodeEditor;
 using JALNERO.Editors.UI.Mission.Play;
 using JALNERO.Editors.UI.Mission.RewardsList;
 using JALNERO.Editors.UI.Common.ItemGroups;
 using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
+using JALNERO.Editors.UI.Common.Validation;
+using JALNERO.UI.WindowTools;
+using JALNERO.UI.WindowTools.Window;
 using TMPro;
 using JALNERO.UI.CampaignManager.Starmap;
 using JALNERO.UI.Editors.Starmap;
@@ -74,8 +79,10 @@ namespace JALNERO.Editors.Player
             starmap.starmapUI.hubDataDisplayer = hubEditor;
             launcher.campaignEditor = container(canvas, "campaignEditor");
             CampaignEditorManager campaign = add<CampaignEditorManager>(shared, launcher.campaignEditor, "CampaignEditor");
+            campaign.nodeWindow = nodeWindow(launcher.campaignEditor);
             launcher.missionEditor = container(canvas, "missionEditor");
             MissionEditorManager mission = add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
+            mission.nodeWindow = nodeWindow(launcher.missionEditor);
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
@@ -132,6 +139,7 @@ namespace JALNERO.Editors.Player
             {
                 child(refs.dropDownTemplate, "label", typeof(TextMeshProUGUI));
                 child(refs.dropDownTemplate, "dropDownField", typeof(GBDropdown));
+                refs.audioSelectorTemplate.gameObject.AddComponent<AudioSource>();
             }
             // A faction slot's form scrolls its contents.
             FactionEditorController slot = launcher.factionEditor.GetComponentInChildren<FactionEditorController>(true);
@@ -149,6 +157,28 @@ namespace JALNERO.Editors.Player
                 field.transform.SetParent(techTreeForm.formContainer.transform, false);
             }
             techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
+            foreach (ScrollRect scroll in scene.GetComponentsInChildren<ScrollRect>(true))
+            {
+                // A scroll view's viewport holds its content.
+                scroll.viewport = scroll.viewport ?? (RectTransform)child(scroll.gameObject, "viewport").transform;
+                scroll.content = scroll.content ?? (RectTransform)child(scroll.viewport.gameObject, "content").transform;
+            }
+            foreach (BaseEditor editor in scene.GetComponentsInChildren<BaseEditor>(true))
+            {
+                // A form's fields sit in its contents, which collapse; its summary in the line shown instead.
+                UnityEngine.Object.Destroy(editor.collapsibleArea.gameObject);
+                editor.collapsibleArea = editor.contents;
+                editor.contents.gameObject.AddComponent<VerticalLayoutGroup>();
+                editor.formRefs.transform.SetParent(editor.contents, false);
+                editor.description.transform.SetParent(editor.descriptionContainer.transform, false);
+            }
+            foreach (ValidationMessageController message in scene.GetComponentsInChildren<ValidationMessageController>(true))
+            {
+                GBWindowManager windows = message.GetComponentsInParent<GBWindowManager>(true).FirstOrDefault();
+                if (windows == null) continue;
+                UnityEngine.Object.Destroy(message.nodeEditorWindow.gameObject);
+                message.nodeEditorWindow = windows.rootWindow.getByConfigurationId("nodeWindow");
+            }
             scene.SetActive(true);
             return scene;
         }
@@ -173,6 +203,37 @@ namespace JALNERO.Editors.Player
             modal.onConfirm = new UnityEvent();
             modal.onConfirm.AddListener(onConfirm);
             return modal;
+        }
+
+        /// <summary>
+        /// An editor's windows (kept by the container's window manager) with the node graph window
+        /// and the templates of its node windows, each a form in node mode with a label.
+        /// </summary>
+        private static WindowController nodeWindow(GameObject editor)
+        {
+            GBWindowManager windows = editor.AddComponent<GBWindowManager>();
+            windows.rootWindow = child(editor, "windows", typeof(WindowController)).GetComponent<WindowController>();
+            GameObject node = child(windows.rootWindow.gameObject, "nodeWindow", typeof(WindowController), typeof(NodeTemplates));
+            node.GetComponent<WindowController>().configurationId = "nodeWindow";
+            NodeTemplates nodeTemplates = node.GetComponent<NodeTemplates>();
+            nodeTemplates.objectiveEditorTemplate = nodeTemplate(node, "objectiveNode", typeof(ObjectiveEditorController));
+            nodeTemplates.triggerEditorTemplate = nodeTemplate(node, "triggerNode", typeof(TriggerEditorController));
+            nodeTemplates.timerEditorTemplate = nodeTemplate(node, "timerNode", typeof(TimerEditorController));
+            nodeTemplates.commandEditorTemplate = nodeTemplate(node, "commandNode", typeof(CommandEditorController));
+            return node.GetComponent<WindowController>();
+        }
+
+        private static WindowController nodeTemplate(GameObject nodeWindow, string name, Type editorType)
+        {
+            GameObject window = container(nodeWindow, name);
+            BaseEditor editor = (BaseEditor)window.AddComponent(editorType);
+            editor.nodesMode = true;
+            editor.formRefs = child(window, "formRefs").AddComponent<BaseEditorFormReferences>();
+            editor.nodePortsArea = (RectTransform)child(window, "ports").transform;
+            editor.formRefs.inputPortTemplate = container(editor.nodePortsArea.gameObject, "inputPortTemplate").AddComponent<InputPortController>();
+            editor.formRefs.outputPortTemplate = container(editor.nodePortsArea.gameObject, "outputPortTemplate").AddComponent<OutputPortController>();
+            child(window, "nodeLabel", typeof(NodeLabelHelper));
+            return window.AddComponent<WindowController>();
         }
 
         private static GameObject child(GameObject parent, string name, params Type[] components)

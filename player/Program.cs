@@ -20,14 +20,17 @@ namespace JALNERO.Editors.Player
     ///   reload                          the scene loaded again, as when the game hands back after a test run
     ///   wait &lt;seconds&gt;                  time passing with no input
     ///   quickboot [runMission]          a test scene holding QuickBoot, with a MissionDataHolder when runMission is given
-    ///   key &lt;KeyCode&gt; down|up            holding or letting go a key (a pointer click's argument: left|right)
+    ///   key &lt;key&gt; [down|up]             holds or lets go a key; without down or up, presses it once
     /// A target is a component type or an object name, optionally after its parents' names
-    /// ("missionEditor/FileManagerController"); "name#k" is the k-th shown object of that name
-    /// among its siblings. After each command the frames run until no coroutine or tween is pending.
+    /// ("missionEditor/FileManagerController"), each optionally with "#n" for the n-th of several
+    /// ("commandNode#2/TextFieldFormController#3"). After each command the frames run until no
+    /// coroutine or tween is pending.
     /// </summary>
     public static class Program
     {
         private static GameObject scene;
+        /// <summary>The object the last drag began on: what a pointer event drops.</summary>
+        private static GameObject dragged;
 
         public static void Main()
         {
@@ -87,8 +90,10 @@ namespace JALNERO.Editors.Player
                     int dot = words[1].LastIndexOf('.');
                     set(words[1].Substring(0, dot), words[1].Substring(dot + 1), string.Join(" ", words.Skip(2)));
                     break;
-                case "key" when words.Count == 3:
-                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down");
+                case "key" when words.Count >= 2:
+                    KeyCode key = Enum.Parse<KeyCode>(words[1], true);
+                    if (words.Count == 2 || words[2] == "down") Input.SetKey(key, true);
+                    if (words.Count == 2 || words[2] == "up") Input.SetKey(key, false);
                     break;
                 case "show":
                     foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : new[] { scene })
@@ -97,7 +102,7 @@ namespace JALNERO.Editors.Player
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission] | key <KeyCode> down|up");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission] | key <key> [down|up]");
                     break;
             }
         }
@@ -119,19 +124,28 @@ namespace JALNERO.Editors.Player
         }
 
         /// <summary>The objects a target names: active ones first, else inactive ones.</summary>
-        private static List<object> find(string target)
+        private static List<object> find(string target, GameObject root = null)
         {
             string[] path = target.Split('/');
-            string last = path[path.Length - 1];
-            List<object> found = new List<object>();
-            foreach (GameObject go in all(scene))
+            int anchor = Array.FindIndex(path, p => p.Contains('#'));
+            if (anchor >= 0 && anchor < path.Length - 1)
             {
-                if (named(go.transform, last) && parentsMatch(go.transform.parent, path)) found.Add(go);
+                // The rest of the path is looked for under the one object picked by number.
+                object picked = find(string.Join("/", path.Take(anchor + 1)), root)[0];
+                return find(string.Join("/", path.Skip(anchor + 1)), picked as GameObject ?? ((Component)picked).gameObject);
+            }
+            string[] pick = path[path.Length - 1].Split('#');
+            string last = path[path.Length - 1] = pick[0];
+            List<object> found = new List<object>();
+            foreach (GameObject go in all(root ?? scene))
+            {
+                if (go.name == last && parentsMatch(go.transform.parent, path)) found.Add(go);
                 if (!parentsMatch(go.transform, path)) continue;
                 found.AddRange(go.GetComponents<Component>().Where(c => c.GetType().Name == last || c.GetType().FullName.EndsWith("." + last)));
             }
             List<object> active = found.Where(o => (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy).ToList();
             List<object> result = active.Count > 0 ? active : found;
+            if (pick.Length > 1) result = result.Skip(int.Parse(pick[1]) - 1).Take(1).ToList();
             if (result.Count == 0) throw new ArgumentException("nothing is named " + target);
             return result;
         }
@@ -141,20 +155,11 @@ namespace JALNERO.Editors.Player
         {
             for (int i = path.Length - 2; i >= 0; i--)
             {
-                while (t != null && !named(t, path[i])) t = t.parent;
+                while (t != null && t.name != path[i]) t = t.parent;
                 if (t == null) return false;
                 t = t.parent;
             }
             return true;
-        }
-
-        /// <summary>Whether t is named word, or, for "name#k", is the k-th active object of that name among its siblings.</summary>
-        private static bool named(Transform t, string word)
-        {
-            int hash = word.LastIndexOf('#');
-            if (hash < 0 || !int.TryParse(word.Substring(hash + 1), out int k)) return t.name == word;
-            string name = word.Substring(0, hash);
-            return t.name == name && t.parent != null && t.parent.Cast<Transform>().Where(s => s.name == name && s.gameObject.activeInHierarchy).ElementAtOrDefault(k - 1) == t;
         }
 
         private static IEnumerable<GameObject> all(GameObject go)
@@ -201,7 +206,9 @@ namespace JALNERO.Editors.Player
                         fits = i >= args.Length ? (values[i] = parameters[i].DefaultValue) != null || true : tryParse(args[i], parameters[i].ParameterType, out values[i]);
                     }
                     if (!fits) continue;
+                    if (methodName == "OnBeginDrag") dragged = (owner as Component)?.gameObject;
                     object result = method.Invoke(owner, values);
+                    if (methodName == "OnEndDrag") dragged = null;
                     if (result != null && method.ReturnType != typeof(void)) Console.WriteLine(result);
                     return;
                 }
@@ -218,7 +225,9 @@ namespace JALNERO.Editors.Player
                 else if (type.IsEnum) value = Enum.Parse(type, text, true);
                 else if (type == typeof(DirectoryInfo)) value = new DirectoryInfo(text);
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
-                else if (type == typeof(PointerEventData)) value = new PointerEventData(null) { button = (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), text, true) };
+                else if (type == typeof(PointerEventData)) value = pointer(text);
+                else if (type == typeof(Vector3) || type == typeof(Vector2)) value = type == typeof(Vector2) ? (Vector2)vector(text) : vector(text);
+                else if (type == typeof(Color)) value = new Color(numbers(text)[0], numbers(text)[1], numbers(text)[2], numbers(text + ",1")[3]);
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
@@ -226,6 +235,27 @@ namespace JALNERO.Editors.Player
             {
                 return false;
             }
+        }
+
+        /// <summary>"x,y" or "x,y,z".</summary>
+        private static Vector3 vector(string text)
+        {
+            float[] v = numbers(text + ",0");
+            return new Vector3(v[0], v[1], v[2]);
+        }
+
+        /// <summary>Comma-separated numbers; a colour is "r,g,b" or "r,g,b,a".</summary>
+        private static float[] numbers(string text) => text.Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+
+        /// <summary>
+        /// A pointer event of a button ("left", "right"), with "@x,y" the screen point the pointer
+        /// moves to first; it carries the object the last drag began on.
+        /// </summary>
+        private static PointerEventData pointer(string text)
+        {
+            string[] parts = text.Split('@');
+            if (parts.Length > 1) Input.mousePosition = vector(parts[1]);
+            return new PointerEventData(EventSystem.current) { button = Enum.Parse<PointerEventData.InputButton>(parts[0], true), pointerDrag = dragged };
         }
 
         /// <summary>Types into a field, ticks a box or picks an option, as the user would; plain fields are set.</summary>

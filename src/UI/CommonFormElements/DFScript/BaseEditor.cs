@@ -879,6 +879,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     shipDataRefs = new List<ShipDataReference>();
                 }
+                else if (fieldData is string)
+                {
+                    // Parameters hold the prefab names comma-joined, as getAsString writes them.
+                    shipDataRefs = fieldData.ToString().Split(',').Where(x => x != "").Select(x => new ShipDataReference() { shipDataPrefabName = x }).ToList();
+                }
                 else
                 {
                     shipDataRefs = (List<ShipDataReference>)fieldData;
@@ -888,7 +893,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 shipDataMultiControl.onValueChanged.RemoveListener(formUpdateHandler);
                 if(fieldData != null)
                 {
-                    shipDataMultiControl.setValue((List<ShipDataReference>)fieldData);
+                    shipDataMultiControl.setValue(shipDataRefs);
                 }
                 
                 shipDataMultiControl.onValueChanged.AddListener(formUpdateHandler);
@@ -1020,9 +1025,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         }
 
         /// <summary>
-        /// Unparseable input falls back to a default: false for bool, 0 for int, false for float
-        /// and an empty string for enums. The non-float fallbacks for enum and float make SetValue
-        /// throw on those fields.
+        /// Unparseable input falls back to a default: false for bool, 0 for int and float and an
+        /// empty string for enums. The enum fallback makes SetValue throw on that field.
         /// </summary>
         protected object parseStringToGameDataType(FieldInfo fieldInfo, object value)
         {
@@ -1060,7 +1064,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                     {
                         return parsedSingle;
                     }
-                    return false;
+                    return 0f;
                 default:
                     return value;
             }

@@ -467,13 +467,15 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			{
 				if (scriptController.editorInfo.nodePositions[i].nodeRefName == editor.dataSource.refName)
 				{
+					// The position is restored first: toggling stores the window's position, via the
+					// collapse handler, in this same entry.
+					editors[editor].transform.localPosition = scriptController.editorInfo.nodePositions[i].position;
 					// toggleExpand is called only when the current and saved open states differ,
 					// so it acts as a switch to the saved state.
 					if (editor.isOpen() != scriptController.editorInfo.nodePositions[i].open)
 					{
 						editor.toggleExpand(true);
 					}
-					editors[editor].transform.localPosition = scriptController.editorInfo.nodePositions[i].position;
 				}
 			}
 		}
@@ -628,22 +630,27 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			return editor;
 		}
 
-		/// <summary>
-		/// Unlike the other add methods, a failure here leaves the created window in place.
-		/// </summary>
 		private BaseEditor addCommandEditor(DFScriptController.CommandData mcd)
 		{
 			WindowController win = null;
 			CommandEditorController editor = null;
-			win = nodeEditorWindow.CreateWindow(nodeTemplates.commandEditorTemplate);
-			win.restore();
-			win.setMoveCallback(nodeWindowMoveCallback);
-			win.SetTitle(mcd.command);
-			win.SetIcon(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
-			win.SetWindowBackground(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
-			CommandInfo.fillUnspecifiedFields(mcd, scriptController.getCommandPool());
-			editor = win.GetComponentInChildren<CommandEditorController>();
-			editor.init(this, scriptController, mcd, this.state);
+			try
+			{
+				win = nodeEditorWindow.CreateWindow(nodeTemplates.commandEditorTemplate);
+				win.restore();
+				win.setMoveCallback(nodeWindowMoveCallback);
+				win.SetTitle(mcd.command);
+				win.SetIcon(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
+				win.SetWindowBackground(Service<IconService>.GetInstance().getEditorNodeIcon(mcd, scriptController));
+				CommandInfo.fillUnspecifiedFields(mcd, scriptController.getCommandPool());
+				editor = win.GetComponentInChildren<CommandEditorController>();
+				editor.init(this, scriptController, mcd, this.state);
+			}
+			catch (Exception e)
+			{
+				nodeEditorWindow.DestroyWindow(win);
+				throw e;
+			}
 			editors.Add(editor, win);
 			win.SetWindowHelper(new NodeHelper(win, this));
 			return editor;
@@ -732,6 +739,8 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			else if (ed.dataSource is MissionData.MissionTimerData)
 			{
 				((MissionData)scriptController).missionTimers.Remove(((MissionData.MissionTimerData)ed.dataSource));
+				Service<EditorEvents>.GetInstance().FireMissionTimerDataChange(((MissionData.MissionTimerData)ed.dataSource));
+				Service<EditorEvents>.GetInstance().FireScriptControllerDataChange(scriptController, null, true);
 			}
 			else if (ed.dataSource is DFScriptController.CommandData)
 			{
