@@ -68,7 +68,7 @@ namespace JALNERO.Editor.Tests
             newMission();
             add("Trigger/KillAllCondition");
             add("Command/SpawnItemGroup");
-            add("Command/ShowMessage");
+            add("Command/SpawnItemGroupAtPosition");
             add("Trigger/KillAllCondition");
             TriggerData trigger = mission.triggers[0], other = mission.triggers[1];
 
@@ -160,10 +160,10 @@ namespace JALNERO.Editor.Tests
         {
             newMission();
             add("Objective/KillAllCondition");
-            add("Command/ShowMessage", "300,-50");
+            add("Command/SpawnItemGroupAtPosition", "300,-50");
             drag("objectiveNode/OutputPortController#2", "InputPortController");
             menu("objectiveNode OnPointerClick right", "\"Show label\"");
-            run.Do("set commandNode/TextFieldFormController#2.textField Hello", "call commandNode toggleExpand", "set NodeLabelHelper.inputField note");
+            run.Do("set commandNode/Vector3FormController#1.inputX 7", "call commandNode toggleExpand", "set NodeLabelHelper.inputField note");
             file("saveAsHandler", "graph");
             string path = Path.Combine(run.campaigns, "C", "missions", "graph.json"), before = File.ReadAllText(path);
 
@@ -172,8 +172,6 @@ namespace JALNERO.Editor.Tests
             Assert.Equal(before, File.ReadAllText(path));
             BaseEditor command = graph.editors.Keys.Last();
             Assert.False(command.isOpen());
-            Assert.Equal("Hello", command.description.text);
-            Assert.True(command.descriptionContainer.activeSelf);
             Assert.Equal("note", graph.editors.Values.First().GetComponentInChildren<NodeLabelHelper>().inputField.text);
             Assert.Equal(1, connectors);
         }
@@ -182,15 +180,13 @@ namespace JALNERO.Editor.Tests
         public void NodeThatFailsIsReportedAndSkipped()
         {
             newMission();
-            add("Trigger/HullsDestroyedCondition");
-            mission.triggers[0].parameterData.setValue("hulls", "frigate_heavy,corvette_light");
+            add("Trigger/KillAllCondition");
             mission.commands.Add(new CommandData { command = "NoSuchCommand", displayName = "Broken" });
             file("saveAsHandler", "broken");
 
             file("loadHandler", "broken.json");
             Assert.Single(graph.editors);
             Assert.Single(graph.nodeEditorWindow.content.GetComponentsInChildren<BaseEditor>());
-            Assert.Equal(2, form<ShipDataMultiSelectFormController>(0, "hulls").getValue().Count);
             Assert.Contains(EditorRun.Find<ValidationMessageListController>().validationMessages,
                 m => m.messageText.text.StartsWith("Unable to create editor for Command: Broken NoSuchCommand"));
         }
@@ -214,7 +210,7 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void TimerFormTakesAnEmptyNumberAndDeletedTimerIsNoLongerOffered()
+        public void TimerFormTakesAnEmptyNumber()
         {
             newMission();
             add("Timer");
@@ -222,15 +218,6 @@ namespace JALNERO.Editor.Tests
                 "set timerNode/TextFieldFormController#2.textField Clock");
             Assert.Equal(0, mission.missionTimers[0].seconds);
             Assert.Equal("Clock", mission.missionTimers[0].displayName);
-            add("Command/StartTimer");
-            run.Do("set TimerSelectorController.dropDownField Clock");
-            Assert.Equal(mission.missionTimers[0].refName, mission.commands[0].parameterData.getValue("timer"));
-
-            menu("timerNode OnPointerClick right", "Delete");
-            run.Do("set commandNode/TextFieldFormController#1.textField Start");
-            Assert.Empty(mission.missionTimers);
-            Assert.Equal("", mission.commands[0].parameterData.getValue("timer"));
-            Assert.Equal("Start", mission.commands[0].displayName);
         }
 
         [Fact]

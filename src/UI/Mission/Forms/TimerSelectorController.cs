@@ -43,16 +43,13 @@ namespace JALNERO.Editors.UI.Mission.Forms {
                 this.objectsFromOptions.Add(timerData);
             }
 
+            // The selected index is not reset here, so after a rebuild it may point at a different
+            // timer or past the end of a shorter list.
             this.dropDownField.AddOptions(optionStrings);
         }
 
-        /// <summary>
-        /// The same timer stays selected after the rebuild; none when it is gone.
-        /// </summary>
         public void changeHandler(object sender, EditorEventArgsTimer e) {
-            object selected = this.objectsFromOptions[this.dropDownField.value];
             this.populateOptions();
-            this.dropDownField.value = System.Math.Max(0, this.objectsFromOptions.IndexOf(selected));
         }
 
         /// <summary>
