@@ -227,7 +227,6 @@ namespace JALNERO.Editors.Player
                 else if (type == typeof(FileInfo)) value = new FileInfo(text);
                 else if (type == typeof(PointerEventData)) value = pointer(text);
                 else if (type == typeof(Vector3) || type == typeof(Vector2)) value = type == typeof(Vector2) ? (Vector2)vector(text) : vector(text);
-                else if (type == typeof(Color)) value = new Color(numbers(text)[0], numbers(text)[1], numbers(text)[2], numbers(text + ",1")[3]);
                 else if (type.IsPrimitive) value = Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
