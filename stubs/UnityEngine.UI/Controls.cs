@@ -65,7 +65,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    /// <summary>What the UI and TextMesh Pro input fields share: the text and its event.</summary>
+    public abstract class TextInput : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
 
@@ -95,7 +96,64 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class InputField : TextInput
+    {
+    }
+
+    /// <summary>
+    /// What the UI and TextMesh Pro dropdowns share, as Unity's: the value changes only with options
+    /// and when it differs, clamped to the options; ClearOptions resets it to 0 without an event.
+    /// </summary>
+    public abstract class DropdownBase<TOption> : Selectable
+    {
+        public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField]
+        private List<TOption> m_Options = new List<TOption>();
+
+        [SerializeField]
+        private int m_Value;
+
+        private readonly DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        protected abstract TOption option(string text);
+
+        public List<TOption> options
+        {
+            get => m_Options;
+            set => m_Options = value;
+        }
+
+        public DropdownEvent onValueChanged => m_OnValueChanged;
+
+        public int value
+        {
+            get => m_Value;
+            set => setValue(value, true);
+        }
+
+        public void SetValueWithoutNotify(int input) => setValue(input, false);
+
+        private void setValue(int value, bool sendCallback)
+        {
+            if (value == m_Value || m_Options.Count == 0) return;
+            m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string text in options) m_Options.Add(option(text));
+        }
+
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+        }
+    }
+
+    public class Dropdown : DropdownBase<Dropdown.OptionData>
     {
         [Serializable]
         public class OptionData
@@ -113,50 +171,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public class DropdownEvent : UnityEvent<int> { }
-
-        [SerializeField]
-        private List<OptionData> m_Options = new List<OptionData>();
-
-        [SerializeField]
-        private int m_Value;
-
-        private readonly DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public List<OptionData> options
-        {
-            get => m_Options;
-            set => m_Options = value;
-        }
-
-        public DropdownEvent onValueChanged => m_OnValueChanged;
-
-        public int value
-        {
-            get => m_Value;
-            set => setValue(value, true);
-        }
-
-        public void SetValueWithoutNotify(int input) => setValue(input, false);
-
-        /// <summary>As Unity's: no change without options or when equal; then clamped to the options.</summary>
-        private void setValue(int value, bool sendCallback)
-        {
-            if (value == m_Value || m_Options.Count == 0) return;
-            m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
-            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options) m_Options.Add(new OptionData(option));
-        }
-
-        /// <summary>Empties the list and resets the value to 0 without an event, as Unity's does.</summary>
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-        }
+        protected override OptionData option(string text) => new OptionData(text);
     }
 }
