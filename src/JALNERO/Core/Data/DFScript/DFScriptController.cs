@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using JALNERO.Core.Attributes;
-using JALNERO.Core.DFScript.Campaigns.Conditions;
 using JALNERO.Core.DFScript.Common;
-using JALNERO.Core.DFScript.Missions.Conditions;
 using UnityEngine;
 
 namespace JALNERO.Core.Data.DFScript
@@ -81,27 +79,13 @@ namespace JALNERO.Core.Data.DFScript
 
         public bool isConditionAlwaysActiveAtStart(string conditionType)
         {
-            object condition = createCondition(conditionType);
-            if (condition is BaseMissionCondition missionCondition)
-            {
-                return missionCondition.isAlwaysActiveAtStart();
-            }
-            return condition is BaseCampaignCondition campaignCondition && campaignCondition.isAlwaysActiveAtStart();
+            return createCondition(conditionType) is BaseCondition condition && condition.isAlwaysActiveAtStart();
         }
 
         /// <summary>Fields and event lists of the item that do not apply to the condition.</summary>
         public List<string> getConditionFieldsToHide(string conditionType)
         {
-            object condition = createCondition(conditionType);
-            if (condition is BaseMissionCondition missionCondition)
-            {
-                return missionCondition.getFieldsToHide();
-            }
-            if (condition is BaseCampaignCondition campaignCondition)
-            {
-                return campaignCondition.getFieldsToHide();
-            }
-            return new List<string>();
+            return createCondition(conditionType) is BaseCondition condition ? condition.getFieldsToHide() : new List<string>();
         }
 
         public List<string> getCommandFieldsToHide(string command)

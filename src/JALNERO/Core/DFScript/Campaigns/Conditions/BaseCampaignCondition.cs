@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using JALNERO.Core.DFScript.Common;
 
 namespace JALNERO.Core.DFScript.Campaigns.Conditions
 {
@@ -6,18 +6,7 @@ namespace JALNERO.Core.DFScript.Campaigns.Conditions
     /// Base of the campaign condition classes, each named &lt;Type&gt;Condition and deriving from
     /// this class directly.
     /// </summary>
-    public abstract class BaseCampaignCondition
+    public abstract class BaseCampaignCondition : BaseCondition
     {
-        /// <summary>True when the condition must be watched from the start of the campaign.</summary>
-        public virtual bool isAlwaysActiveAtStart()
-        {
-            return false;
-        }
-
-        /// <summary>Fields and event lists of the objective or trigger that do not apply to this condition.</summary>
-        public virtual List<string> getFieldsToHide()
-        {
-            return new List<string>();
-        }
     }
 }
