@@ -83,6 +83,9 @@ namespace JALNERO.Editors.Player
             launcher.missionEditor = container(canvas, "missionEditor");
             MissionEditorManager mission = add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
             mission.nodeWindow = nodeWindow(launcher.missionEditor);
+            // The mission's form and file buttons, which the play settings modal also drives.
+            add<MissionDataEditorController>(shared, mission.gameObject, "missionDataEditorController");
+            add<UI.Mission.FileManagerController>(shared, mission.gameObject, "fileManagerController");
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
@@ -105,7 +108,7 @@ namespace JALNERO.Editors.Player
             techTree.backConfirmModal = backConfirm(modals, "techTreeBackConfirm", techTree.backToHomeConfirmed);
             faction.backConfirmModal = backConfirm(modals, "factionBackConfirm", faction.backToHomeConfirmed);
             add<GenericModalController>(shared, container(modals, "genericModal"), null);
-            add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
+            PlaySettingsController play = add<PlaySettingsController>(shared, container(modals, "playSettings"), null);
             add<LoadBoxController>(shared, container(modals, "fileBox"), null);
             FleetEditorController fleetEditor = add<FleetEditorController>(shared, container(modals, "fleetEditor"), null);
             fleetEditor.fleetEditorUI = fleetEditor.gameObject;
@@ -157,6 +160,10 @@ namespace JALNERO.Editors.Player
                 field.transform.SetParent(techTreeForm.formContainer.transform, false);
             }
             techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
+            // The play settings' fields call their handlers.
+            play.locationDropdownField.onValueChanged.AddListener(_ => play.locationChangeHandler());
+            play.arriveViaDropdownField.onValueChanged.AddListener(_ => play.arriveViaChangeHandler());
+            play.playerResourcesField.onValueChanged.AddListener(_ => play.resourcesChangeHandler());
             foreach (ScrollRect scroll in scene.GetComponentsInChildren<ScrollRect>(true))
             {
                 // A scroll view's viewport holds its content.

@@ -1,11 +1,11 @@
 // Stands in for the game: starting and unloading a match runs the game itself, a host that is not
 // rebuilt here. matchInit and jumpMatchInit record what they were asked to start and print the
 // campaign data handed to them as JSON; the editor then goes on. A test run from the editor sets the
-// paths the editor reopens when the game hands back to it (the player's "reload").
+// paths the editor reopens when the game hands back to it (the player's "reload"): the campaign
+// and mission last edited, as the editor's settings hold them.
 using System;
-using System.IO;
 using JALNERO.Core.Data;
-using JALNERO.Core.Data.DFScript;
+using JALNERO.Editors.Settings;
 
 namespace JALNERO.Core.Supervisor
 {
@@ -58,13 +58,13 @@ namespace JALNERO.Core.Supervisor
             startedGameType = gameType;
             startedCampaignData = campaignData;
             matchRunning = true;
-            // A test run from the editor comes back to it, which then reopens the campaign and mission.
-            if (campaignData != null && campaignData.runningFromEditor && campaignData.getCampaignPackage() != null)
+            // A test run from the editor comes back to it, which then reopens the campaign and
+            // mission last edited.
+            if (campaignData != null && campaignData.runningFromEditor)
             {
-                string path = campaignData.getCampaignPackage().path;
-                DFScriptController.CommandData spawn = campaignData.commands.Find(c => c.command == "SpawnMission");
-                recoverToCampaign = path;
-                recoverToMission = spawn == null ? "" : Path.Combine(path, spawn.parameterData.getValue("mission"));
+                EditorSettings settings = Service<EditorSettingsService>.GetInstance().editorSettings;
+                recoverToCampaign = settings.lastCampaignPath;
+                recoverToMission = settings.lastMissionPath;
             }
             string json = campaignData == null ? "null" : campaignData.getJSONObject(false).ToString();
             Console.WriteLine("[game] match " + gameMode + " " + gameType + ": " + json);

@@ -494,6 +494,7 @@ namespace JALNERO.Editors.UI.Mission.Play
             // Copies the item list so later edits to the passed group do not alias the stored
             // fleet.
             missionDataEditorController.missionData.testOverrides.playerStartingFleet.items = new List<ItemGroupData.ItemData>(ships.items);
+            playerStartingFleetField.text = "Edit... (" + ships.items.Sum(x => x.count) + " ships)";
 
             missionDataEditorController.missionEditorManager.setFileDirty(true);
         }
