@@ -157,6 +157,16 @@ namespace JALNERO.Editors.Player
                 field.transform.SetParent(techTreeForm.formContainer.transform, false);
             }
             techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
+            // The campaign's own fields sit in its form container, where the form wires them; its star map
+            // shows in the star map modal and hands the picks to the form; the progress bar sits in its panel.
+            CampaignDataEditorController campaignForm = campaign.campaignDataEditorController;
+            foreach (Transform field in campaignForm.transform.Cast<Transform>().ToList())
+            {
+                if (field.GetComponent<Selectable>() != null || field.GetComponent<Text>() != null) field.SetParent(campaignForm.formContainer.transform, false);
+            }
+            campaign.starmapUI.transform.SetParent(campaign.starmapModalContainer.transform, false);
+            campaign.starmapUI.hubDataDisplayer = campaignForm;
+            campaign.setUpProgressBar.transform.SetParent(campaign.setUpUi.transform, false);
             foreach (ScrollRect scroll in scene.GetComponentsInChildren<ScrollRect>(true))
             {
                 // A scroll view's viewport holds its content.

@@ -81,12 +81,16 @@ namespace JALNERO.Editors.UI.Campaign
 
 
         /// <summary>
-        /// Casts the event's controller to CampaignData into a local that is never read, so the
-        /// handler has no effect on the form.
+        /// Only changes to a CampaignData (its nodes, item groups) mark the file dirty; other
+        /// script controllers on the same event are ignored.
         /// </summary>
         private void campaignDataChangeHandler(object sender, EditorEventArgsScriptControllerData e)
         {
             CampaignData campaignData = e.scriptController as CampaignData;
+            if (campaignData != null)
+            {
+                campaignEditorManager.setFileDirty(true);
+            }
         }
 
         // Start is called before the first frame update

@@ -138,9 +138,10 @@ namespace JALNERO.Editors.UI.Campaign
         public void loadFile()
         {
             campaignData = editorLauncherManager.campaignPackage.campaignData;
+            // The map first: the form shows the map's start when the campaign uses it.
+            updateStarmap(editorLauncherManager.campaignPackage.starmapData);
             campaignDataEditorController.init(campaignData);            
 
-            updateStarmap(editorLauncherManager.campaignPackage.starmapData);
             resetWindowState();
 
             setupWindowsFromSave();
@@ -148,8 +149,9 @@ namespace JALNERO.Editors.UI.Campaign
 
         public void afterSetupWindowsFromSave()
         {
-            setFileDirty(false);
             Service<EditorEvents>.GetInstance().FireScriptControllerDataChange(editorLauncherManager.campaignPackage.campaignData, null, true);
+            // Cleared after the change event, which marks the campaign dirty.
+            setFileDirty(false);
         }
 
         public void createNew()
