@@ -22,6 +22,9 @@ using JALNERO.Editors.UI.Common.ItemGroups;
 using JALNERO.Editors.UI.Starmap;
 using JALNERO.Editors.UI.Tech;
 using JALNERO.Editors.UI.TechTree;
+using JALNERO.Editors.UI.ThreeD;
+using JALNERO.Editors.UI.ThreeD.Axis;
+using JALNERO.Core.Tactical;
 using JALNERO.Editors.UI.Common.Validation;
 using JALNERO.UI.WindowTools;
 using JALNERO.UI.WindowTools.Window;
@@ -62,7 +65,8 @@ namespace JALNERO.Editors.Player
             GameObject scene = new GameObject("Scene");
             scene.SetActive(false);
             child(scene, "EventSystem", typeof(EventSystem));
-            child(scene, "Main Camera", typeof(Camera)).tag = "MainCamera";
+            Camera camera = child(scene, "Main Camera", typeof(Camera)).GetComponent<Camera>();
+            camera.gameObject.tag = "MainCamera";
             GameObject canvas = child(scene, "Canvas", typeof(Canvas));
 
             Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
@@ -83,7 +87,10 @@ namespace JALNERO.Editors.Player
             launcher.missionEditor = container(canvas, "missionEditor");
             MissionEditorManager mission = add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
             mission.nodeWindow = nodeWindow(launcher.missionEditor);
-            add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
+            MissionMapEditorManager map = add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
+            // The mission map's camera rig moves the main camera around a focus point of its own.
+            map.cameraPosition = camera.gameObject.AddComponent<CameraPosition>();
+            map.cameraPosition.cameraFocusPoint = child(scene, "cameraFocusPoint");
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
             add<TechTreeFormPanelController>(shared, launcher.techTreeEditor, "TechTreeFormPanel");
@@ -157,6 +164,17 @@ namespace JALNERO.Editors.Player
                 field.transform.SetParent(techTreeForm.formContainer.transform, false);
             }
             techPicker.factionSelector.onValueChanged.AddListener(techPicker.selectFaction);
+            // The mission's star map shows in its container and hands the picked system to the mission form.
+            mission.starmapUI.transform.SetParent(mission.starmapUIContainer.transform, false);
+            mission.starmapUI.hubDataDisplayer = mission.missionDataEditorController;
+            // The wormhole labels follow the main camera; the 3D editor starts with nothing hovered or dragged.
+            UnityEngine.Object.Destroy(map.mapLabelTemplate.sceneCamera.gameObject);
+            map.mapLabelTemplate.sceneCamera = camera;
+            ThreeDEditorController gizmo = map.threeDEditorController;
+            foreach (Component state in new Component[] { gizmo.hoveringAxis, gizmo.draggingAxis, gizmo.selectedItem.transform }) UnityEngine.Object.Destroy(state.gameObject);
+            gizmo.hoveringAxis = gizmo.draggingAxis = null;
+            gizmo.selectedItem = null;
+            axisHandle(map.positionerHandle);
             foreach (ScrollRect scroll in scene.GetComponentsInChildren<ScrollRect>(true))
             {
                 // A scroll view's viewport holds its content.
@@ -195,6 +213,37 @@ namespace JALNERO.Editors.Player
             child(scene, "QuickBoot").AddComponent<QuickBoot>();
             scene.SetActive(true);
             return scene;
+        }
+
+        /// <summary>
+        /// The 3-axis handle as its prefab holds it: each arrow, 2-axis plane and rotation ring is a
+        /// DraggableAxis on the gizmo layer around its mesh, gripped by a box of size 2 at a point;
+        /// the drag planes are flat boxes (x: the xz plane, y: xy, z: yz).
+        /// </summary>
+        private static void axisHandle(ThreeDAxisHandle handle)
+        {
+            DraggableAxis.Axis X = DraggableAxis.Axis.X, Y = DraggableAxis.Axis.Y, Z = DraggableAxis.Axis.Z;
+            foreach ((Transform mesh, Vector3 grip, DraggableAxis.Axis[] axes) in new[] {
+                (handle.xAxisInner, new Vector3(8, 0, 0), new[] { X }), (handle.yAxisInner, new Vector3(0, 8, 0), new[] { Y }), (handle.zAxisInner, new Vector3(0, 0, 8), new[] { Z }),
+                (handle.xzPlaneInner, new Vector3(3, 0, 3), new[] { X, Z }), (handle.xyPlaneInner, new Vector3(3, 3, 0), new[] { Y, X }), (handle.yzPlaneInner, new Vector3(0, 3, 3), new[] { Z, Y }),
+                (handle.xRotAxis, new Vector3(0, 0, -12), new[] { X }), (handle.yRotAxis, new Vector3(-12, 0, 0), new[] { Y }), (handle.zRotAxis, new Vector3(0, -12, 0), new[] { Z }) })
+            {
+                GameObject part = child(handle.gameObject, mesh.name.Replace("Inner", "") + "Grip", typeof(BoxCollider));
+                part.layer = LayerMask.NameToLayer("3DUIOverlay");
+                part.GetComponent<BoxCollider>().center = grip;
+                part.GetComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+                mesh.SetParent(part.transform, false);
+                mesh.gameObject.AddComponent<MeshRenderer>();
+                DraggableAxis axis = part.AddComponent<DraggableAxis>();
+                axis.handlerController = handle;
+                axis.rotation = mesh.name.Contains("Rot");
+                axis.forAxis.AddRange(axes);
+            }
+            foreach ((Transform plane, Vector3 size) in new[] { (handle.xDragPlane, new Vector3(20000, 0, 20000)), (handle.yDragPlane, new Vector3(20000, 20000, 0)), (handle.zDragPlane, new Vector3(0, 20000, 20000)) })
+            {
+                plane.gameObject.layer = LayerMask.NameToLayer("DragPlane");
+                plane.gameObject.AddComponent<BoxCollider>().size = size;
+            }
         }
 
         private static BackConfirmModal backConfirm(GameObject modals, string name, UnityAction onConfirm)

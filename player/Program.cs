@@ -21,6 +21,7 @@ namespace JALNERO.Editors.Player
     ///   wait &lt;seconds&gt;                  time passing with no input
     ///   quickboot [runMission]          a test scene holding QuickBoot, with a MissionDataHolder when runMission is given
     ///   key &lt;key&gt; [down|up]             holds or lets go a key; without down or up, presses it once
+    ///   mouse &lt;x,y&gt;                     moves the pointer to that screen point (pixels from the bottom left)
     /// A target is a component type or an object name, optionally after its parents' names
     /// ("missionEditor/FileManagerController"), each optionally with "#n" for the n-th of several
     /// ("commandNode#2/TextFieldFormController#3"). After each command the frames run until no
@@ -95,14 +96,17 @@ namespace JALNERO.Editors.Player
                     if (words.Count == 2 || words[2] == "down") Input.SetKey(key, true);
                     if (words.Count == 2 || words[2] == "up") Input.SetKey(key, false);
                     break;
+                case "mouse" when words.Count == 2:
+                    Input.mousePosition = vector(words[1]);
+                    break;
                 case "show":
-                    foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : new[] { scene })
+                    foreach (GameObject go in words.Count > 1 ? find(words[1]).Select(o => o is Component c ? c.gameObject : (GameObject)o).Distinct() : roots)
                     {
                         print(go, 0);
                     }
                     break;
                 default:
-                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission] | key <key> [down|up]");
+                    Console.WriteLine("error: commands are: call <target> <method> [args] | set <target>.<field> <value> | show [<target>] | reload | wait <seconds> | quickboot [runMission] | key <key> [down|up] | mouse <x,y>");
                     break;
             }
         }
@@ -137,7 +141,7 @@ namespace JALNERO.Editors.Player
             string[] pick = path[path.Length - 1].Split('#');
             string last = path[path.Length - 1] = pick[0];
             List<object> found = new List<object>();
-            foreach (GameObject go in all(root ?? scene))
+            foreach (GameObject go in root != null ? all(root) : roots.SelectMany(all))
             {
                 if (go.name == last && parentsMatch(go.transform.parent, path)) found.Add(go);
                 if (!parentsMatch(go.transform, path)) continue;
@@ -161,6 +165,9 @@ namespace JALNERO.Editors.Player
             }
             return true;
         }
+
+        /// <summary>The scene, then the objects of the 3D world made at the top level.</summary>
+        private static IEnumerable<GameObject> roots => UnityEngine.Object.FindObjectsOfType<GameObject>(true).Where(g => g.transform.parent == null).ToList();
 
         private static IEnumerable<GameObject> all(GameObject go)
         {
@@ -302,6 +309,8 @@ namespace JALNERO.Editors.Player
                     case TMP_Dropdown d: parts.Add("<" + (d.options.Count > d.value ? d.options[d.value].text : "") + "> of " + d.options.Count); break;
                     case Button button: parts.Add(button.interactable ? "(button)" : "(button, disabled)"); break;
                     case Image image when image.sprite != null: parts.Add("{" + image.sprite.name + "}"); break;
+                    // An object of the 3D world: where it is, how it is turned and where the main camera shows it.
+                    case BoxCollider box: Vector3 at = box.transform.TransformPoint(box.center); parts.Add("at " + at + " turned " + box.transform.eulerAngles + (Camera.main ? " screen " + (Vector2)Camera.main.WorldToScreenPoint(at) : "")); break;
                     case MonoBehaviour mb when mb.GetType().Assembly != typeof(MonoBehaviour).Assembly: parts.Add(mb.GetType().Name); break;
                 }
             }

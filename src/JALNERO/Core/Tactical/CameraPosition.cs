@@ -4,13 +4,13 @@ namespace JALNERO.Core.Tactical
 {
     /// <summary>
     /// The tactical camera: it looks at a focus point from cameraDistance away, turned by
-    /// cameraFocusPointRotation (Euler angles). The instant setters jump there; the others glide
-    /// there over the next frames.
+    /// cameraFocusPointRotation (Euler angles; at first looking down at 45 degrees). The instant
+    /// setters jump there; the others glide there over the next frames.
     /// </summary>
     public class CameraPosition : MonoBehaviour
     {
         public GameObject cameraFocusPoint;
-        public Vector3 cameraFocusPointRotation;
+        public Vector3 cameraFocusPointRotation = new Vector3(45, 0, 0);
         public float cameraDistance = 100f;
         public float minDistance = 10f;
         public float maxDistance = 1000f;

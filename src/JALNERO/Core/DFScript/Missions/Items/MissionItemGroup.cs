@@ -47,9 +47,10 @@ namespace JALNERO.Core.DFScript.Missions.Items
             }
         }
 
-        /// <summary>Brings in one ship per preset at the position, facing rotation.</summary>
+        /// <summary>Brings in one ship per preset of the group's data as it is now, at the position, facing rotation.</summary>
         public void spawn(Vector3 position, Quaternion rotation)
         {
+            updatePresetsToIncludeDefaults();
             foreach (ShipPresetData preset in presets)
             {
                 createdShips.Add(new ShipStock(state, preset, SpaceModels.createShip(preset, position, rotation)));
