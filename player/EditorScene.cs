@@ -25,6 +25,7 @@ using JALNERO.Editors.UI.TechTree;
 using JALNERO.Editors.UI.Common.Validation;
 using JALNERO.UI.WindowTools;
 using JALNERO.UI.WindowTools.Window;
+using JALNERO.UI.Widgets.Tabs;
 using TMPro;
 using JALNERO.UI.CampaignManager.Starmap;
 using JALNERO.UI.Editors.Starmap;
@@ -84,6 +85,7 @@ namespace JALNERO.Editors.Player
             MissionEditorManager mission = add<MissionEditorManager>(shared, launcher.missionEditor, "MissionEditor");
             mission.nodeWindow = nodeWindow(launcher.missionEditor);
             add<MissionMapEditorManager>(shared, launcher.missionEditor, "MissionMap");
+            child(launcher.missionEditor, "assetBundleMessage", typeof(AssetBundleMessageController));
             launcher.techTreeEditor = container(canvas, "techTreeEditor");
             TechTreeEditorManager techTree = add<TechTreeEditorManager>(shared, launcher.techTreeEditor, "TechTreeEditor");
             add<TechTreeFormPanelController>(shared, launcher.techTreeEditor, "TechTreeFormPanel");
@@ -179,6 +181,32 @@ namespace JALNERO.Editors.Player
                 UnityEngine.Object.Destroy(message.nodeEditorWindow.gameObject);
                 message.nodeEditorWindow = windows.rootWindow.getByConfigurationId("nodeWindow");
             }
+            // The mission's fields sit in its form container; the populate modes are listed in their order.
+            MissionDataEditorController missionForm = mission.missionDataEditorController;
+            foreach (Transform field in missionForm.transform.Cast<Transform>().ToList())
+            {
+                if (field.GetComponent<Selectable>() || field.GetComponent<ButtonWithData>() || field.GetComponent<BaseFormElement>() || field.GetComponent<Text>()) field.SetParent(missionForm.formContainer.transform, false);
+            }
+            missionForm.missionPopulateModeField.AddOptions(Enum.GetNames(typeof(JALNERO.Core.Data.MissionData.PopulateMode)).ToList());
+            // The mission's star map sits in the container its system button opens, hidden until
+            // then; its hub clicks go to the mission form.
+            mission.starmapUI.transform.SetParent(mission.starmapUIContainer.transform, false);
+            mission.starmapUI.hubDataDisplayer = missionForm;
+            mission.starmapUIContainer.SetActive(false);
+            // The setup progress bar shows in the panel shown while a mission's nodes are built.
+            mission.setUpProgressBar.transform.SetParent(mission.setUpUi.transform, false);
+            // The objectives, triggers and timers lists are the panels of the form's tabs.
+            foreach ((string tab, Component list) in new (string, Component)[] { ("Objectives", missionForm.objectivesListController), ("Triggers", missionForm.triggersListController), ("Timers", missionForm.timersListController) })
+            {
+                child(missionForm.actuatorTabButtonGroup.gameObject, tab, typeof(TabButton)).GetComponent<TabButton>().panel = list.gameObject;
+            }
+            // A validation row brings up the window of the part at fault: the details form, the rewards or the item groups.
+            ValidationMessageController validationRow = missionForm.validationMessageList.validationMessageControllerTemplate;
+            foreach (WindowController made in new[] { validationRow.missionDetailsWindow, validationRow.rewardsWindow, validationRow.itemGroupsWindow }) UnityEngine.Object.Destroy(made.gameObject);
+            validationRow.missionDetailsWindow = missionForm.formContainer.AddComponent<WindowController>();
+            validationRow.rewardsWindow = missionForm.rewardsListController.gameObject.AddComponent<WindowController>();
+            validationRow.itemGroupsWindow = missionForm.itemGroupsListController.gameObject.AddComponent<WindowController>();
+            foreach (WindowController window in new[] { validationRow.missionDetailsWindow, validationRow.rewardsWindow, validationRow.itemGroupsWindow }) window.body = window.gameObject;
             scene.SetActive(true);
             return scene;
         }

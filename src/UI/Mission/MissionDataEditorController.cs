@@ -327,7 +327,7 @@ namespace JALNERO.Editors.UI.Mission
                 
                 missionEditorManager.missionData.generateShipsActive = gsActiveField.isOn;
                 missionEditorManager.missionData.generateShipsOnlyIfVisible  = gsActiveVisibleField.isOn;
-                missionEditorManager.missionData.generateShipsFleetFactionId = gsFactionField.getValue<Core.Data.Faction>().factionId;
+                missionEditorManager.missionData.generateShipsFleetFactionId = gsFactionField.getValue<Core.Data.Faction>()?.factionId ?? 0;
                 int validateTest;
                 // Text that is not an integer stores 0 turns, for example an empty field.
                 if (!int.TryParse(gsTurnsField.text, out validateTest))
@@ -366,7 +366,7 @@ namespace JALNERO.Editors.UI.Mission
 
                 missionEditorManager.missionData.itemGroupsInPreview = itemGroupsInPreview.getValue();
                
-                missionEditorManager.missionData.itemGroupsFactionInPreview = itemGroupsFactionPreview.getValue<Core.Data.Faction>().factionId;
+                missionEditorManager.missionData.itemGroupsFactionInPreview = itemGroupsFactionPreview.getValue<Core.Data.Faction>()?.factionId ?? 0;
                 missionEditorManager.missionData.techInPreview = techInPreview.getValue();
                 
                 // Fires missionDataChangeHandler, which marks the file dirty and re-validates.
@@ -432,6 +432,9 @@ namespace JALNERO.Editors.UI.Mission
                 missionEditorManager.missionEditorUi.SetActive(true);
                 itemGroupsListController.init(md);
                 rewardsListController.init(md);
+                objectivesListController.init(md, missionEditorManager.state);
+                triggersListController.init(md, missionEditorManager.state);
+                timersListController.init(md, missionEditorManager.state);
                 
                 gsActiveField.isOn = md.generateShipsActive;
                 gsActiveVisibleField.isOn = md.generateShipsOnlyIfVisible;
@@ -512,13 +515,14 @@ namespace JALNERO.Editors.UI.Mission
         }
         
         /// <summary>
-        /// Replaces the generated ships fleet and refreshes the count on the button. It does not
-        /// mark the file dirty itself.
+        /// Replaces the generated ships fleet, refreshes the count on the button and marks the
+        /// file dirty.
         /// </summary>
         public void recieveFleetData(ItemGroupData ships)
         {
             missionEditorManager.missionData.generateShipsFleet = ships;
             gsFleetField.buttonText.text = "Edit... (" + missionEditorManager.missionData.generateShipsFleet.items.Count.ToString() + " ships)";
+            registerChange();
         }
 
         public void clearMissionStarSystem()
@@ -586,6 +590,7 @@ namespace JALNERO.Editors.UI.Mission
             missionData.startCameraPosition = missionEditorManager.mapEditorController.cameraPosition.cameraFocusPoint.transform.position;
             missionData.startCameraDistance = missionEditorManager.mapEditorController.cameraPosition.cameraDistance;
             updateCameraStartReadout();
+            registerChange();
         }
         
         /// <summary>

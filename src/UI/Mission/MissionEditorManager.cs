@@ -232,7 +232,8 @@ namespace JALNERO.Editors.UI.Mission {
         }
 
         public void setupWindowsFromSave() {
-            StartCoroutine(nodeEditorHelper.setupFromMissionData(missionData, state, null));
+            // Building the nodes reports script changes, so the file is marked clean once they are built.
+            StartCoroutine(nodeEditorHelper.setupFromMissionData(missionData, state, () => setFileDirty(false)));
         }
 
         public void refreshMapEditor() {

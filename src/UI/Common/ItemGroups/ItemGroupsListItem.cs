@@ -77,6 +77,7 @@ namespace JALNERO.Editors.UI.Common.ItemGroups
             itemGroupsListController.removeItemGroup(this);
             // The change event here passes null instead of the removed group.
             EditorEvents.GetInstance().FireMissionItemGroupDataChange(null);
+            EditorEvents.GetInstance().FireScriptControllerDataChange(itemGroupsListController.dfScriptController);
         }
     }
 }

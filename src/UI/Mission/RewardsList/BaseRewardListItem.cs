@@ -32,8 +32,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
         public abstract void init(MissionRewardData missionRewardData, RewardsListController rewardsListController);
 
         /// <summary>
-        /// Pushes stored data into the UI; overrides that skip the base call leave the toggle
-        /// unsynced.
+        /// Pushes stored data into the UI; overrides call it first.
         /// </summary>
         public virtual void configure()
         {
@@ -73,6 +72,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
             {
                 missionRewardData.objectiveLink = "";
             }
+            configure();
         }
 
 
@@ -84,6 +84,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
             if (missionRewardData != null)
             {
                 missionRewardData.showRewardBefore = showRewardBefore.isOn;
+                configure();
             }
         }
 

@@ -35,6 +35,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 
         public override void configure()
         {
+            base.configure();
 			// An empty prefab name means nothing chosen: hide the thumbnail and select the none
 			// entry.
 			if (missionRewardData.rewardPrefabName == "")

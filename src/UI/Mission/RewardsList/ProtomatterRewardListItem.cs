@@ -36,6 +36,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 
         public override void configure()
         {
+            base.configure();
             // Writing text triggers onValueChanged again; the same text parses to the same value,
             // so the loop settles.
             protomatterAmount.text = missionRewardData.value.ToString();

@@ -36,6 +36,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 
         public override void configure()
         {
+            base.configure();
 
             // Writing text triggers onValueChanged again; the same value parses back, so the loop
             // settles.

@@ -3,6 +3,7 @@ using System.Linq;
 using JALNERO.Core.Common.DropAwards;
 using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFScript;
+using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.Common.ItemGroups;
 using JALNERO.UI;
 using UnityEngine;
@@ -155,6 +156,7 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 			rewardListItems.Remove(itm);
 			Destroy(itm.gameObject);
 			missionData.rewards.Remove(itm.missionRewardData);
+			Service<EditorEvents>.GetInstance().FireScriptControllerDataChange(missionData, null, true);
 		}
 
 
