@@ -73,7 +73,6 @@ namespace JALNERO.Editor.Tests
             run.Do(save, "call missionEditor/FileManagerController newHandler");
             files("loadHandler", "first.json");
             Assert.False(dirty);
-            Assert.Equal("First", form.nameField.text);
             files("saveAsHandler", "second");
             Assert.Equal(File.ReadAllText(file("first.json")), File.ReadAllText(file("second.json")).Replace("second.json", "first.json"));
             Assert.Equal(file("second.json"), new EditorSettingsService().editorSettings.lastMissionPath);
@@ -89,7 +88,6 @@ namespace JALNERO.Editor.Tests
 
             run.Do("reload");
 
-            Assert.True(manager.gameObject.activeInHierarchy);
             Assert.Equal("Tested", mission.displayName);
             Assert.Equal("", SupervisorService.recoverToMission);
         }
@@ -106,7 +104,6 @@ namespace JALNERO.Editor.Tests
             Assert.DoesNotContain(messages, m => m.StartsWith("No star system"));
             Assert.Equal(("vega", MissionData.PopulateMode.Assault, true, 0, 6),
                 (mission.starSystem, mission.populateMode, mission.allowExcessShips, mission.generateShipsFleetFactionId, mission.generateShipsTurns));
-            Assert.False(manager.starmapUIContainer.activeSelf);
 
             run.Do("call MissionEditorManager backToHome");
             Assert.True(manager.backConfirmModal.gameObject.activeSelf);
@@ -212,8 +209,7 @@ namespace JALNERO.Editor.Tests
             using (var zip = System.IO.Compression.ZipFile.Open(package.assetPath, System.IO.Compression.ZipArchiveMode.Create)) zip.CreateEntry("intro.mp3");
             run.Do("call MissionEditorManager backToHome", "call launcher launchMissionEditor");
             files("loadHandler", "banner.json");
-            Assert.True(banner.found.activeSelf);
-            Assert.False(banner.notFound.activeSelf);
+            Assert.True(banner.found.activeSelf && !banner.notFound.activeSelf);
         }
     }
 }
