@@ -40,26 +40,8 @@ namespace TMPro
         }
     }
 
-    public class TMP_Dropdown : DropdownBase<TMP_Dropdown.OptionData>
+    public class TMP_Dropdown : DropdownBase
     {
-        [Serializable]
-        public class OptionData
-        {
-            [SerializeField]
-            private string m_Text;
-
-            public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
-
-            public string text
-            {
-                get => m_Text;
-                set => m_Text = value;
-            }
-        }
-
-        protected override OptionData option(string text) => new OptionData(text);
-
         /// <summary>
         /// The full-screen object behind the open list, under the root canvas: a click on it (its
         /// button) closes the list, here by removing the blocker.

@@ -104,21 +104,35 @@ namespace UnityEngine.UI
     /// What the UI and TextMesh Pro dropdowns share, as Unity's: the value changes only with options
     /// and when it differs, clamped to the options; ClearOptions resets it to 0 without an event.
     /// </summary>
-    public abstract class DropdownBase<TOption> : Selectable
+    public abstract class DropdownBase : Selectable
     {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField]
+            private string m_Text;
+
+            public OptionData() { }
+            public OptionData(string text) { m_Text = text; }
+
+            public string text
+            {
+                get => m_Text;
+                set => m_Text = value;
+            }
+        }
+
         public class DropdownEvent : UnityEvent<int> { }
 
         [SerializeField]
-        private List<TOption> m_Options = new List<TOption>();
+        private List<OptionData> m_Options = new List<OptionData>();
 
         [SerializeField]
         private int m_Value;
 
         private readonly DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        protected abstract TOption option(string text);
-
-        public List<TOption> options
+        public List<OptionData> options
         {
             get => m_Options;
             set => m_Options = value;
@@ -143,7 +157,7 @@ namespace UnityEngine.UI
 
         public void AddOptions(List<string> options)
         {
-            foreach (string text in options) m_Options.Add(option(text));
+            foreach (string text in options) m_Options.Add(new OptionData(text));
         }
 
         public void ClearOptions()
@@ -153,24 +167,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : DropdownBase<Dropdown.OptionData>
+    public class Dropdown : DropdownBase
     {
-        [Serializable]
-        public class OptionData
-        {
-            [SerializeField]
-            private string m_Text;
-
-            public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
-
-            public string text
-            {
-                get => m_Text;
-                set => m_Text = value;
-            }
-        }
-
-        protected override OptionData option(string text) => new OptionData(text);
     }
 }
