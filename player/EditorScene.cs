@@ -125,6 +125,17 @@ namespace JALNERO.Editors.Player
             QuitButtonController quit = child(canvas, "quit").AddComponent<QuitButtonController>();
 
             SceneLoader.Fill(scene, shared, templates);
+            // The launcher's rows sit in their panels: the recent campaign and mission in the one
+            // shown with no campaign, the parts' status in the one shown with a campaign.
+            foreach (Transform part in launcher.transform.Cast<Transform>().ToList())
+            {
+                GameObject panel = part.name.StartsWith("recent") ? launcher.noCampaignPanel : launcher.loadedCampaignPanel;
+                if (part.gameObject != panel && part.gameObject != launcher.noCampaignPanel && part.name != "FileManager" && part.name != "uploadButton") part.SetParent(panel.transform, false);
+            }
+            launcher.recentCampaignName.transform.SetParent(launcher.recentCampaignContainer.transform, false);
+            launcher.recentMissionName.transform.SetParent(launcher.recentMissionContainer.transform, false);
+            launcher.factionsPassOkIcon.transform.SetParent(launcher.factionsPass.transform, false);
+            launcher.factionsPassWarningIcon.transform.SetParent(launcher.factionsPass.transform, false);
             // The upload modal's panels hold their texts and fields and start hidden; its screens show
             // them as needed. A terms link opens its address.
             AuthScreens auth = (AuthScreens)shared[typeof(AuthScreens)];
