@@ -192,6 +192,43 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void ConditionNotInThePoolIsReportedAndTheRestLoads()
+        {
+            newMission();
+            add("Command/SpawnItemGroup");
+            mission.objectives.Add(new ObjectiveData { conditionType = "NoSuch", displayName = "Lost" });
+            mission.triggers.Add(new TriggerData { conditionType = "NoSuch", displayName = "Gone" });
+            file("saveAsHandler", "unknown");
+
+            file("loadHandler", "unknown.json");
+            Assert.Same(mission.commands.Single(), ((CommandEditorController)graph.editors.Keys.Single()).commandData);
+            Assert.Empty(EditorRun.Find<MissionDataEditorController>().triggersListController.triggerEditors);
+            Assert.Contains(EditorRun.Find<ValidationMessageListController>().validationMessages,
+                m => m.messageText.text.StartsWith("Unable to create editor for Trigger: Gone (NoSuch)"));
+        }
+
+        [Fact]
+        public void ListModeCommandEditorsLeaveTheirNodesAlone()
+        {
+            newMission();
+            add("Trigger/KillAllCondition", "0,0");
+            add("Command/SpawnItemGroup", "300,0");
+            add("Command/SpawnItemGroup", "300,-300");
+            drag("triggerNode/OutputPortController", "commandNode#1/InputPortController");
+            drag("triggerNode/OutputPortController", "commandNode#2/InputPortController");
+            file("saveAsHandler", "listed");
+            file("loadHandler", "listed.json");
+            bool[] open = mission.editorInfo.nodePositions.Select(p => p.open).ToArray();
+
+            run.Do("call triggersListController/TriggerEditorController editEventsButtonClick");
+            Service<JALNERO.Editors.Events.EditorEvents>.GetInstance().FireCommandSelectExternal(mission.commands[1]);
+            FrameLoop.RunUntilIdle();
+            Assert.Equal(open, mission.editorInfo.nodePositions.Select(p => p.open));
+            Assert.Equal(new[] { false, true }, EditorRun.Find<MissionDataEditorController>().triggersListController.triggerEditors[0]
+                .eventGroupListController.eventGroupList[0].commandEditors.Select(e => e.isOpen()));
+        }
+
+        [Fact]
         public void HKeyAndValidationMessageScrollToTheirNodes()
         {
             newMission();

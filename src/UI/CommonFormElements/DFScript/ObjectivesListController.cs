@@ -2,6 +2,7 @@ using System;
 using JALNERO.Core.Data;
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.GameState;
+using JALNERO.Editors.Events;
 using JALNERO.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,7 +103,18 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 		{
 			GameObject oecObject = UIController.createFromTemplate(objectiveEditorTemplate.gameObject);
 			var oec = oecObject.GetComponent<ObjectiveEditorController>();
-			oec.init(this, mo, scriptController, state);
+			try
+			{
+				oec.init(this, mo, scriptController, state);
+			}
+			catch (Exception e)
+			{
+				// An objective whose editor can't be built is reported and skipped, as the node
+				// graph does, so the rest of the script still loads.
+				Destroy(oecObject);
+				Service<EditorEvents>.GetInstance().FireEditorException("Unable to create editor for Objective: " + mo.displayName + " (" + mo.conditionType + ")", e);
+				return;
+			}
 
 			objectiveEditors.Add(oec);
 

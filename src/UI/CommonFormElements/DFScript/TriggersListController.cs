@@ -3,6 +3,7 @@ using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.DFScript.Campaigns.Conditions;
 using JALNERO.Core.DFScript.Missions.Conditions;
 using JALNERO.Core.GameState;
+using JALNERO.Editors.Events;
 using JALNERO.UI;
 using System;
 using System.Collections.Generic;
@@ -108,7 +109,18 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         private void addTriggerEditor(DFScriptController.TriggerData mt)
         {
             TriggerEditorController newEditor = UIController.createFromTemplate(triggerEditorTemplate.gameObject, true, true).GetComponent<TriggerEditorController>();
-            newEditor.init(this, mt, scriptController, state);
+            try
+            {
+                newEditor.init(this, mt, scriptController, state);
+            }
+            catch (Exception e)
+            {
+                // A trigger whose editor can't be built is reported and skipped, as the node graph
+                // does, so the rest of the script still loads.
+                Destroy(newEditor.gameObject);
+                Service<EditorEvents>.GetInstance().FireEditorException("Unable to create editor for Trigger: " + mt.displayName + " (" + mt.conditionType + ")", e);
+                return;
+            }
 
             triggerEditors.Add(newEditor);
             // New editors are added at the end of the container; moving the button back to the

@@ -823,6 +823,8 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 		/// </summary>
 		private void editorCollapseToggleHandler(object sender, EditorEventArgsBaseEditor e)
 		{
+			if (!editors.ContainsKey(e.editor))
+				return;
 			for (int i = 0; i < scriptController.editorInfo.nodePositions.Count; i++)
 			{
 				if (scriptController.editorInfo.nodePositions[i].nodeRefName == e.editor.dataSource.refName)
