@@ -144,7 +144,13 @@ namespace JALNERO.Editor.Tests
             Assert.Equal(3, manager.starmapUI.GetComponentsInChildren<HubView>().Length);
             Assert.Empty(manager.starmapUI.GetComponentsInChildren<LinkView>());
             Assert.False(panel.formContainer.activeSelf);
+            Assert.True(panel.nothingSelectedMessage.activeSelf);
             Assert.True(manager.getDirtyState());
+
+            click("sol", "Right");
+            run.Do("call StarmapEditor/FileManagerController saveHandler");
+            Assert.Empty(sys("sol").links);
+            Assert.DoesNotContain("vega", File.ReadAllText(package.starmapPath));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using JALNERO.Core.GameState;
 using JALNERO.Core.Starmap;
 using JALNERO.Editors.UI.Launcher;
 using JALNERO.UI.CampaignManager.Starmap;
+using JALNERO.UI.Editors.Starmap;
 using UnityEngine;
 
 namespace JALNERO.Editors.UI.Starmap {
@@ -67,6 +68,7 @@ namespace JALNERO.Editors.UI.Starmap {
             state.starMap = new StarMap(state);
             
             starmapUI.init(state, StarmapUI.Mode.editor);
+            ((HubEditorController)starmapUI.hubDataDisplayer).SelectStarSystem(null);
             
             setFileDirty(true);
             // A new map has no file yet.

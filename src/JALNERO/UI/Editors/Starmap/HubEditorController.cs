@@ -212,8 +212,8 @@ namespace JALNERO.UI.Editors.Starmap
         }
 
         /// <summary>
-        /// Null hides the form and clears the highlight but keeps the previous starSystem
-        /// reference.
+        /// Null is "nothing selected": it forgets the system, hides the form, shows the
+        /// nothing-selected message and clears the highlight.
         /// </summary>
         public void SelectStarSystem(StarSystem newStarSystem)
         {
@@ -269,7 +269,9 @@ namespace JALNERO.UI.Editors.Starmap
             }
             else
             {
+                starSystem = null;
                 formContainer.SetActive(false);
+                nothingSelectedMessage.SetActive(true);
                 starMapUI.highlightStarSystem(null);
             }
         }
