@@ -136,7 +136,11 @@ namespace JALNERO.Editor.Tests
             // A mission never saved asks for a name first; the launch follows the save.
             Assert.Equal("Save mission", EditorRun.Find<LoadBoxController>().titleLabel.text);
             Assert.False(game.matchRunning);
+            TextWriter console = System.Console.Out;
+            StringWriter printed = new StringWriter();
+            System.Console.SetOut(printed);
             run.Do("set LoadBoxController.fileNameField test.json", "call LoadBoxController confirm");
+            System.Console.SetOut(console);
             string test = Path.Combine(camp, "missions", "test.json");
             Assert.True(File.Exists(test));
 
@@ -148,8 +152,10 @@ namespace JALNERO.Editor.Tests
             DFScriptController.CommandData command = data.commands.Single(c => c.refName == start.onActivate.Single().targetRefName);
             Assert.Equal("execute", start.onActivate.Single().targetInputName);
             Assert.Equal(("SpawnMission", "missions/test.json", "sol"), (command.command, command.parameterData.getValue("mission"), command.parameterData.getValue("starSystem")));
-            // The start system of enemies is emptied; overrides reach its neighbours only (rigel's, from vega, does not).
-            StarmapData map = data.getCampaignPackage().starmapData;
+            // The printed star map: the start system of enemies is emptied; overrides reach its neighbours only (rigel's, from vega, does not).
+            StarmapData map = new StarmapData();
+            string line = printed.ToString().Split('\n').Single(l => l.StartsWith("[game] star map: "));
+            map.parse(new Defective.JSON.JSONObject(line.Substring("[game] star map: ".Length)).GetField("StarmapData").list[0]);
             string ships(string system) => map.findStarSystem(system).populateItemsOwnerId + ":" + string.Join(",", map.findStarSystem(system).populateItems.Select(p => p.shipPrefabName));
             Assert.Equal(new[] { "1:", "0:frigate_heavy", "0:", "1:corvette_light" }, new[] { ships("sol"), ships("deneb"), ships("vega"), ships("rigel") });
 

@@ -1,6 +1,7 @@
 // Stands in for the game: starting and unloading a match runs the game itself, a host that is not
 // rebuilt here. matchInit and jumpMatchInit record what they were asked to start and print the
-// campaign data handed to them as JSON; the editor then goes on. A test run from the editor sets the
+// campaign data handed to them, and the star map the match is started on, as JSON; the editor then
+// goes on. A test run from the editor sets the
 // paths the editor reopens when the game hands back to it (the player's "reload"): the campaign
 // and mission last edited, as the editor's settings hold them.
 using System;
@@ -35,7 +36,7 @@ namespace JALNERO.Core.Supervisor
         /// <param name="campaignData">the campaign to play, or null for a quick test</param>
         public void matchInit(GameType gameType, MissionData missionData, CampaignData campaignData)
         {
-            start(GameMode.TacticalMap, gameType, campaignData);
+            start(GameMode.TacticalMap, gameType, campaignData, null);
         }
 
         /// <summary>Starts a match straight away, as a test run from the editor does.</summary>
@@ -44,7 +45,7 @@ namespace JALNERO.Core.Supervisor
         /// <param name="starmapData">another star map than the campaign's (the editor passes null)</param>
         public void jumpMatchInit(GameMode gameMode, GameType gameType, MissionData missionData, bool newGame, StarmapData starmapData, CampaignData campaignData)
         {
-            start(gameMode, gameType, campaignData);
+            start(gameMode, gameType, campaignData, starmapData);
         }
 
         public void matchUnload()
@@ -52,7 +53,7 @@ namespace JALNERO.Core.Supervisor
             matchRunning = false;
         }
 
-        private void start(GameMode gameMode, GameType gameType, CampaignData campaignData)
+        private void start(GameMode gameMode, GameType gameType, CampaignData campaignData, StarmapData starmapData)
         {
             startedGameMode = gameMode;
             startedGameType = gameType;
@@ -68,6 +69,9 @@ namespace JALNERO.Core.Supervisor
             }
             string json = campaignData == null ? "null" : campaignData.getJSONObject(false).ToString();
             Console.WriteLine("[game] match " + gameMode + " " + gameType + ": " + json);
+            // The match plays on the star map handed to it, else on the campaign package's.
+            StarmapData starmap = starmapData ?? campaignData?.getCampaignPackage()?.starmapData;
+            Console.WriteLine("[game] star map: " + (starmap == null ? "null" : starmap.getJSONObject(false).ToString()));
         }
     }
 }
