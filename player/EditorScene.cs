@@ -136,6 +136,9 @@ namespace JALNERO.Editors.Player
             launcher.recentMissionName.transform.SetParent(launcher.recentMissionContainer.transform, false);
             launcher.factionsPassOkIcon.transform.SetParent(launcher.factionsPass.transform, false);
             launcher.factionsPassWarningIcon.transform.SetParent(launcher.factionsPass.transform, false);
+            // Each edit button the launcher switches sits in the status row that shows it.
+            foreach ((Button edit, GameObject statusRow) in new[] { (launcher.campaignEditButton, launcher.campaignPass), (launcher.starmapEditButton, launcher.starmapPass),
+                (launcher.missionsEditButton, launcher.missionsPass), (launcher.noMissionsEditButton, launcher.missionsEmpty) }) edit.transform.SetParent(statusRow.transform, false);
             // The upload modal's panels hold their texts and fields and start hidden; its screens show
             // them as needed. A terms link opens its address.
             AuthScreens auth = (AuthScreens)shared[typeof(AuthScreens)];
@@ -244,6 +247,8 @@ namespace JALNERO.Editors.Player
                 child(missionForm.actuatorTabButtonGroup.gameObject, tab, typeof(TabButton)).GetComponent<TabButton>().panel = list.gameObject;
             }
             // A validation row brings up the window of the part at fault: the details form, the rewards or the item groups.
+            // The validation rows sit in their list, which toggle shows and hides.
+            foreach (ValidationMessageListController list in new[] { missionForm.validationMessageList, faction.validationMessageList }) list.validationMessageControllerTemplate.transform.SetParent(list.messagesList.transform, false);
             ValidationMessageController validationRow = missionForm.validationMessageList.validationMessageControllerTemplate;
             foreach (WindowController made in new[] { validationRow.missionDetailsWindow, validationRow.rewardsWindow, validationRow.itemGroupsWindow }) UnityEngine.Object.Destroy(made.gameObject);
             validationRow.missionDetailsWindow = missionForm.formContainer.AddComponent<WindowController>();

@@ -51,7 +51,8 @@ namespace JALNERO.Editors.UI.Common.Validation
         public void addMessage(ValidationError error)
         {
             GameObject wc = UIController.createFromTemplate(validationMessageControllerTemplate.gameObject);
-            ValidationMessageController vmc = wc.GetComponentInChildren<ValidationMessageController>();
+            // The row is made inside the list, which may be closed, so inactive rows are searched too.
+            ValidationMessageController vmc = wc.GetComponentInChildren<ValidationMessageController>(true);
             vmc.init(error);
             validationMessages.Add(vmc);
         }
