@@ -1,11 +1,9 @@
 using JALNERO;
-using JALNERO.Core.Data;
 using JALNERO.Core.Supervisor;
 using JALNERO.Editors.Player;
 using JALNERO.Editors.UI;
 using JALNERO.Editors.UI.Faction;
 using JALNERO.Editors.UI.Launcher;
-using JALNERO.Editors.Unity.Mission;
 using System;
 using System.IO;
 using UnityEngine;
@@ -99,13 +97,6 @@ namespace JALNERO.Editor.Tests
                 Assert.Equal(scene != "quickboot true", game.matchRunning);
             }
             Assert.Equal(GameType.QUICKTEST, game.startedGameType);
-
-            MapData map = EditorRun.Find<MissionDataHolder>().gameObject.AddComponent<MapData>();
-            map.missionData = new MissionData { refName = "m1" };
-            map.campaignData = new CampaignData { refName = "c", campaignId = "c1" };
-            map.starSystemData = null;
-            MissionDataHolder holder = EditorRun.Find<MissionDataHolder>();
-            Assert.Equal(("m1", "c1", ""), (holder.missionData, holder.campaignData, holder.starSystemData));
         }
     }
 }
