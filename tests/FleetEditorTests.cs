@@ -112,24 +112,18 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void SubmitRefillsTheGroupTellsTheCallerAndHides()
+        public void SubmitFillsTheFleetTellsTheCallerAndHides()
         {
             ItemGroupData changed = null;
             System.EventHandler<JALNERO.Core.Events.Args.EditorEventArgsItemGroup> seen = (s, e) => changed = e.missionItemGroupData;
-            run.Do("call campaignEditor/ItemGroupsListController addItemGroupButtonClick", "call FleetEditorController addShipButtonClickHandler",
-                "call Ship countChangeHandler 2", "set FleetEditorController.displayNameField Raiders");
+            run.Do("call CampaignDataEditorController fleetEditorButtonClickHandler", "call FleetEditorController addShipButtonClickHandler",
+                "call Ship countChangeHandler 3");
             EditorEvents.GetInstance().MissionItemGroupDataChange += seen;
             run.Do("call FleetEditorController submitFleet");
             EditorEvents.GetInstance().MissionItemGroupDataChange -= seen;
 
-            ItemGroupData group = campaign.itemGroups.Single();
-            Assert.Same(group, changed);
-            Assert.Equal("Raiders", group.displayName);
-            Assert.Equal(2, group.items.Single().count);
+            Assert.Equal(3, changed.items.Single().count);
             Assert.False(dialog.gameObject.activeSelf);
-
-            run.Do("call CampaignDataEditorController fleetEditorButtonClickHandler", "call FleetEditorController addShipButtonClickHandler",
-                "call Ship countChangeHandler 3", "call FleetEditorController submitFleet");
             Assert.Equal(3, campaign.startingFleet.Count);
             Assert.Equal("Edit... (3 ships)", EditorRun.Find<CampaignDataEditorController>().startingFleetField.text);
         }

@@ -1,5 +1,4 @@
 using JALNERO.Core.Data;
-using JALNERO.Core.Supervisor;
 using JALNERO.Editors.Settings;
 using JALNERO.Editors.UI.Common.Validation;
 using JALNERO.Editors.UI.CommonFormElements.DFScript;
@@ -7,7 +6,6 @@ using JALNERO.Editors.UI.Mission;
 using JALNERO.Editors.UI.Mission.RewardsList;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace JALNERO.Editor.Tests
@@ -79,17 +77,15 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void MissionIsReopenedAfterATestRun()
+        public void RecentCampaignIsReopenedWithItsMission()
         {
-            run.Do("set MissionDataEditorController.nameField Tested");
-            files("saveAsHandler", "tested");
-            SupervisorService.recoverToCampaign = package.path;
-            SupervisorService.recoverToMission = file("tested.json");
+            run.Do("set MissionDataEditorController.nameField Recent");
+            files("saveAsHandler", "recent");
 
-            run.Do("reload");
+            run.Restart();
+            run.Do("call launcher loadRecentCampaign true");
 
-            Assert.Equal("Tested", mission.displayName);
-            Assert.Equal("", SupervisorService.recoverToMission);
+            Assert.Equal("Recent", mission.displayName);
         }
 
         [Fact]
@@ -112,21 +108,13 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void GeneratedFleetAndStartCameraAreKeptAndMarkUnsaved()
+        public void GeneratedFleetIsKeptAndMarksUnsaved()
         {
             files("saveAsHandler", "fleet");
             run.Do("call MissionDataEditorController fleetEditorButtonClickHandler", "call FleetEditorController addShipButtonClickHandler",
                 "call Ship countChangeHandler 3", "call FleetEditorController submitFleet");
             Assert.Equal(3, mission.generateShipsFleet.items.Single().count);
             Assert.True(dirty);
-
-            Assert.True(marksUnsaved("call CameraPosition setCameraRotationInstant 10,20,0", "call CameraPosition setCameraDistanceInstant 50",
-                "call MissionDataEditorController setStartingCameraPositionHandler"));
-            Assert.Equal((new Vector3(10, 20, 0), 50f), (mission.startCameraRotation, mission.startCameraDistance));
-            run.Do("call CameraPosition setCameraRotationInstant 0,0,0", "call CameraPosition setCameraDistanceInstant 5",
-                "call MissionDataEditorController recallStartingCameraPositionHandler");
-            JALNERO.Core.Tactical.CameraPosition camera = manager.mapEditorController.cameraPosition;
-            Assert.Equal((new Vector3(10, 20, 0), 50f), (camera.cameraFocusPointRotation, camera.cameraDistance));
         }
 
         [Fact]

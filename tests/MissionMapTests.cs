@@ -157,6 +157,7 @@ namespace JALNERO.Editor.Tests
         {
             run.Do("set CameraPosition.cameraFocusPointRotation 30,60,0", "call CameraPosition setCameraPositionInstant 5,0,7", "call CameraPosition setCameraDistanceInstant 250",
                 "call MissionDataEditorController setStartingCameraPositionHandler");
+            Assert.True(editor.getDirtyState());
             Assert.Equal(new Vector3(5, 0, 7), editor.missionData.startCameraPosition);
             Assert.Equal(new Vector3(30, 60, 0), editor.missionData.startCameraRotation);
             Assert.Equal(250f, editor.missionData.startCameraDistance);
