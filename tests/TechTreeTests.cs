@@ -34,7 +34,7 @@ namespace JALNERO.Editor.Tests
 
         public void Dispose() => run.Dispose();
 
-        public void recieveTechData(List<TechFactionData> techFactionData) => received = techFactionData;
+        void ITechRequester.recieveTechData(List<TechFactionData> techFactionData) => received = techFactionData;
 
         /// <summary>Adds a tech to a row through the picker: list is shipList, turretList or moduleList.</summary>
         private void add(int row, string list, int nth)
