@@ -879,11 +879,6 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     shipDataRefs = new List<ShipDataReference>();
                 }
-                else if (fieldData is string)
-                {
-                    // Parameters hold the prefab names comma-joined, as getAsString writes them.
-                    shipDataRefs = fieldData.ToString().Split(',').Where(x => x != "").Select(x => new ShipDataReference() { shipDataPrefabName = x }).ToList();
-                }
                 else
                 {
                     shipDataRefs = (List<ShipDataReference>)fieldData;
@@ -893,7 +888,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 shipDataMultiControl.onValueChanged.RemoveListener(formUpdateHandler);
                 if(fieldData != null)
                 {
-                    shipDataMultiControl.setValue(shipDataRefs);
+                    shipDataMultiControl.setValue((List<ShipDataReference>)fieldData);
                 }
                 
                 shipDataMultiControl.onValueChanged.AddListener(formUpdateHandler);
