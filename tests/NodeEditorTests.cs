@@ -19,7 +19,7 @@ namespace JALNERO.Editor.Tests
         private readonly EditorRun run = new EditorRun();
         private static NodeEditorHelper graph => EditorRun.Find<MissionEditorManager>().nodeEditorHelper;
         private static MissionData mission => EditorRun.Find<MissionEditorManager>().missionData;
-        private static int connectors => graph.nodeEditorWindow.connectorManager.getConnectors().Count;
+        private static int connectors => graph.nodeEditorWindow.connectorManager.GetComponentsInChildren<JALNERO.UI.WindowTools.Connectors.ConnectorItem>().Length;
 
         public void Dispose() => run.Dispose();
 

@@ -12,11 +12,6 @@ namespace JALNERO.UI.WindowTools.Connectors
     {
         private readonly List<ConnectorItem> connectors = new List<ConnectorItem>();
 
-        public List<ConnectorItem> getConnectors()
-        {
-            return new List<ConnectorItem>(connectors);
-        }
-
         public ConnectorItem createConnector(RectTransform from, RectTransform to)
         {
             ConnectorItem connector = UIFactory.child<ConnectorItem>(transform, "Connector");
