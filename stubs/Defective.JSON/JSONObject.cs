@@ -57,8 +57,6 @@ namespace Defective.JSON
             return child == null ? null : new JSONObject(child);
         }
 
-        public bool HasField(string name) => (token as JObject)?.ContainsKey(name) == true;
-
         public List<string> keys => (token as JObject)?.Properties().Select(p => p.Name).ToList() ?? new List<string>();
 
         /// <summary>The elements of an array, or the values of an object in key order.</summary>
@@ -75,9 +73,7 @@ namespace Defective.JSON
         public string stringValue => token.Type == JTokenType.String ? (string)token : null;
         public bool boolValue => token.Type == JTokenType.Boolean && (bool)token;
         public long longValue => type == Type.Number ? (long)(double)token : 0;
-        public int intValue => (int)longValue;
         public double doubleValue => type == Type.Number ? (double)token : 0;
-        public float floatValue => (float)doubleValue;
 
         public void AddField(string name, JSONObject value)
         {

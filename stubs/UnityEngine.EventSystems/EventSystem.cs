@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI event system (UnityEngine.EventSystems, a host that is not rebuilt): the
-// selected object, the pointer event data handed to handlers, the handler interfaces, and
+// selected object (none), the pointer event data handed to handlers, the handler interfaces, and
 // EventTrigger, whose entries run when its handlers are called. No pointer is tracked: the player
 // calls the handlers.
 using System;
@@ -15,7 +15,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem currentSystem;
-        private GameObject selected;
 
         /// <summary>The event system of the scene; one is created when the scene has none.</summary>
         public static EventSystem current
@@ -34,9 +33,7 @@ namespace UnityEngine.EventSystems
             return currentSystem;
         }
 
-        public GameObject currentSelectedGameObject => selected == null ? null : selected;
-
-        public void SetSelectedGameObject(GameObject selected) => this.selected = selected;
+        public GameObject currentSelectedGameObject => null;
     }
 
     public class BaseEventData

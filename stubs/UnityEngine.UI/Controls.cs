@@ -52,16 +52,14 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set => setIsOn(value, true);
+            set => setIsOn(value);
         }
 
-        public void SetIsOnWithoutNotify(bool value) => setIsOn(value, false);
-
-        private void setIsOn(bool value, bool sendCallback)
+        private void setIsOn(bool value)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+            onValueChanged.Invoke(m_IsOn);
         }
     }
 

@@ -39,16 +39,13 @@ namespace UnityEngine
         /// <summary>Set once Quit has been asked for; the player then ends.</summary>
         public static bool quitRequested { get; private set; }
 
-        public static event Action<string, string, LogType> logMessageReceived;
-
         public static void Quit() => quitRequested = true;
 
         public static void OpenURL(string url) => Console.WriteLine("[open url] " + url);
 
-        internal static void log(string message, string stackTrace, LogType type)
+        internal static void log(string message, LogType type)
         {
             Console.Error.WriteLine("[" + type.ToString().ToLowerInvariant() + "] " + message);
-            logMessageReceived?.Invoke(message, stackTrace, type);
         }
     }
 
@@ -56,10 +53,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Application.log(message?.ToString(), "", LogType.Log);
-        public static void LogWarning(object message) => Application.log(message?.ToString(), "", LogType.Warning);
-        public static void LogError(object message) => Application.log(message?.ToString(), "", LogType.Error);
-        public static void LogException(Exception e) => Application.log(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
+        public static void Log(object message) => Application.log(message?.ToString(), LogType.Log);
+        public static void LogWarning(object message) => Application.log(message?.ToString(), LogType.Warning);
+        public static void LogError(object message) => Application.log(message?.ToString(), LogType.Error);
+        public static void LogException(Exception e) => Application.log(e.GetType().Name + ": " + e.Message, LogType.Exception);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

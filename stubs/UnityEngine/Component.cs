@@ -17,12 +17,10 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         public string tag { get => owner.tag; set => owner.tag = value; }
-        public bool CompareTag(string tag) => owner.CompareTag(tag);
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
@@ -102,10 +100,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => FrameLoop.startCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => FrameLoop.stopCoroutine(routine);
-
-        public void StopAllCoroutines() => FrameLoop.stopCoroutines(this);
 
         public void Invoke(string methodName, float time)
         {

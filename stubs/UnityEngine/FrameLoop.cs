@@ -60,11 +60,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void stopCoroutine(Coroutine c)
-        {
-            if (c != null) c.finish();
-        }
-
         internal static void stopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner).ToList()) c.finish();
@@ -161,9 +156,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static float unscaledDeltaTime => deltaTime;
         public static float time { get; internal set; }
-        public static float unscaledTime => time;
         public static float realtimeSinceStartup => time;
         public static int frameCount { get; internal set; }
     }

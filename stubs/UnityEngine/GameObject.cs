@@ -115,7 +115,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
@@ -141,8 +140,6 @@ namespace UnityEngine
         public static GameObject Find(string name) => FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name);
 
         public static GameObject FindGameObjectWithTag(string tag) => FindObjectsOfType<GameObject>().FirstOrDefault(g => g.tag == tag);
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         // ---- Instantiate: copy the hierarchy, then point references inside it at the copies ----
 

@@ -51,7 +51,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
@@ -104,14 +103,6 @@ namespace UnityEngine
             }
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            forward = forward.normalized;
-            float yaw = (float)Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
-            float pitch = -(float)Math.Asin(Mathf.Clamp(forward.y, -1, 1)) * Mathf.Rad2Deg;
-            return Euler(pitch, yaw, 0);
-        }
-
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
@@ -121,11 +112,8 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color clear => new Color(0, 0, 0, 0);
-        public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
-        public static Color blue => new Color(0, 0, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
         public static Color gray => grey;
@@ -162,23 +150,15 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length) % length;

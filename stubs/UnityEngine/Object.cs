@@ -89,7 +89,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static void DontDestroyOnLoad(Object target) { }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 position
@@ -39,7 +38,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
@@ -57,10 +55,6 @@ namespace UnityEngine
         }
 
         private static float div(float a, float b) => b == 0 ? 0 : a / b;
-
-        public void Translate(Vector3 translation) => position += translation;
-
-        public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -123,12 +117,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-            return false;
-        }
     }
 
     public class RectTransform : Transform
@@ -151,13 +139,6 @@ namespace UnityEngine
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis { Horizontal, Vertical }
 
         internal override void copyPlacementTo(Transform other)
         {
