@@ -60,7 +60,7 @@ namespace JALNERO.Core.Data
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (!field.IsNotSerialized && !field.IsInitOnly)
+                if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly)
                 {
                     yield return field;
                 }

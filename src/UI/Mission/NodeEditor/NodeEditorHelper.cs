@@ -646,10 +646,10 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 				editor = win.GetComponentInChildren<CommandEditorController>();
 				editor.init(this, scriptController, mcd, this.state);
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				nodeEditorWindow.DestroyWindow(win);
-				throw e;
+				throw;
 			}
 			editors.Add(editor, win);
 			win.SetWindowHelper(new NodeHelper(win, this));
