@@ -140,6 +140,10 @@ namespace JALNERO.Editor.Tests
             open();
             run.Do("call Authenticator startAuth Steam");
             Assert.Equal("Not connected to Steam. Please connect to Steam to use this sign-in method.", screens.errorDescription.text);
+            // The busy screen startAuth shows goes when the terms cannot be had.
+            run.Do("call AuthScreens hideErrorScreen", "call AuthScreens showBusyScreen Authenticating", "call Authenticator StartAuthFlowWithTerms");
+            Assert.StartsWith("Failed: No terms of use", screens.errorDescription.text);
+            Assert.False(screens.busyScreen.activeSelf);
 
             Directory.CreateDirectory(service);
             File.WriteAllLines(Path.Combine(service, "terms.txt"), new[] { "The terms.", "Terms|https://terms.example/t", "Privacy|https://terms.example/p" });

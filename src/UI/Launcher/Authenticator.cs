@@ -40,7 +40,14 @@ namespace JALNERO.Editors.UI.Launcher
                 {
                     //Get the user object
                     var userResult = await ModIOUnityAsync.GetCurrentUser();
-                    authScreens.showUserLoggedIn(userResult.value);
+                    if (userResult.result.Succeeded())
+                    {
+                        authScreens.showUserLoggedIn(userResult.value);
+                    }
+                    else
+                    {
+                        authScreens.showUserLoggedOut();
+                    }
                 }
                 else
                 {
@@ -169,6 +176,7 @@ namespace JALNERO.Editors.UI.Launcher
                 else
                 {
                     Debug.Log("Failed to retrieve the terms of use");
+                    OnError(result.result);
                 }
             }
         }
@@ -179,6 +187,11 @@ namespace JALNERO.Editors.UI.Launcher
 
             //Get the user object
             var userResult = await ModIOUnityAsync.GetCurrentUser();
+            if (!userResult.result.Succeeded())
+            {
+                OnAuthFail(userResult.result);
+                return;
+            }
 
             // The profile is stored before the callback runs so the callback can read it.
             this.modIoUserProfile = userResult.value;
