@@ -65,8 +65,12 @@ namespace JALNERO.Editors.UI.TechTree
 
         public void receiveLoadedFile(FileInfo file)
         {
-            loadedFile = file;
             techTreeEditorManager.loadFile(file);
+            // A file with no entries is not loaded, so Save keeps to the tree's own file.
+            if (techTreeEditorManager.currentFile == file)
+            {
+                loadedFile = file;
+            }
             updateButtonStates();
         }
 

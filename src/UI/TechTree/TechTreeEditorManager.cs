@@ -30,8 +30,7 @@ namespace JALNERO.Editors.UI.TechTree
 
         void Awake()
         {
-            // Any tech tree item change raised anywhere marks the file dirty, including the change
-            // that TechTreeEditorController.init raises when an item is opened.
+            // Any tech tree item change raised anywhere marks the file dirty.
             EditorEvents.GetInstance().EditorTechTreeItemDataChange += techTreeDataChangeHandler;
         }
 
@@ -89,15 +88,12 @@ namespace JALNERO.Editors.UI.TechTree
 
         public void loadFile(FileInfo newFile)
         {
-            // currentFile is set before parsing, so it points at the new file even if loading
-            // stops early.
-            currentFile = newFile;
             //load the file
-            List<Defective.JSON.JSONObject> loadSources = GameData.load<TechTreeData>(currentFile);
+            List<Defective.JSON.JSONObject> loadSources = GameData.load<TechTreeData>(newFile);
             if (loadSources.Count == 0)
             {
                 Debug.LogError("No data found in this file");
-                // If the file has no entries, the previous tree stays loaded.
+                // If the file has no entries, the previous tree and its file stay loaded.
                 return;
             }
             else if (loadSources.Count > 1)
@@ -107,6 +103,7 @@ namespace JALNERO.Editors.UI.TechTree
             TechTreeData mo = new TechTreeData();
             mo.parse(loadSources[0]);
             mo.setCampaignPackage(editorLauncherManager.campaignPackage);
+            currentFile = newFile;
             techTreeData = mo;
 
             techTreeDataEditorController.init(techTreeData);

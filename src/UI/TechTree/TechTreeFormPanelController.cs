@@ -95,9 +95,15 @@ namespace JALNERO.Editors.UI.TechTree
         {
             if (selectedItem != null)
             {
-                // Only the item is removed. Other items' parentItems that name it are left as they
-                // are.
+                // The item is removed, and with it each other item's parentItems entry naming it.
                 techTreeEditorManager.techTreeData.techTreeItems.Remove(selectedItem);
+                if (!selectedItem.isSpacer)
+                {
+                    for (var i = 0; i < techTreeEditorManager.techTreeData.techTreeItems.Count; i++)
+                    {
+                        techTreeEditorManager.techTreeData.techTreeItems[i].parentItems.Remove(selectedItem.techReference.gameDataPrefabName);
+                    }
+                }
                 JALNERO.Editors.Events.EditorEvents.GetInstance().FireEditorTechTreeItemDataChange(selectedItem);
                 removeEditor();
             }
@@ -178,6 +184,7 @@ namespace JALNERO.Editors.UI.TechTree
                     childId.createOrRemoveConnections();
                     childId.updateConnections();
                 }
+                JALNERO.Editors.Events.EditorEvents.GetInstance().FireEditorTechTreeItemDataChange(child);
             }
         }
     }

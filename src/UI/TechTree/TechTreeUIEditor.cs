@@ -149,6 +149,7 @@ namespace JALNERO.Editors.UI.TechTree {
 
             //Add to tree data here
             techTreeEditorManager.techTreeData.techTreeItems.Add(newTechItemData);
+            techTreeEditorManager.setFileDirty(true);
 
             //Open editor window from selected
             techTreeFormPanelController.showTechTreeEditor(newTechItemData);
@@ -169,6 +170,7 @@ namespace JALNERO.Editors.UI.TechTree {
             newTechItemData.isSpacer = true;
 
             techTreeEditorManager.techTreeData.techTreeItems.Add(newTechItemData);
+            techTreeEditorManager.setFileDirty(true);
             
             techTreeFormPanelController.showTechTreeEditor(newTechItemData);
             
