@@ -29,9 +29,8 @@ namespace JALNERO.Editors.UI{
 			for(int i=0;i<this.modals.Length;i++){
 				if(this.modals[i].getModalGameObject().activeSelf==true){
 					this.anyActiveModals = true;
-					// topActiveModal is reset to -1 and sibling indices are never negative, so
-					// this condition never holds and topActiveModal stays -1.
-					if(this.topActiveModal > this.modals[i].getMyGameObject().transform.GetSiblingIndex()){
+					// topActiveModal ends as the highest sibling index among the active modals.
+					if(this.topActiveModal < this.modals[i].getMyGameObject().transform.GetSiblingIndex()){
 						this.topActiveModal = this.modals[i].getMyGameObject().transform.GetSiblingIndex();
 					}
 				}
@@ -42,8 +41,8 @@ namespace JALNERO.Editors.UI{
 				this.modalBackGround.SetActive(this.anyActiveModals);
 			}
 			
-			// Mathf.Max keeps the index at 0 or above. With topActiveModal at -1, the backdrop
-			// always becomes the first sibling.
+			// The backdrop goes just behind the top active modal; Mathf.Max keeps the index at 0
+			// or above, so with none active it becomes the first sibling.
 			this.modalBackGround.transform.SetSiblingIndex(Mathf.Max(0,this.topActiveModal-1));
 		}
 	}

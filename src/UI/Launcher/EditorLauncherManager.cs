@@ -413,9 +413,9 @@ namespace JALNERO.Editors.UI.Launcher
         public void createNew(string fullName)
         {
            
-            // Constructing with true appears to create the new package on disk; loadFile then
-            // builds a fresh package from that path and replaces this instance.
-            campaignPackage = new CampaignPackage(fullName, true);
+            // Constructing with true creates the new package on disk; loadFile then unloads the
+            // open package's assets and loads the new package from that path.
+            new CampaignPackage(fullName, true);
             loadFile(new DirectoryInfo(fullName));
 
             uploadButton.interactable = true;
