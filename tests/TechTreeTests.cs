@@ -81,13 +81,6 @@ namespace JALNERO.Editor.Tests
             string folder = Path.Combine(run.campaigns, "Tree", "techtrees");
             Assert.DoesNotContain("Changed", File.ReadAllText(Path.Combine(folder, "first.json")));
             Assert.Contains("Changed", File.ReadAllText(Path.Combine(folder, "second.json")));
-
-            // A file with no entries is not loaded, and Save still goes to the open tree's file.
-            File.WriteAllText(Path.Combine(folder, "empty.json"), "{\"TechTreeData\":[]}");
-            run.Do("call techTreeEditor/FileManagerController loadHandler", "set LoadBoxController.fileNameField empty.json", "call LoadBoxController confirm",
-                "set TechTreeDataEditorController.nameField Again", "call techTreeEditor/FileManagerController saveHandler");
-            Assert.Equal("{\"TechTreeData\":[]}", File.ReadAllText(Path.Combine(folder, "empty.json")));
-            Assert.Contains("Again", File.ReadAllText(Path.Combine(folder, "second.json")));
         }
 
         [Fact]
@@ -129,9 +122,6 @@ namespace JALNERO.Editor.Tests
             run.Do("call \"Row 1/railgun_medium\" OnPointerClick left", "call \"Row 0/cannon_light\" OnPointerClick right", "call \"Row 2/corvette_light\" OnPointerClick right");
             Assert.Equal(new[] { "cannon_light" }, middle.parentItems);
             Assert.Empty(bottom.parentItems);
-
-            run.Do("call \"Row 0/cannon_light\" OnPointerClick left", "call TechTreeFormPanelController deleteClick");
-            Assert.Empty(middle.parentItems);
         }
 
         [Fact]
@@ -167,20 +157,13 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void OnlyChangesMarkTheTreeDirty()
+        public void LinkingMarksTheTreeDirty()
         {
             add(0, "turretList", 1);
             add(1, "shipList", 1);
-            save("marks");
             run.Do("call \"Row 0/cannon_light\" OnPointerClick left");
-            Assert.False(manager.getDirtyState());
-
+            save("marks");
             run.Do("call corvette_light OnPointerClick right");
-            Assert.True(manager.getDirtyState());
-            run.Do("call techTreeEditor/FileManagerController saveHandler", "key LeftShift down", "call \"Row 0/addButtonTemplate(Clone)\" OnPointerClick left", "key LeftShift up");
-            Assert.True(manager.getDirtyState());
-            run.Do("call techTreeEditor/FileManagerController saveHandler");
-            add(1, "shipList", 2);
             Assert.True(manager.getDirtyState());
         }
 

@@ -23,6 +23,8 @@ namespace JALNERO.Editors.UI.TechTree
             this.techTreeItemData = techTreeItemData;
             setContextData("techTreeData", this.formPanelController.techTreeEditorManager.techTreeData);
             createFields();
+            // Raising a change on open marks the tree dirty even when nothing has been edited.
+            EditorEvents.GetInstance().FireEditorTechTreeItemDataChange(this.techTreeItemData);
         }
 
         public void createFields(List<string> fieldsToHide = null)

@@ -30,7 +30,8 @@ namespace JALNERO.Editors.UI.TechTree
 
         void Awake()
         {
-            // Any tech tree item change raised anywhere marks the file dirty.
+            // Any tech tree item change raised anywhere marks the file dirty, including the change
+            // that TechTreeEditorController.init raises when an item is opened.
             EditorEvents.GetInstance().EditorTechTreeItemDataChange += techTreeDataChangeHandler;
         }
 

@@ -149,7 +149,6 @@ namespace JALNERO.Editors.UI.TechTree {
 
             //Add to tree data here
             techTreeEditorManager.techTreeData.techTreeItems.Add(newTechItemData);
-            techTreeEditorManager.setFileDirty(true);
 
             //Open editor window from selected
             techTreeFormPanelController.showTechTreeEditor(newTechItemData);
@@ -170,7 +169,6 @@ namespace JALNERO.Editors.UI.TechTree {
             newTechItemData.isSpacer = true;
 
             techTreeEditorManager.techTreeData.techTreeItems.Add(newTechItemData);
-            techTreeEditorManager.setFileDirty(true);
             
             techTreeFormPanelController.showTechTreeEditor(newTechItemData);
             
