@@ -157,6 +157,17 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void LinkingMarksTheTreeDirty()
+        {
+            add(0, "turretList", 1);
+            add(1, "shipList", 1);
+            run.Do("call \"Row 0/cannon_light\" OnPointerClick left");
+            save("marks");
+            run.Do("call corvette_light OnPointerClick right");
+            Assert.True(manager.getDirtyState());
+        }
+
+        [Fact]
         public void LeavingAsksOnlyWhenThereAreUnsavedChanges()
         {
             run.Do("call TechTreeEditorManager backToHome");
