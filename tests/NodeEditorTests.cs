@@ -1,10 +1,13 @@
 using JALNERO.Core.Data;
+using JALNERO.Core.DFScript.Missions;
+using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.Campaign;
 using JALNERO.Editors.UI.Common.Validation;
 using JALNERO.Editors.UI.CommonFormElements.DFScript;
 using JALNERO.Editors.UI.Mission;
 using JALNERO.Editors.UI.Mission.Forms;
 using JALNERO.Editors.UI.Mission.NodeEditor;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -113,6 +116,38 @@ namespace JALNERO.Editor.Tests
             Assert.True(wormhole.activeSelf);
             run.Do("set DropDownController.dropDownField atHub");
             Assert.False(wormhole.activeSelf);
+        }
+
+        [Fact]
+        public void VectorTypedWithDecimalCommaIsStoredAsTheGameReadsIt()
+        {
+            newMission();
+            add("Command/SpawnItemGroupAtPosition");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                run.Do("set commandNode/Vector3FormController#1.inputX 1,5");
+                Assert.Equal(form<Vector3FormController>(0, "position").getValue(),
+                    CommandParser.paramToVector3(mission.commands[0].parameterData.getValue("position")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void TriggerChangeIsAnnouncedWithTheEditedValues()
+        {
+            newMission();
+            add("Trigger/KillAllCondition");
+            string announced = null;
+            System.EventHandler<JALNERO.Core.Events.Args.EditorEventArgsTrigger> seen = (s, e) => announced = e.missionTriggerData.displayName;
+            Service<EditorEvents>.GetInstance().EditorTriggerDataChange += seen;
+            run.Do("set triggerNode/TextFieldFormController.textField Ambush");
+            Service<EditorEvents>.GetInstance().EditorTriggerDataChange -= seen;
+            Assert.Equal("Ambush", announced);
         }
 
         [Fact]

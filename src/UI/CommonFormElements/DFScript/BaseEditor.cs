@@ -16,6 +16,7 @@ using static JALNERO.Core.Data.MissionData;
 using JALNERO.Core.Factions;
 using JALNERO.Core.Attributes;
 using System.Reflection;
+using System.Globalization;
 using JALNERO.Core.DFScript.Common.ProxyTypes;
 using UnityEngine.Timeline;
 using TMPro;
@@ -989,14 +990,12 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 if(fieldInfo != null)
                 {
                     var attributes = fieldInfo.GetCustomAttributes(true);
-                    bool eligableForSave = false;
+                    // A field is saved if it is listed at class level or carries ExposeInEditor,
+                    // the same members createFormForType builds controls for.
+                    bool eligableForSave = exposeInEditorAttributeClassLevel != null && exposeInEditorAttributeClassLevel.fieldNames.Contains(fieldInfo.Name);
                     foreach (var a in attributes)
                     {
-                        // A field is saved if it has any attribute at all and is either
-                        // ExposeInEditor or listed at class level; a field listed only at class
-                        // level but with no attributes of its own is skipped.
-                        if (a is ExposeInEditorAttribute
-                            || (exposeInEditorAttributeClassLevel != null && exposeInEditorAttributeClassLevel.fieldNames.Contains(fieldInfo.Name)))
+                        if (a is ExposeInEditorAttribute)
                         {
                             eligableForSave = true;
                         }
@@ -1020,8 +1019,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         }
 
         /// <summary>
-        /// Unparseable input falls back to a default: false for bool, 0 for int and float and an
-        /// empty string for enums. The enum fallback makes SetValue throw on that field.
+        /// Unparseable input falls back to a default: false for bool, 0 for int and float and the
+        /// first value (0) for enums.
         /// </summary>
         protected object parseStringToGameDataType(FieldInfo fieldInfo, object value)
         {
@@ -1036,7 +1035,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     return parsedEnum;
                 }
-                return "";
+                return Activator.CreateInstance(fieldInfo.FieldType);
             }
             switch (fieldInfo.FieldType.Name)
             {
@@ -1084,16 +1083,12 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             for (int i = 0; i < memberInfos.Length; i++)
             {
                 var attribs = memberInfos[i].GetCustomAttributes(true);
-                foreach (var attrib in attribs)
+                // As in createFormForType, a member counts once if it carries ExposeInEditor or is
+                // named in the class-level list, whatever other attributes it has.
+                if (attribs.Any(attrib => attrib is ExposeInEditorAttribute)
+                    || (exposeInEditorAttributeClassLevel != null && exposeInEditorAttributeClassLevel.fieldNames.Contains(memberInfos[i].Name)))
                 {
-                    // As in applyToGameData, the class-level name list only counts for members
-                    // that carry at least one attribute; each qualifying attribute adds the name,
-                    // so a second one throws on the duplicate key.
-                    if (attrib is ExposeInEditorAttribute
-                        || (exposeInEditorAttributeClassLevel != null && exposeInEditorAttributeClassLevel.fieldNames.Contains(memberInfos[i].Name)))
-                    {
-                        listOfValues.Add(memberInfos[i].Name, getFormElementValue(memberInfos[i]));
-                    }
+                    listOfValues.Add(memberInfos[i].Name, getFormElementValue(memberInfos[i]));
                 }
             }
             return listOfValues;
@@ -1291,8 +1286,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 var vectorData = (Vector3)data;
                 // Vectors are stored as "x,y,z", e.g. (1, 2.5, 0) becomes "1,2.5,0", the format
-                // the Vector3 description wraps in brackets.
-                return vectorData.x + "," + vectorData.y + "," + vectorData.z;
+                // the Vector3 description wraps in brackets; the numbers are written with a
+                // decimal point whatever the machine's culture, so the commas only separate.
+                return vectorData.x.ToString(CultureInfo.InvariantCulture) + "," + vectorData.y.ToString(CultureInfo.InvariantCulture) + "," + vectorData.z.ToString(CultureInfo.InvariantCulture);
             }
             else if (fieldInfo.FieldType == typeof(List<ItemGroupData>))
             {
@@ -1575,9 +1571,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 description.text = "";
             }
 
-            // The summary is only shown while contents are hidden, which is the collapsed state
-            // when collapsibleArea is contents.
-            if (description.text != "" && !contents.gameObject.activeSelf)
+            // The summary is only shown while the collapsible area is hidden, the collapsed state.
+            if (description.text != "" && !collapsibleArea.gameObject.activeSelf)
             {
                 descriptionContainer.SetActive(true);
             }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Reflection;
+using System.Globalization;
 using System.Linq;
 using JALNERO.Core.Data;
 using static JALNERO.Core.Data.DFScript.DFScriptController;
@@ -839,13 +840,12 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 if (memInfo != null)
                 {
                     object[] memAttrs = memInfo.GetCustomAttributes(true);
-                    bool isEditorField = false;
+                    // A field listed in the type-level fieldNames is editable whatever attributes
+                    // it carries; any other field needs its own ExposeInEditorAttribute.
+                    bool isEditorField = objectEditorFields != null && objectEditorFields.fieldNames.Contains(memInfo.Name);
                     foreach (object attr in memAttrs)
                     {
-                        // This check runs once per attribute on the member. A field listed only in
-                        // the type-level fieldNames therefore still needs at least one attribute
-                        // of any kind to be treated as editable.
-                        if (attr is ExposeInEditorAttribute || (objectEditorFields != null && objectEditorFields.fieldNames.Contains(memInfo.Name)))
+                        if (attr is ExposeInEditorAttribute)
                         {
                             isEditorField = true;
                         }
@@ -871,9 +871,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 
         protected System.Object parseStringToGameDataType(FieldInfo fieldInfo, System.Object value)
         {
-            // Parse failures fall back to a default instead of throwing. An enum falls back to "",
-            // bool to false, int to 0, and float to 0f. Types not listed here are returned
-            // unchanged as strings.
+            // Parse failures fall back to a default instead of throwing. An enum falls back to its
+            // first value (0), bool to false, int to 0, and float to 0f. Types not listed here are
+            // returned unchanged as strings.
             if (value == null)
             {
                 Debug.Log("null found");
@@ -886,7 +886,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     return parsedValue;
                 }
-                return "";
+                return Activator.CreateInstance(fieldInfo.FieldType);
             }
             else if (fieldInfo.FieldType == typeof(bool))
             {
@@ -940,16 +940,14 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             for (int i = 0; i < members.Length; i++)
             {
                 object[] memAttrs = members[i].GetCustomAttributes(true);
-                foreach (System.Object memberAttr in memAttrs)
+                // As in createFormForType, a member counts once if it carries its own
+                // ExposeInEditorAttribute or is named in the type-level list, whatever other
+                // attributes it has.
+                if (memAttrs.Any(memberAttr => memberAttr is ExposeInEditorAttribute) || (objectEditorFields != null && objectEditorFields.fieldNames.Contains(members[i].Name)))
                 {
-                    // Like applyToGameData, a member only counts here when it has at least one
-                    // attribute.
-                    if (memberAttr is ExposeInEditorAttribute || (objectEditorFields != null && objectEditorFields.fieldNames.Contains(members[i].Name)))
-                    {
-                        // The key is the member name, which matches what applyToGameData looks up
-                        // with GetField.
-                        retval.Add(members[i].Name, getFormElementValue(members[i]));
-                    }
+                    // The key is the member name, which matches what applyToGameData looks up
+                    // with GetField.
+                    retval.Add(members[i].Name, getFormElementValue(members[i]));
                 }
             }
             return retval;
@@ -1158,9 +1156,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 Vector3 vector3 = (Vector3)data;
                 // The components are joined with commas, for example (1, 2.5, 0) becomes
-                // "1,2.5,0". ToString uses the current culture, so a decimal comma would collide
-                // with the separator.
-                return vector3.x.ToString() + "," + vector3.y.ToString() + "," + vector3.z.ToString();
+                // "1,2.5,0". They are written with the invariant culture, so a decimal comma
+                // can't collide with the separator.
+                return vector3.x.ToString(CultureInfo.InvariantCulture) + "," + vector3.y.ToString(CultureInfo.InvariantCulture) + "," + vector3.z.ToString(CultureInfo.InvariantCulture);
             }
             else if (fieldInfo.FieldType == typeof(List<ItemGroupData>))
             {
@@ -1240,6 +1238,10 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                     convertedList.Add(techUnlockReferences[i].gameDataPrefabName);
                 }
                 return String.Join(",", convertedList);
+            }
+            else if (fieldInfo.FieldType == typeof(GameDataTechUnlockReference))
+            {
+                return ((GameDataTechUnlockReference)data).gameDataPrefabName;
             }
             else
             {

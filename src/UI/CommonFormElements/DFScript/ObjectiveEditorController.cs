@@ -68,7 +68,6 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 		{
 			base.formUpdateHandler();
 
-			Service<EditorEvents>.GetInstance().FireEditorObjectiveDataChange(objectiveData);
 			//update and fire event
 			Type missionDataType = (objectiveData).GetType();
 			Dictionary<string, object> missionDataData = getValuesForType(missionDataType);
@@ -77,6 +76,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(((objectiveData).conditionType).ToString()));
 			Dictionary<string, object> conditionData = getValuesForType(conditionType);
 			applyToCondition(conditionType, conditionData);
+			Service<EditorEvents>.GetInstance().FireEditorObjectiveDataChange(objectiveData);
 
 
 			updateDescription(conditionType, objectiveData);

@@ -72,9 +72,6 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         {
             base.formUpdateHandler();
 
-            //notify triggerEditors about changed triggers data
-            Service<EditorEvents>.GetInstance().FireEditorTriggerDataChange(triggerData);
-
             Type tdType = triggerData.GetType();
             Dictionary<string, dynamic> tdFormValues = getValuesForType(tdType);
             applyToGameData(tdFormValues, triggerData);
@@ -82,6 +79,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             Type condType = Type.GetType(scriptController.getFullyQualifiedConditionName(triggerData.conditionType.ToString()));
             Dictionary<string, dynamic> condFormValues = getValuesForType(condType);
             applyToCondition(condType, condFormValues);
+
+            //notify triggerEditors about changed triggers data
+            Service<EditorEvents>.GetInstance().FireEditorTriggerDataChange(triggerData);
 
             updateDescription(condType, triggerData);
 
