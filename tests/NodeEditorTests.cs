@@ -102,6 +102,21 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void VectorFieldReadsPointDecimalsUnderACommaLocale()
+        {
+            newMission();
+            add("Command/SpawnItemGroupAtPosition");
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                run.Do("set commandNode/Vector3FormController#1.inputX 1.5", "set commandNode/Vector3FormController#1.inputZ -2");
+                Assert.Equal(new Vector3(1.5f, 0, -2), form<Vector3FormController>(0, "position").getValue());
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
+        [Fact]
         public void ShowIfHidesAndShowsField()
         {
             newMission();
@@ -247,14 +262,19 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void TimerFormTakesAnEmptyNumber()
+        public void TimerFormTakesAnEmptyNumberAndAnnouncesTheNewValues()
         {
             newMission();
             add("Timer");
+            string announced = null;
+            System.EventHandler<JALNERO.Core.Events.Args.EditorEventArgsTimer> listener = (s, e) => announced = e.missionTimerData.displayName;
+            Service<JALNERO.Editors.Events.EditorEvents>.GetInstance().MissionTimerDataChange += listener;
             run.Do("set timerNode/TextFieldFormController#1.textField 12.5", "set timerNode/TextFieldFormController#1.textField \"\"",
                 "set timerNode/TextFieldFormController#2.textField Clock");
+            Service<JALNERO.Editors.Events.EditorEvents>.GetInstance().MissionTimerDataChange -= listener;
             Assert.Equal(0, mission.missionTimers[0].seconds);
             Assert.Equal("Clock", mission.missionTimers[0].displayName);
+            Assert.Equal("Clock", announced);
         }
 
         [Fact]

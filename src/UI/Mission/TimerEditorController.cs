@@ -54,12 +54,12 @@ namespace JALNERO.Editors.UI.Mission
         public override void formUpdateHandler()
         {
             base.formUpdateHandler();
-            // The change event is fired before the form values are applied. Listeners on it
-            // therefore see the timer's previous values.
-            EditorEvents.GetInstance().FireMissionTimerDataChange(missionTimerData); System.Type type = missionTimerData.GetType();
+            // The form values are applied before the change event, so listeners see the new values.
+            System.Type type = missionTimerData.GetType();
 
             Dictionary<string, object> values = getValuesForType(type);
             applyToGameData(values, missionTimerData);
+            EditorEvents.GetInstance().FireMissionTimerDataChange(missionTimerData);
             EditorEvents.GetInstance().FireScriptControllerDataChange(scriptController, null, true);
             timerNameTitle.text = missionTimerData.displayName;
         }

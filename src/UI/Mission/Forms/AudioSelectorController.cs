@@ -46,14 +46,15 @@ namespace JALNERO.Editors.UI.Mission.Forms
         }
 
         /// <summary>
-        /// Stores the name without firing a change event. An empty name skips loading, so any
-        /// earlier clip stays cached.
+        /// Stores the name without firing a change event. The earlier clip is dropped; an empty
+        /// name skips loading.
         /// </summary>
         public void setValue(string stringVersion)
         {
 
             filename.text = stringVersion;
             audioFileName = stringVersion;
+            audioClip = null;
             
             if(stringVersion != "")
             {

@@ -80,12 +80,14 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
 
         /// <summary>
-        /// Repopulating keeps dropDownField.value as an index, which may now point at a different
-        /// objective or beyond the list.
+        /// Repopulating moves the selection to the same objective's new index, or to none when
+        /// that objective is gone.
         /// </summary>
         public void changeHandler(object sender, EditorEventArgsObjective e)
         {
+            DFScriptController.ObjectiveData currentSelection = getSelection();
             populateOptions();
+            dropDownField.value = System.Math.Max(0, objectsFromOptions.IndexOf(currentSelection));
         }
 
 

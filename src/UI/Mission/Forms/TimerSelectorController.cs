@@ -43,13 +43,15 @@ namespace JALNERO.Editors.UI.Mission.Forms {
                 this.objectsFromOptions.Add(timerData);
             }
 
-            // The selected index is not reset here, so after a rebuild it may point at a different
-            // timer or past the end of a shorter list.
+            // The selected index is not reset here; changeHandler points it back at the same timer.
             this.dropDownField.AddOptions(optionStrings);
         }
 
         public void changeHandler(object sender, EditorEventArgsTimer e) {
+            var currentSelection = this.getValue< MissionData.MissionTimerData >();
             this.populateOptions();
+            // The same timer at its new index, or none when it was removed.
+            this.dropDownField.value = System.Math.Max(0, this.objectsFromOptions.IndexOf(currentSelection));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,15 +43,15 @@ namespace JALNERO.Editors.UI.Mission.Forms {
             if (this.inputZ.text == "") { this.inputZ.SetTextWithoutNotify("0"); }
 
             float x;
-            // Unparsable text reads as 0 but stays shown in the field. Parsing follows the current
-            // culture.
-            if (!float.TryParse(this.inputX.text, out x)) { x = 0.0f; }
+            // Unparsable text reads as 0 but stays shown in the field. Parsing takes the point as
+            // the decimal separator whatever the culture, as the stored "x,y,z" text is written.
+            if (!float.TryParse(this.inputX.text, NumberStyles.Float, CultureInfo.InvariantCulture, out x)) { x = 0.0f; }
 
             float y;
-            if (!float.TryParse(this.inputY.text, out y)) { y = 0.0f; }
+            if (!float.TryParse(this.inputY.text, NumberStyles.Float, CultureInfo.InvariantCulture, out y)) { y = 0.0f; }
 
             float z;
-            if (!float.TryParse(this.inputZ.text, out z)) { z = 0.0f; }
+            if (!float.TryParse(this.inputZ.text, NumberStyles.Float, CultureInfo.InvariantCulture, out z)) { z = 0.0f; }
 
             return new Vector3(x, y, z);
         }

@@ -36,6 +36,8 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 		void Start()
 		{
 			resourceRewardTemplate.SetActive(false);
+			researchRewardTemplate.SetActive(false);
+			protomatterRewardTemplate.SetActive(false);
 			shipRewardTemplate.SetActive(false);
 			blueprintRewardTemplate.SetActive(false);
 
