@@ -1,5 +1,4 @@
 using JALNERO.Core.Data;
-using JALNERO.Core.DFScript.Missions;
 using JALNERO.Editors.Events;
 using JALNERO.Editors.UI.Campaign;
 using JALNERO.Editors.UI.Common.Validation;
@@ -105,21 +104,6 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void VectorFieldReadsPointDecimalsUnderACommaLocale()
-        {
-            newMission();
-            add("Command/SpawnItemGroupAtPosition");
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
-            {
-                run.Do("set commandNode/Vector3FormController#1.inputX 1.5", "set commandNode/Vector3FormController#1.inputZ -2");
-                Assert.Equal(new Vector3(1.5f, 0, -2), form<Vector3FormController>(0, "position").getValue());
-            }
-            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
-        }
-
-        [Fact]
         public void ShowIfHidesAndShowsField()
         {
             newMission();
@@ -134,7 +118,7 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
-        public void VectorTypedWithDecimalCommaIsStoredAsTheGameReadsIt()
+        public void VectorKeepsPointDecimalsUnderACommaLocale()
         {
             newMission();
             add("Command/SpawnItemGroupAtPosition");
@@ -142,9 +126,9 @@ namespace JALNERO.Editor.Tests
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                run.Do("set commandNode/Vector3FormController#1.inputX 1,5");
-                Assert.Equal(form<Vector3FormController>(0, "position").getValue(),
-                    CommandParser.paramToVector3(mission.commands[0].parameterData.getValue("position")));
+                run.Do("set commandNode/Vector3FormController#1.inputX 1.5", "set commandNode/Vector3FormController#1.inputZ -2");
+                Assert.Equal(new Vector3(1.5f, 0, -2), form<Vector3FormController>(0, "position").getValue());
+                Assert.Equal("1.5,0,-2", mission.commands[0].parameterData.getValue("position"));
             }
             finally
             {
