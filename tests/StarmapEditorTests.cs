@@ -12,7 +12,7 @@ using Xunit;
 
 namespace JALNERO.Editor.Tests
 {
-    /// <summary>The star map editor opened from the launcher on a campaign of four systems: sol (start) - vega - rigel, and deneb alone; the campaign script names rigel.</summary>
+    /// <summary>The star map editor opened from the launcher on a campaign of four systems: sol (start) - vega - rigel, and deneb alone, owned by the inactive Rebels; the campaign script names rigel.</summary>
     [Collection("persistent data")]
     public class StarmapEditorTests : System.IDisposable
     {
@@ -31,12 +31,14 @@ namespace JALNERO.Editor.Tests
             FactionData factions = new FactionData();
             factions.factions.Add(new Faction(0) { name = "Player", active = true, uniqueType = FactionUniqueType.Player });
             factions.factions.Add(new Faction(1) { name = "Pirates", active = true });
+            factions.factions.Add(new Faction(2) { name = "Rebels" });
             StarmapData data = new StarmapData { startingSystem = "sol" };
             string[] names = { "sol", "vega", "rigel", "deneb" };
             for (int i = 0; i < names.Length; i++)
             {
                 data.starSystems.Add(new StarmapData.StarSystemData { refName = names[i], displayName = char.ToUpper(names[i][0]) + names[i].Substring(1), coords = new Vector2(10 + 20 * i, 10), spaceData = "space_deep" });
             }
+            data.starSystems[3].populateItemsOwnerId = 2;
             data.starSystems[0].links.Add("vega");
             data.starSystems[1].links.AddRange(new[] { "sol", "rigel" });
             data.starSystems[2].links.Add("vega");
@@ -109,6 +111,17 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void OwnerWithNoRowIsKeptUntilARowIsPicked()
+        {
+            click("vega");
+            run.Do("set HubEditorController.itemOwnerField Pirates", "call \"Hub deneb\" OnPointerClick Left", "set HubEditorController.nameField Denebola");
+            Assert.Equal(2, sys("deneb").populateItemsOwnerId);
+
+            run.Do("set HubEditorController.itemOwnerField Player", "set HubEditorController.itemOwnerField Pirates");
+            Assert.Equal(1, sys("deneb").populateItemsOwnerId);
+        }
+
+        [Fact]
         public void LinkAndUnlinkTwoSystems()
         {
             click("sol");
@@ -147,7 +160,8 @@ namespace JALNERO.Editor.Tests
             Assert.True(panel.nothingSelectedMessage.activeSelf);
             Assert.True(manager.getDirtyState());
 
-            click("sol", "Right");
+            // A right click with nothing selected links nothing and throws nothing (the player would only print a throw).
+            manager.starmapUI.hubSecondaryAction(manager.starmapUI.findHub(sys("sol")));
             run.Do("call StarmapEditor/FileManagerController saveHandler");
             Assert.Empty(sys("sol").links);
             Assert.DoesNotContain("vega", File.ReadAllText(package.starmapPath));

@@ -48,6 +48,11 @@ namespace JALNERO.UI.Editors.Starmap
         /// longer line up with the faction list.
         /// </summary>
         Dictionary<int, int> indexToFactionId;
+        /// <summary>
+        /// The owner row shown when the system was selected. An edit writes the owner only once
+        /// another row is picked, so an owner with no row (an inactive faction) is kept.
+        /// </summary>
+        int ownerRowAtSelect;
 
         [Header("Form elements")]
         public InputField nameField;
@@ -156,24 +161,26 @@ namespace JALNERO.UI.Editors.Starmap
         }
 
         /// <summary>
-        /// Writes every field back at once. float.Parse throws on empty or non-numeric text, so a
-        /// cleared position or size field aborts the write and leaves later fields unchanged.
+        /// Writes every field back at once. A position or size field holding no number, for example
+        /// while it is retyped, keeps the system's value.
         /// </summary>
         public void formChangeDelegate()
         {
             if (starSystem != null && !_formIsBeingManaged)
             {
                 starSystem.name = nameField.text;
-                starSystem.coords = new Vector2(float.Parse(xPosField.text), float.Parse(yPosField.text));
-                starSystem.mapSize = float.Parse(sizeField.text); ;
+                starSystem.coords = new Vector2(float.TryParse(xPosField.text, out float x) ? x : starSystem.coords.x, float.TryParse(yPosField.text, out float y) ? y : starSystem.coords.y);
+                starSystem.mapSize = float.TryParse(sizeField.text, out float size) ? size : starSystem.mapSize;
                 starSystem.isVisibleOnStarmap = visibleField.isOn;
                 starSystem.isUsable = usableField.isOn;
                 starSystem.shipsCanSpawnHere = spawnField.isOn;
                 starSystem.canBuildStationHere = buildStationField.isOn;
                 starSystem.spaceData = GameDataGlobal.find<SpaceData>(spaceField.options[spaceField.value].text);
-                // Throws KeyNotFoundException if the owner dropdown has no rows, for example when
-                // no faction is active.
-                starSystem.populateItemsOwnerId = indexToFactionId[itemOwnerField.value];
+                if (itemOwnerField.value != ownerRowAtSelect)
+                {
+                    starSystem.populateItemsOwnerId = indexToFactionId[itemOwnerField.value];
+                    ownerRowAtSelect = -1;
+                }
                 // Only effects that have a checkbox are added or removed; other entries in
                 // locationEffects stay as they are.
                 for (int i = 0; i < locationEffectFormItems.Count; i++)
@@ -259,6 +266,7 @@ namespace JALNERO.UI.Editors.Starmap
                         itemOwnerField.value = item.Key;
                     }
                 }
+                ownerRowAtSelect = itemOwnerField.value;
                 populateItemsField.text = "Edit... (" + newStarSystem.populateItems.Count.ToString() + " ships)";
                 for (int i = 0; i < locationEffectFormItems.Count; i++)
                 {
@@ -336,10 +344,14 @@ namespace JALNERO.UI.Editors.Starmap
 
         /// <summary>
         /// Clicking another system toggles a link with it; clicking the selected system only
-        /// redraws it.
+        /// redraws it. With nothing selected it does nothing.
         /// </summary>
         public void secondaryAction(StarSystem actionStarSystem)
         {
+            if (starSystem == null)
+            {
+                return;
+            }
             //Create or destroy a link
             if (starSystem != actionStarSystem)
             {
