@@ -106,6 +106,19 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void NewFactionDataShowsOnlyItsOwnSlots()
+        {
+            openFactions(player, new Faction(3) { name = "Pirates" });
+
+            run.Do("call FactionEditorManager createNew", "call FactionListController addFactionButtonClick");
+            set(1, nameField, "Settlers");
+
+            Assert.Equal(new[] { "Slot -1" }, slots.Select(s => s.factionName.text));
+            Assert.Equal("Settlers", manager.factionData.factions.Single().name);
+            Assert.True(dirty);
+        }
+
+        [Fact]
         public void TwoActivePlayerFactionsAreReportedAndOneIsAccepted()
         {
             openFactions(player, new Faction(1) { name = "Pirates", active = true });

@@ -129,6 +129,7 @@ namespace JALNERO.Editors.UI.Faction
         public void createNew()
         {
             factionData = new FactionData();
+            factionListController.init(this);
             setFileDirty(true);
             fileManagerController.loadedFile = null;
 
