@@ -112,6 +112,20 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void NoShipsGivenOpensAnEmptyEditor()
+        {
+            IFleetRequester form = EditorRun.Find<CampaignDataEditorController>();
+            dialog.init("Edit", form, (List<ShipDataReference>)null);
+            dialog.init("Edit", form, (List<ShipData>)null);
+            dialog.init("Edit", form, (List<ShipPresetData>)null);
+            dialog.init("Edit", form, (ItemGroupData)null, useDisplayName: true);
+
+            Assert.True(dialog.fleetEditorUI.activeSelf);
+            Assert.Empty(dialog.ships);
+            Assert.Equal("", dialog.displayNameField.text);
+        }
+
+        [Fact]
         public void SubmitFillsTheFleetTellsTheCallerAndHides()
         {
             ItemGroupData changed = null;

@@ -62,8 +62,7 @@ namespace JALNERO.Editors.UI.Fleet
         public void init(string title, IFleetRequester fleetRequester, List<ShipDataReference> existingShips = null, bool useCounters = false, bool useDisplayName = false, bool singleMode = false, bool allowLoadoutEdit = true, bool includeFighters = false, bool allowMultipleStations = false)
         {
             List<ShipPresetData> tmpShips = new List<ShipPresetData>();
-            // Throws NullReferenceException when existingShips is left at its default of null.
-            for(int i = 0; i < existingShips.Count; i++) {
+            for(int i = 0; existingShips != null && i < existingShips.Count; i++) {
                 ShipPresetData tmpData = new ShipPresetData();
                 tmpData.shipPrefabName = existingShips[i].shipDataPrefabName;
                 tmpShips.Add(tmpData);
@@ -85,9 +84,9 @@ namespace JALNERO.Editors.UI.Fleet
         public void init(string title, IFleetRequester fleetRequester, List<ShipData> existingShips = null, bool useCounters = false, bool useDisplayName = false, bool singleMode = false, bool allowLoadoutEdit = true, bool includeFighters = false, bool allowMultipleStations = false)
         {
             List<ShipPresetData> tmpShips = new List<ShipPresetData>();
-            // Throws NullReferenceException when existingShips is null. Only the prefab name
-            // carries over, so rows start with an empty loadout, not the ship's own.
-            for(int i = 0; i < existingShips.Count; i++) {
+            // Only the prefab name carries over, so rows start with an empty loadout, not the
+            // ship's own.
+            for(int i = 0; existingShips != null && i < existingShips.Count; i++) {
                 ShipPresetData tmpData = new ShipPresetData();
                 tmpData.shipPrefabName = existingShips[i].prefabName;
                 tmpShips.Add(tmpData);
@@ -116,7 +115,7 @@ namespace JALNERO.Editors.UI.Fleet
             // Identical presets, as judged by Matches, are merged into one item with a count. For
             // example, three matching presets become one row with count 3. The first match wins
             // even if a later item also matches.
-            for(int i = 0; i < existingShips.Count; i++) {
+            for(int i = 0; existingShips != null && i < existingShips.Count; i++) {
                 bool found = false;
                 for(int j = 0; j < newItemGroupData.items.Count; j++) {
                     if(!found && newItemGroupData.items[j].shipPresetData.Matches(existingShips[i])) {
@@ -165,9 +164,7 @@ namespace JALNERO.Editors.UI.Fleet
 
             if (this.useDisplayName) {
                 displayNameField.gameObject.SetActive(true);
-                // Throws NullReferenceException if useDisplayName is true while existingShips is
-                // null.
-                displayNameField.text = existingShips.displayName;
+                displayNameField.text = existingShips != null ? existingShips.displayName : "";
             }
             else {
                 displayNameField.gameObject.SetActive(false);
