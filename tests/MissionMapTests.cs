@@ -62,12 +62,14 @@ namespace JALNERO.Editor.Tests
             run.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0},{1}", s.x + dx, s.y + dy));
         }
 
-        private void drag(string grip, float dx, float dy)
+        /// <summary>Drags the grip by dx, dy pixels; the pointer goes on to each point in then before the button is let go.</summary>
+        private void drag(string grip, float dx, float dy, params string[] then)
         {
             BoxCollider box = map.positionerHandle.transform.Find(grip).GetComponent<BoxCollider>();
             pointAt(box.transform.TransformPoint(box.center));
             run.Do("key Mouse0 down");
             pointAt(box.transform.TransformPoint(box.center), dx, dy);
+            foreach (string point in then) run.Do("mouse " + point);
             run.Do("key Mouse0 up");
         }
 
@@ -132,6 +134,19 @@ namespace JALNERO.Editor.Tests
             drag("yRotAxisGrip", -30, 0);
             Assert.Equal("0,120,0", command.parameterData.getValue("rotation"));
             Assert.Equal(120f, spawn.transform.eulerAngles.y, 3);
+        }
+
+        [Fact]
+        public void HandleDraggedAboveTheHorizonStaysWhereItLastWas()
+        {
+            run.Do("set CameraPosition.cameraFocusPointRotation 10,0,0", "call CameraPosition setCameraPositionInstant 20,0,10");
+            pointAt(new Vector3(20, 0, 10));
+            run.Do("key Mouse0");
+            drag("xAxisGrip", 100, 0, "960,1000");
+            Vector3 moved = CommandParser.paramToVector3(command.parameterData.getValue("position"));
+            Assert.True(moved.x > 25);
+            Assert.Equal(new Vector3(moved.x, 0, 10), moved);
+            Assert.Equal(moved, map.positionerHandle.transform.position);
         }
 
         [Fact]

@@ -23,6 +23,7 @@ namespace JALNERO.Editors.UI.ThreeD{
 		private Vector3 dragStartOffset = new Vector3();
 		private Vector3 mouseDragStartPosition = new Vector3();
 		private Vector3 rotationDragStartValue = new Vector3();
+		private Vector3 lastDragPosition = new Vector3();
 		
 		public void Update(){
 			Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -135,13 +136,13 @@ namespace JALNERO.Editors.UI.ThreeD{
 		public Vector3 getDragPosition(){
 			Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
-			// Uses the active drag plane. If nothing is hit, it returns the world origin, which
-			// the caller then treats as a real point.
+			// Uses the active drag plane. If nothing is hit, it returns the last point hit, so the
+			// handle stays where it was instead of jumping.
 			if (Physics.Raycast(r,out hit,10000,LayerMask.GetMask("DragPlane"))){
-				return hit.point;
+				this.lastDragPosition = hit.point;
 			}
 			
-			return Vector3.zero;
+			return this.lastDragPosition;
 		}
 	}
 
