@@ -66,8 +66,8 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
             ItemGroupsListItem item = go.GetComponent<ItemGroupsListItem>();
 
 
-            // Rows are created without an init call here, so they are not given their group data
-            // in this method.
+            // Each row is given its group, so editing and removing it reach that group.
+            item.configure(mi);
             itemGroupListItems.Add(item);
 			addItemGroupButton.transform.SetAsLastSibling();
 			return item;
