@@ -68,6 +68,26 @@ namespace JALNERO.Editor.Tests
 
         private void saveAs(string name) => run.Do("call missionEditor/FileManagerController saveAsHandler", "set LoadBoxController.fileNameField " + name, "call LoadBoxController confirm");
 
+        /// <summary>What the commands print, the game's lines included.</summary>
+        private string printed(params string[] commands)
+        {
+            TextWriter console = System.Console.Out;
+            StringWriter printed = new StringWriter();
+            System.Console.SetOut(printed);
+            try { run.Do(commands); }
+            finally { System.Console.SetOut(console); }
+            return printed.ToString();
+        }
+
+        /// <summary>"owner:ships" of each system, in the last star map the game printed.</summary>
+        private static string[] ships(string printed, params string[] systems)
+        {
+            StarmapData map = new StarmapData();
+            string line = printed.Split('\n').Last(l => l.StartsWith("[game] star map: "));
+            map.parse(new Defective.JSON.JSONObject(line.Substring("[game] star map: ".Length)).GetField("StarmapData").list[0]);
+            return systems.Select(s => map.findStarSystem(s).populateItemsOwnerId + ":" + string.Join(",", map.findStarSystem(s).populateItems.Select(p => p.shipPrefabName))).ToArray();
+        }
+
         private string[] rows() => play.locationSettingsItems.Select(r => r.locationNameField.text + " " + r.locationFleetField.text).ToArray();
 
         [Fact]
@@ -136,11 +156,7 @@ namespace JALNERO.Editor.Tests
             // A mission never saved asks for a name first; the launch follows the save.
             Assert.Equal("Save mission", EditorRun.Find<LoadBoxController>().titleLabel.text);
             Assert.False(game.matchRunning);
-            TextWriter console = System.Console.Out;
-            StringWriter printed = new StringWriter();
-            System.Console.SetOut(printed);
-            run.Do("set LoadBoxController.fileNameField test.json", "call LoadBoxController confirm");
-            System.Console.SetOut(console);
+            string output = printed("set LoadBoxController.fileNameField test.json", "call LoadBoxController confirm");
             string test = Path.Combine(camp, "missions", "test.json");
             Assert.True(File.Exists(test));
 
@@ -153,11 +169,8 @@ namespace JALNERO.Editor.Tests
             Assert.Equal("execute", start.onActivate.Single().targetInputName);
             Assert.Equal(("SpawnMission", "missions/test.json", "sol"), (command.command, command.parameterData.getValue("mission"), command.parameterData.getValue("starSystem")));
             // The printed star map: the start system of enemies is emptied; overrides reach its neighbours only (rigel's, from vega, does not).
-            StarmapData map = new StarmapData();
-            string line = printed.ToString().Split('\n').Single(l => l.StartsWith("[game] star map: "));
-            map.parse(new Defective.JSON.JSONObject(line.Substring("[game] star map: ".Length)).GetField("StarmapData").list[0]);
-            string ships(string system) => map.findStarSystem(system).populateItemsOwnerId + ":" + string.Join(",", map.findStarSystem(system).populateItems.Select(p => p.shipPrefabName));
-            Assert.Equal(new[] { "1:", "0:frigate_heavy", "0:", "1:corvette_light" }, new[] { ships("sol"), ships("deneb"), ships("vega"), ships("rigel") });
+            Assert.Single(output.Split('\n'), l => l.StartsWith("[game] star map: "));
+            Assert.Equal(new[] { "1:", "0:frigate_heavy", "0:", "1:corvette_light" }, ships(output, "sol", "deneb", "vega", "rigel"));
 
             // The game hands back: the campaign reopens straight into the mission editor on this mission, not the campaign's first.
             run.Do("reload");
@@ -166,6 +179,26 @@ namespace JALNERO.Editor.Tests
             Assert.Equal(test, editor.fileManagerController.loadedFile.FullName);
             Assert.Equal("sol", overrides.startLocationSystem);
             Assert.Equal(("", ""), (SupervisorService.recoverToCampaign, SupervisorService.recoverToMission));
+        }
+
+        [Fact]
+        public void RunsLeaveTheCampaignAsItWasAndALaterSaveOnlySaves()
+        {
+            saveAs("test.json");
+            run.Do("call missionEditor/FileManagerController showPlaySettings", "set PlaySettingsController.locationDropdownField \"S: Vega\"",
+                "set PlaySettingsController.arriveViaDropdownField Rigel", "call PlaySettingsController applyAndPlayButtonHandler");
+            Assert.True(game.matchRunning);
+
+            // The campaign still spawns the mission at vega alone, and a second run from sol gets the campaign's two commands and its own,
+            // with rigel, which the first run overrode, as the star map has it.
+            run.Do("call missionEditor/FileManagerController showPlaySettings");
+            Assert.Equal(new[] { "Please select", "S: Vega", " ", "Sol", "Rigel", "Deneb" }, play.locationDropdownField.options.Select(o => o.text));
+            string output = printed("set PlaySettingsController.locationDropdownField Sol", "set PlaySettingsController.arriveViaDropdownField Deneb",
+                "call PlaySettingsController applyAndPlayButtonHandler");
+            Assert.Equal(3, game.startedCampaignData.commands.Count);
+            Assert.Equal(new[] { "1:corvette_light" }, ships(output, "rigel"));
+
+            Assert.DoesNotContain("[game] match", printed("call missionEditor/FileManagerController saveHandler"));
         }
     }
 }

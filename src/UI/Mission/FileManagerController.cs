@@ -83,10 +83,11 @@ namespace JALNERO.Editors.UI.Mission
             if (loadedFile != null)
             {
                 missionEditorManager.save(loadedFile.FullName);
-                // This launches only when a launch was requested through setMissionToLaunchOnSave.
-                // The flag is never reset here, so later saves will launch as well.
+                // This launches only when a launch was requested through setMissionToLaunchOnSave;
+                // the request is used up, so later saves only save.
                 if (launchMissionAfterSave)
                 {
+                    launchMissionAfterSave = false;
                     doLaunchMission();
                 }
             }
@@ -124,6 +125,7 @@ namespace JALNERO.Editors.UI.Mission
             loadedFile = new FileInfo(fileName);
             if (launchMissionAfterSave)
             {
+                launchMissionAfterSave = false;
                 doLaunchMission();
             }
         }
@@ -175,7 +177,13 @@ namespace JALNERO.Editors.UI.Mission
             // Missions are refreshed before the campaign is built so that the mission just saved
             // can be spawned by refName.
             missionEditorManager.editorLauncherManager.campaignPackage.refreshMissions();
-            CampaignData runCampaignData = missionEditorManager.editorLauncherManager.campaignPackage.campaignData;
+            // The test run is built on copies of the campaign data and the star map, so the
+            // campaign being edited keeps its own.
+            CampaignData runCampaignData = new CampaignData();
+            runCampaignData.parse(missionEditorManager.editorLauncherManager.campaignPackage.campaignData.getJSONObject(false).GetField("CampaignData").list[0]);
+            runCampaignData.setCampaignPackage(missionEditorManager.editorLauncherManager.campaignPackage);
+            StarmapData runStarmapData = new StarmapData();
+            runStarmapData.parse(missionEditorManager.editorLauncherManager.campaignPackage.starmapData.getJSONObject(false).GetField("StarmapData").list[0]);
 
             SupervisorService.GameMode gameMode = SupervisorService.GameMode.TacticalMap;
 
@@ -212,7 +220,7 @@ namespace JALNERO.Editors.UI.Mission
             runCampaignData.triggers.Add(startTrigger);
             runCampaignData.setRunningFromEditor(true);
 
-            StarmapData.StarSystemData starSystem = missionEditorManager.editorLauncherManager.campaignPackage.starmapData.findStarSystem(missionEditorManager.missionData.testOverrides.startLocationSystem);
+            StarmapData.StarSystemData starSystem = runStarmapData.findStarSystem(missionEditorManager.missionData.testOverrides.startLocationSystem);
             // If the player faction has the start system's owner as an enemy, the start system's
             // populate items are emptied, as they are for Defend and Assault missions. First
             // throws if no active faction is of the Player type.
@@ -233,7 +241,7 @@ namespace JALNERO.Editors.UI.Mission
             {
                 for (int j = 0; j < starSystem.links.Count; j++)
                 {
-                    nextStarSystemData = missionEditorManager.editorLauncherManager.campaignPackage.starmapData.findStarSystem(starSystem.links[j]);
+                    nextStarSystemData = runStarmapData.findStarSystem(starSystem.links[j]);
                     if (nextStarSystemData.refName == missionEditorManager.missionData.testOverrides.starSystemOverrides[i].starSystem)
                     {
                         nextStarSystemData.populateItems = missionEditorManager.missionData.testOverrides.starSystemOverrides[i].populateItems;
@@ -244,7 +252,7 @@ namespace JALNERO.Editors.UI.Mission
 
             // The tactical mode chosen above is replaced here, and the test runs in Campaign mode.
             gameMode = SupervisorService.GameMode.Campaign;
-            Service<SupervisorService>.GetInstance().jumpMatchInit(gameMode, GameType.Game, null, true, null, runCampaignData);
+            Service<SupervisorService>.GetInstance().jumpMatchInit(gameMode, GameType.Game, null, true, runStarmapData, runCampaignData);
         }
 
         public void showPlaySettings()

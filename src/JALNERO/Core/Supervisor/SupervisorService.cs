@@ -42,7 +42,7 @@ namespace JALNERO.Core.Supervisor
         /// <summary>Starts a match straight away, as a test run from the editor does.</summary>
         /// <param name="missionData">the mission to play (the editor passes null: the campaign data spawns it)</param>
         /// <param name="newGame">true to start afresh rather than from a saved game</param>
-        /// <param name="starmapData">another star map than the campaign's (the editor passes null)</param>
+        /// <param name="starmapData">another star map than the campaign's (the editor passes the copy it changed for the test run)</param>
         public void jumpMatchInit(GameMode gameMode, GameType gameType, MissionData missionData, bool newGame, StarmapData starmapData, CampaignData campaignData)
         {
             start(gameMode, gameType, campaignData, starmapData);
