@@ -129,6 +129,15 @@ namespace JALNERO.Editor.Tests
             Assert.True(editor.getDirtyState());
             Assert.Equal(moved.x.ToString(CultureInfo.InvariantCulture), editor.nodeEditorHelper.editors.Keys.Single().formRefs.GetComponentInChildren<JALNERO.Editors.UI.Mission.Forms.Vector3FormController>().inputX.text);
 
+            // Under a culture writing decimal commas the command keeps its "x,y,z" text.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { drag("xAxisGrip", 100, 0); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Vector3 further = CommandParser.paramToVector3(command.parameterData.getValue("position"));
+            Assert.True(further.x > moved.x);
+            Assert.Equal(new[] { new Vector3(further.x, 0, 10), new Vector3(further.x, 0, 10) }, ships);
+
             drag("yRotAxisGrip", -30, 0);
             Assert.Equal("0,120,0", command.parameterData.getValue("rotation"));
             Assert.Equal(120f, spawn.transform.eulerAngles.y, 3);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using JALNERO.Core;
 using JALNERO.Core.Data;
@@ -173,10 +174,10 @@ namespace JALNERO.Editors.Unity.Mission
             {
                 // Stored as "x,y,z" text, the form CommandParser.paramToVector3 reads back; for
                 // example (1.5, 0, -2) becomes "1.5,0,-2".
-                selectedSpawn.parameterData.setValue("position",
-                    lastHandlePosition.x + "," + lastHandlePosition.y + "," + lastHandlePosition.z);
-                selectedSpawn.parameterData.setValue("rotation",
-                    lastHandleRotation.x + "," + lastHandleRotation.y + "," + lastHandleRotation.z);
+                selectedSpawn.parameterData.setValue("position", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}",
+                    lastHandlePosition.x, lastHandlePosition.y, lastHandlePosition.z));
+                selectedSpawn.parameterData.setValue("rotation", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}",
+                    lastHandleRotation.x, lastHandleRotation.y, lastHandleRotation.z));
 
                 // Respawns the group from the values just written, so the ships follow the handle.
                 updateSpawnedItemPositionFromForm(selectedSpawn);
@@ -467,13 +468,13 @@ namespace JALNERO.Editors.Unity.Mission
                     {
                         // A ship belongs to this command when its object is the handle or a child
                         // of the handle. If the handle is already destroyed (null under Unity's
-                        // comparison), every ship of every group is released.
+                        // comparison), its ships went with it and no ship is released.
                         if (m.createdShips[j].createdGameObject != null && 
-                            (spawnedItemGroups[command] == null ||
-                             m.createdShips[j].createdGameObject.transform.parent ==
+                            (spawnedItemGroups[command] != null &&
+                             (m.createdShips[j].createdGameObject.transform.parent ==
                              spawnedItemGroups[command].transform ||
                              m.createdShips[j].createdGameObject.transform ==
-                             spawnedItemGroups[command].transform))
+                             spawnedItemGroups[command].transform)))
                         {
                             m.createdShips[j].destroy();
                             m.createdShips[j].erase();
@@ -558,8 +559,7 @@ namespace JALNERO.Editors.Unity.Mission
         {
             if (selectedItem != null)
             {
-                // Assumes the clicked object has a UnitPrefabInfo above it; if it has none, the
-                // comparison below throws.
+                // An object with no UnitPrefabInfo above it, such as a wormhole, matches no group.
                 UnitPrefabInfo selectedHandle = selectedItem.GetComponentInParent<UnitPrefabInfo>();
 
                 foreach (var v in spawnedItemGroups)
@@ -568,7 +568,7 @@ namespace JALNERO.Editors.Unity.Mission
                     
                     for (int i = 0; i < unitPrefabInfos.Length; i++)
                     {
-                        if (selectedHandle.gameObject == unitPrefabInfos[i].gameObject)
+                        if (selectedHandle != null && selectedHandle.gameObject == unitPrefabInfos[i].gameObject)
                         {
                             // A click that matches no group leaves the previous selection
                             // unchanged.
