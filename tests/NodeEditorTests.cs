@@ -192,6 +192,26 @@ namespace JALNERO.Editor.Tests
         }
 
         [Fact]
+        public void StickyDragPassesOverALinkToANodeThatFailed()
+        {
+            newMission();
+            add("Trigger/KillAllCondition", "0,0");
+            add("Command/SpawnItemGroup", "100,0");
+            drag("triggerNode/OutputPortController", "InputPortController");
+            CommandData broken = new CommandData { command = "NoSuchCommand" };
+            mission.commands.Add(broken);
+            mission.triggers[0].onActivate.Add(new Output { targetRefName = broken.refName, targetInputName = "execute" });
+            file("saveAsHandler", "broken");
+            file("loadHandler", "broken.json");
+            Vector3 command = graph.editors.Values.Last().transform.position;
+
+            run.Do("key LeftControl down");
+            drag("triggerNode", null);
+            run.Do("key LeftControl up");
+            Assert.Equal(command + new Vector3(10, -10, 0), graph.editors.Values.Last().transform.position);
+        }
+
+        [Fact]
         public void ConditionNotInThePoolIsReportedAndTheRestLoads()
         {
             newMission();

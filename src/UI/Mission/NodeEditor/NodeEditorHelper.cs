@@ -892,9 +892,9 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 				List<DFScriptController.Output> value = item.Value.getValue();
 				for (int i = 0; i < value.Count; i++)
 				{
-					// Returns null if no node has the target refName.
+					// Returns null if no node has the target refName, e.g. one that failed to build; that link is skipped.
 					BaseEditor editor = findEditorByRefName(value[i].targetRefName);
-					if (connectedEditors.Contains(editor) == false && previouslyFoundEditors.Contains(editor) == false)
+					if (editor != null && connectedEditors.Contains(editor) == false && previouslyFoundEditors.Contains(editor) == false)
 					{
 						connectedEditors.Add(editor);
 						previouslyFoundEditors.Add(editor);
