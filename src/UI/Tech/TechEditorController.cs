@@ -151,10 +151,8 @@ namespace JALNERO.Editors.UI.Tech
             for (int item = 0; item < techList.Count; item++) {
                 if (techList[item].getVisibleOnTechTree()) {
                     TechUnlockItem techUnlockItem = UIController.createFromTemplate<TechUnlockItem>(templateItem.gameObject, true, true);
-                    // The double cast through object is needed because IGameDataTechUnlock and
-                    // GameDataGlobal are unrelated types at compile time; it throws
-                    // InvalidCastException if an entry is not a GameDataGlobal.
-                    techUnlockItem.init((GameDataGlobal)(object)techList[item], factionId, selectSingle, allowFactionSelect);
+                    // The cast throws InvalidCastException if an entry is not a GameDataGlobal.
+                    techUnlockItem.init((GameDataGlobal)techList[item], factionId, selectSingle, allowFactionSelect);
 
                     
                     techUnlockItems.Add(techUnlockItem);
