@@ -17,9 +17,9 @@ namespace JALNERO.Editors.UI.TechTree
         public TechTreeEditorManager techTreeEditorManager;
         public TechTreeItemData techTreeItemData;
 
-        public void init(TechTreeFormPanelController techTreeList, TechTreeItemData techTreeItemData)
+        public void init(TechTreeFormPanelController formPanelController, TechTreeItemData techTreeItemData)
         {
-            this.formPanelController = techTreeList;
+            this.formPanelController = formPanelController;
             this.techTreeItemData = techTreeItemData;
             setContextData("techTreeData", this.formPanelController.techTreeEditorManager.techTreeData);
             createFields();

@@ -126,11 +126,11 @@ namespace JALNERO.Editors.UI.TechTree
             showTechTreeEditor(techTreeUiItem.techTreeItemData);
         }
 
-        public void techTreeItemMouseEnter(JALNERO.UI.CampaignManager.TechTree.TechTreeUIItem techTreeItemData)
+        public void techTreeItemMouseEnter(JALNERO.UI.CampaignManager.TechTree.TechTreeUIItem techTreeUiItem)
         {
         }
 
-        public void techTreeItemMouseExit(JALNERO.UI.CampaignManager.TechTree.TechTreeUIItem techTreeItemData)
+        public void techTreeItemMouseExit(JALNERO.UI.CampaignManager.TechTree.TechTreeUIItem techTreeUiItem)
         {
         }
 
@@ -166,7 +166,7 @@ namespace JALNERO.Editors.UI.TechTree
                 
                 //if the already have the p-c relationship remove it
                 string parentName = parent.techReference.gameDataPrefabName;
-                TechTreeUIItem childId = techTreeEditorManager.techTreeUiEditor.getUiItemForTech(child.techReference.gameDataPrefabName);
+                TechTreeUIItem childUiItem = techTreeEditorManager.techTreeUiEditor.getUiItemForTech(child.techReference.gameDataPrefabName);
                 // Right-clicking an existing pair removes the link, so repeated clicks switch it
                 // on and off. Parents are stored by prefab name, so names must be unique for this
                 // to be clear.
@@ -175,14 +175,14 @@ namespace JALNERO.Editors.UI.TechTree
                     child.parentItems.Remove(parentName);
                     // The connections are rebuilt and then refreshed after either change, so the
                     // drawn lines match parentItems.
-                    childId.createOrRemoveConnections();
-                    childId.updateConnections();
+                    childUiItem.createOrRemoveConnections();
+                    childUiItem.updateConnections();
                 }
                 else
                 {
                     child.parentItems.Add(parentName);
-                    childId.createOrRemoveConnections();
-                    childId.updateConnections();
+                    childUiItem.createOrRemoveConnections();
+                    childUiItem.updateConnections();
                 }
                 JALNERO.Editors.Events.EditorEvents.GetInstance().FireEditorTechTreeItemDataChange(child);
             }
