@@ -373,7 +373,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 dropDownFields.Add(
                     memberInfo,
-                    (DropDownController)JALNERO.UI.UIController.createFromTemplate(formRefs.dropDownTemplate.gameObject, true).AddComponent<T>());
+                    JALNERO.UI.UIController.createFromTemplate(formRefs.dropDownTemplate.gameObject, true).AddComponent<T>());
             }
             return (T)dropDownFields[memberInfo];
         }
@@ -384,7 +384,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 multiFields.Add(
                     memberInfo,
-                    (MultiSelectorController)JALNERO.UI.UIController.createFromTemplate(formRefs.multiSelectorTemplate.gameObject, true).AddComponent<T>());
+                    JALNERO.UI.UIController.createFromTemplate(formRefs.multiSelectorTemplate.gameObject, true).AddComponent<T>());
             }
             return (T)multiFields[memberInfo];
         }
@@ -1594,11 +1594,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             if (fieldInfo.FieldType == typeof(bool))
             {
-                return (string)data;
+                return data;
             }
             else if (fieldInfo.FieldType.IsEnum)
             {
-                return (string)data;
+                return data;
             }
             else if (fieldInfo.FieldType == typeof(StarSystem))
             {
@@ -1606,7 +1606,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 {
                     // findByRefName's result is used directly, so an unknown system name throws
                     // here.
-                    return state.starMap.findByRefName((string)data).name;
+                    return state.starMap.findByRefName(data).name;
                 }
             }
             else if (fieldInfo.FieldType == typeof(MissionTimerData))
@@ -1615,7 +1615,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var df = (MissionData)scriptController;
                 for (int i = 0; i < df.missionTimers.Count; i++)
                 {
-                    if (df.missionTimers[i].refName == (string)data)
+                    if (df.missionTimers[i].refName == data)
                     {
                         return df.missionTimers[i].displayName;
                     }
@@ -1626,7 +1626,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var df = scriptController;
                 for (int i = 0; i < df.objectives.Count; i++)
                 {
-                    if (df.objectives[i].refName == (string)data)
+                    if (df.objectives[i].refName == data)
                     {
                         return df.objectives[i].displayName;
                     }
@@ -1637,7 +1637,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var df = scriptController;
                 for (int i = 0; i < df.triggers.Count; i++)
                 {
-                    if (df.triggers[i].refName == (string)data)
+                    if (df.triggers[i].refName == data)
                     {
                         return df.triggers[i].displayName;
                     }
@@ -1647,7 +1647,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 foreach(var faction in state.factionStates.factionDataCollection.factions)
                 {
-                    if(faction.factionId.ToString() == (string)data)
+                    if(faction.factionId.ToString() == data)
                     {
                         return faction.name;
                     }
@@ -1666,7 +1666,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var df = scriptController;
                 for (int i = 0; i < df.itemGroups.Count; i++)
                 {
-                    if (df.itemGroups[i].refName == (string)data)
+                    if (df.itemGroups[i].refName == data)
                     {
                         return df.itemGroups[i].displayName;
                     }
@@ -1674,7 +1674,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             else if (fieldInfo.FieldType == typeof(MissionData))
             {
-                var missionData = scriptController.getCampaignPackage().findMission((string)data);
+                var missionData = scriptController.getCampaignPackage().findMission(data);
                 if(missionData != null)
                 {
                     return missionData.displayName;

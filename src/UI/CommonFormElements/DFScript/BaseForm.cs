@@ -779,7 +779,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 // This needs "techTreeData" in contextData. setValue receives null when no
                 // reference was stored.
                 tctve.init((TechTreeData)contextData["techTreeData"]);
-                tctve.setValue((GameDataTechUnlockReference)techUnlockReference);
+                tctve.setValue(techUnlockReference);
                 tctve.onValueChanged.AddListener(formUpdateHandler);
             }
             else
