@@ -1247,8 +1247,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             {
                 // Every remaining field type must already hold a string, or this cast throws
                 // InvalidCastException.
-                string converted = (string)data;
-                return converted;
+                return (string)data;
             }
         }
 
