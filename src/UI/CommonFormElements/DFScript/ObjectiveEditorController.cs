@@ -56,10 +56,10 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 
 		public void createFields(List<string> fieldsToHide = null)
 		{
-			var missionDataType = (objectiveData).GetType();
+			var missionDataType = objectiveData.GetType();
 			createFormForType(missionDataType, objectiveData, fieldsToHide);
 
-			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(((objectiveData).conditionType).ToString()));
+			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(objectiveData.conditionType.ToString()));
 			createFormForType(conditionType, objectiveData, fieldsToHide);
 			updateDescription(conditionType, objectiveData);
 		}
@@ -69,11 +69,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			base.formUpdateHandler();
 
 			//update and fire event
-			Type missionDataType = (objectiveData).GetType();
+			Type missionDataType = objectiveData.GetType();
 			Dictionary<string, object> missionDataData = getValuesForType(missionDataType);
 			applyToGameData(missionDataData, objectiveData);
 
-			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(((objectiveData).conditionType).ToString()));
+			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(objectiveData.conditionType.ToString()));
 			Dictionary<string, object> conditionData = getValuesForType(conditionType);
 			applyToCondition(conditionType, conditionData);
 			Service<EditorEvents>.GetInstance().FireEditorObjectiveDataChange(objectiveData);
@@ -96,7 +96,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 		{
 			if (eventGroupListController.conditionData != objectiveData)
 			{
-				eventGroupListController.init((this.objectiveData), scriptController, state, preopen);
+				eventGroupListController.init(this.objectiveData, scriptController, state, preopen);
 			}
 			else
 			{

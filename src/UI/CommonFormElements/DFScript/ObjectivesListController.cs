@@ -81,7 +81,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			removeAllEditors();
 			for (var x = 0; x < scriptController.objectives.Count; x++)
 			{
-				addObjectiveEditor((scriptController.objectives[x]));
+				addObjectiveEditor(scriptController.objectives[x]);
 			}
 
 			initAddDropDown();
