@@ -124,19 +124,19 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			base.formUpdateHandler();
 
 			//update and fire event
-			Type conditionDataType = commandData.GetType();
-			Dictionary<string, object> conditionDataData = getValuesForType(conditionDataType);
-			applyToGameData(conditionDataData, commandData);
+			Type commandDataType = commandData.GetType();
+			Dictionary<string, object> commandDataValues = getValuesForType(commandDataType);
+			applyToGameData(commandDataValues, commandData);
 
 
 			// Resolves the type by its fully qualified name rather than reusing commandType from
 			// init.
-			Type conditionType = Type.GetType(scriptController.getFullyQualifiedCommandName(commandName));
-			Dictionary<string, object> conditionData = getValuesForType(conditionType);
-			applyToCommand(conditionType, conditionData);
+			Type resolvedCommandType = Type.GetType(scriptController.getFullyQualifiedCommandName(commandName));
+			Dictionary<string, object> commandValues = getValuesForType(resolvedCommandType);
+			applyToCommand(resolvedCommandType, commandValues);
 
 
-			updateDescription(conditionType, commandData);
+			updateDescription(resolvedCommandType, commandData);
 			updateDelay(commandData);
 			// The true flag is passed on every user edit; init passes nothing here.
 			Service<EditorEvents>.GetInstance().FireScriptControllerDataChange(scriptController, commandData, true);
@@ -147,9 +147,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			commandListController.removeCommand(this);
 		}
 
-		private void applyToCommand(Type conditionType, Dictionary<string, object> data)
+		private void applyToCommand(Type commandType, Dictionary<string, object> data)
 		{
-			commandData.parameterData = createParameters(conditionType, data);
+			commandData.parameterData = createParameters(commandType, data);
 			float delay;
 			// The "delay" entry must exist and hold a string, or the cast or lookup throws; text
 			// that does not parse, for example "abc", sets the delay to 0.

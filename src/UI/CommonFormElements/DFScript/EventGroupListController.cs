@@ -96,21 +96,21 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 		public List<string> getEventNames(GameData missionActuator)
 		{
 
-			var methodNames = new List<string>();
+			var eventNames = new List<string>();
 			// Event names are the public members tagged with EditorEventListAttribute.
-			var methodInfos = missionActuator.GetType().GetMembers();
-			for (var x = 0; x < methodInfos.Length; x++)
+			var memberInfos = missionActuator.GetType().GetMembers();
+			for (var x = 0; x < memberInfos.Length; x++)
 			{
-				var attributes = methodInfos[x].GetCustomAttributes(true);
+				var attributes = memberInfos[x].GetCustomAttributes(true);
 				for (var y = 0; y < attributes.Length; y++)
 				{
 					if (attributes[y] is EditorEventListAttribute)
 					{
-						methodNames.Add(methodInfos[x].Name);
+						eventNames.Add(memberInfos[x].Name);
 					}
 				}
 			}
-			return methodNames;
+			return eventNames;
 		}
 
 		public void closeButton()

@@ -56,8 +56,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 
 		public void createFields(List<string> fieldsToHide = null)
 		{
-			var missionDataType = objectiveData.GetType();
-			createFormForType(missionDataType, objectiveData, fieldsToHide);
+			var objectiveDataType = objectiveData.GetType();
+			createFormForType(objectiveDataType, objectiveData, fieldsToHide);
 
 			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(objectiveData.conditionType.ToString()));
 			createFormForType(conditionType, objectiveData, fieldsToHide);
@@ -69,9 +69,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			base.formUpdateHandler();
 
 			//update and fire event
-			Type missionDataType = objectiveData.GetType();
-			Dictionary<string, object> missionDataData = getValuesForType(missionDataType);
-			applyToGameData(missionDataData, objectiveData);
+			Type objectiveDataType = objectiveData.GetType();
+			Dictionary<string, object> objectiveDataValues = getValuesForType(objectiveDataType);
+			applyToGameData(objectiveDataValues, objectiveData);
 
 			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(objectiveData.conditionType.ToString()));
 			Dictionary<string, object> conditionData = getValuesForType(conditionType);
