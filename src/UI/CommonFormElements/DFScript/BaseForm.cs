@@ -109,11 +109,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         /// </summary>
         public RectTransform getInputPortTransform(string portName)
         {
-            foreach (KeyValuePair<MemberInfo, InputPortController> y in inputPortFields)
+            foreach (KeyValuePair<MemberInfo, InputPortController> pair in inputPortFields)
             {
-                if (y.Value.portName == portName)
+                if (pair.Value.portName == portName)
                 {
-                    return y.Value.point.transform as RectTransform;
+                    return pair.Value.point.transform as RectTransform;
                 }
             }
             return null;
@@ -140,11 +140,11 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
         /// </summary>
         public OutputPortController getOutputController(string portName)
         {
-            foreach (KeyValuePair<MemberInfo, OutputPortController> y in outputPortFields)
+            foreach (KeyValuePair<MemberInfo, OutputPortController> pair in outputPortFields)
             {
-                if (y.Value.portName == portName)
+                if (pair.Value.portName == portName)
                 {
-                    return y.Value;
+                    return pair.Value;
                 }
             }
             return null;
