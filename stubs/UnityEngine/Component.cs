@@ -112,7 +112,7 @@ namespace UnityEngine
             sendMessage(methodName);
         }
 
-        internal void destroyed_()
+        internal void onDestroyed()
         {
             FrameLoop.stopCoroutines(this);
             if (awoken) sendMessage("OnDestroy");

@@ -81,7 +81,7 @@ namespace UnityEngine
         internal void removeComponent(Component c)
         {
             if (c is Behaviour b && activeInHierarchy) b.deactivate();
-            if (c is MonoBehaviour mb) mb.destroyed_();
+            if (c is MonoBehaviour mb) mb.onDestroyed();
             components.Remove(c);
             c.destroyed = true;
         }
@@ -93,7 +93,7 @@ namespace UnityEngine
             {
                 foreach (Component c in go.components.ToList())
                 {
-                    if (c is MonoBehaviour mb) mb.destroyed_();
+                    if (c is MonoBehaviour mb) mb.onDestroyed();
                     c.destroyed = true;
                 }
                 go.destroyed = true;
