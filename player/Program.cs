@@ -210,7 +210,8 @@ namespace JALNERO.Editors.Player
                     bool fits = true;
                     for (int i = 0; i < parameters.Length && fits; i++)
                     {
-                        fits = i >= args.Length ? (values[i] = parameters[i].DefaultValue) != null || true : tryParse(args[i], parameters[i].ParameterType, out values[i]);
+                        if (i >= args.Length) values[i] = parameters[i].DefaultValue;
+                        else fits = tryParse(args[i], parameters[i].ParameterType, out values[i]);
                     }
                     if (!fits) continue;
                     if (methodName == "OnBeginDrag") dragged = (owner as Component)?.gameObject;
