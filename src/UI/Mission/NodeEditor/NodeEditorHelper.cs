@@ -117,20 +117,20 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 						conditionType = triggerTypes[j]
 					});
 				}
-				for (int j2 = 0; j2 < triggerTypes.Count; j2++)
+				for (int j = 0; j < triggerTypes.Count; j++)
 				{
-					result.Add("Trigger\\" + triggerTypes[j2].Name, new NodeEditorMenuItem
+					result.Add("Trigger\\" + triggerTypes[j].Name, new NodeEditorMenuItem
 					{
 						nodeType = typeof(IMissionTrigger),
-						conditionType = triggerTypes[j2]
+						conditionType = triggerTypes[j]
 					});
 				}
-				for (int j3 = 0; j3 < commandTypes.Count; j3++)
+				for (int j = 0; j < commandTypes.Count; j++)
 				{
-					result.Add("Command\\" + commandTypes[j3].Name, new NodeEditorMenuItem
+					result.Add("Command\\" + commandTypes[j].Name, new NodeEditorMenuItem
 					{
 						nodeType = typeof(BaseCommand),
-						commandType = commandTypes[j3]
+						commandType = commandTypes[j]
 					});
 				}
 				// Timers exist only for missions, so campaigns get no Timer entry.
@@ -141,30 +141,30 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			else if (this.scriptController is CampaignData)
 			{
-				List<Type> triggerTypes2 = DFScriptHelper.getActuatorTypesForBase(typeof(BaseCampaignCondition), scriptController);
-				List<Type> commandTypes2 = DFScriptHelper.getCommandTypesForPool("JALNERO.Core.DFScript.Campaigns.Commands");
-				for (int l = 0; l < triggerTypes2.Count; l++)
+				List<Type> triggerTypes = DFScriptHelper.getActuatorTypesForBase(typeof(BaseCampaignCondition), scriptController);
+				List<Type> commandTypes = DFScriptHelper.getCommandTypesForPool("JALNERO.Core.DFScript.Campaigns.Commands");
+				for (int j = 0; j < triggerTypes.Count; j++)
 				{
-					result.Add("Objective\\" + triggerTypes2[l].Name, new NodeEditorMenuItem
+					result.Add("Objective\\" + triggerTypes[j].Name, new NodeEditorMenuItem
 					{
 						nodeType = typeof(ICampaignObjective),
-						conditionType = triggerTypes2[l]
+						conditionType = triggerTypes[j]
 					});
 				}
-				for (int l2 = 0; l2 < triggerTypes2.Count; l2++)
+				for (int j = 0; j < triggerTypes.Count; j++)
 				{
-					result.Add("Trigger\\" + triggerTypes2[l2].Name, new NodeEditorMenuItem
+					result.Add("Trigger\\" + triggerTypes[j].Name, new NodeEditorMenuItem
 					{
 						nodeType = typeof(ICampaignTrigger),
-						conditionType = triggerTypes2[l2]
+						conditionType = triggerTypes[j]
 					});
 				}
-				for (int l3 = 0; l3 < commandTypes2.Count; l3++)
+				for (int j = 0; j < commandTypes.Count; j++)
 				{
-					result.Add("Command\\" + commandTypes2[l3].Name, new NodeEditorMenuItem
+					result.Add("Command\\" + commandTypes[j].Name, new NodeEditorMenuItem
 					{
 						nodeType = typeof(BaseCommand),
-						commandType = commandTypes2[l3]
+						commandType = commandTypes[j]
 					});
 				}
 			}
@@ -204,9 +204,9 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			else if (menuItem.nodeType == typeof(MissionTimer))
 			{
-				MissionData.MissionTimerData mt2 = new MissionData.MissionTimerData();
-				((MissionData)scriptController).missionTimers.Add(mt2);
-				newEditor = addTimerEditor(mt2);
+				MissionData.MissionTimerData mt = new MissionData.MissionTimerData();
+				((MissionData)scriptController).missionTimers.Add(mt);
+				newEditor = addTimerEditor(mt);
 			}
 			// The new node appears where the right-click menu was opened, at zero scale. Calling
 			// the move callback records its position in editorInfo, so it is saved even if never
@@ -345,16 +345,16 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 					frameProcessingTime = Time.realtimeSinceStartup;
 				}
 			}
-			for (int i2 = 0; i2 < scriptController.triggers.Count; i2++)
+			for (int i = 0; i < scriptController.triggers.Count; i++)
 			{
 				try
 				{
-					BaseEditor be = addTriggerEditor(scriptController.triggers[i2]);
+					BaseEditor be = addTriggerEditor(scriptController.triggers[i]);
 					setInitialPosition(scriptController, be);
 				}
-				catch (Exception e2)
+				catch (Exception e)
 				{
-					HandleSetupException(e2, "Trigger: " + scriptController.triggers[i2].displayName + " (" + scriptController.triggers[i2].conditionType + ") ");
+					HandleSetupException(e, "Trigger: " + scriptController.triggers[i].displayName + " (" + scriptController.triggers[i].conditionType + ") ");
 				}
 				stepsComplete++;
 				if (Time.realtimeSinceStartup > frameProcessingTime + maxFrameWait)
@@ -366,16 +366,16 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			if (scriptController is MissionData)
 			{
-				for (int i3 = 0; i3 < ((MissionData)scriptController).missionTimers.Count; i3++)
+				for (int i = 0; i < ((MissionData)scriptController).missionTimers.Count; i++)
 				{
 					try
 					{
-						BaseEditor be = addTimerEditor(((MissionData)scriptController).missionTimers[i3]);
+						BaseEditor be = addTimerEditor(((MissionData)scriptController).missionTimers[i]);
 						setInitialPosition(scriptController, be);
 					}
-					catch (Exception e3)
+					catch (Exception e)
 					{
-						HandleSetupException(e3, "Timer: " + ((MissionData)scriptController).missionTimers[i3].displayName);
+						HandleSetupException(e, "Timer: " + ((MissionData)scriptController).missionTimers[i].displayName);
 					}
 					stepsComplete++;
 					if (Time.realtimeSinceStartup > frameProcessingTime + maxFrameWait)
@@ -386,16 +386,16 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 					}
 				}
 			}
-			for (int i4 = 0; i4 < scriptController.commands.Count; i4++)
+			for (int i = 0; i < scriptController.commands.Count; i++)
 			{
 				try
 				{
-					BaseEditor be = addCommandEditor(scriptController.commands[i4]);
+					BaseEditor be = addCommandEditor(scriptController.commands[i]);
 					setInitialPosition(scriptController, be);
 				}
-				catch (Exception e4)
+				catch (Exception e)
 				{
-					HandleSetupException(e4, "Command: " + scriptController.commands[i4].displayName + " " + scriptController.commands[i4].command);
+					HandleSetupException(e, "Command: " + scriptController.commands[i].displayName + " " + scriptController.commands[i].command);
 				}
 				stepsComplete++;
 				if (Time.realtimeSinceStartup > frameProcessingTime + maxFrameWait)
@@ -789,13 +789,13 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			else if (ed.dataSource is DFScriptController.CommandData)
 			{
-				DFScriptController.CommandData mtd = new DFScriptController.CommandData();
-				mtd.parameterData = ((DFScriptController.CommandData)ed.dataSource).parameterData.clone();
-				mtd.displayName = ed.dataSource.displayName;
-				mtd.command = ((DFScriptController.CommandData)ed.dataSource).command;
-				CommandInfo.fillUnspecifiedFields(mtd, scriptController.getCommandPool());
-				scriptController.commands.Add(mtd);
-				newEditor = addCommandEditor(mtd);
+				DFScriptController.CommandData mcd = new DFScriptController.CommandData();
+				mcd.parameterData = ((DFScriptController.CommandData)ed.dataSource).parameterData.clone();
+				mcd.displayName = ed.dataSource.displayName;
+				mcd.command = ((DFScriptController.CommandData)ed.dataSource).command;
+				CommandInfo.fillUnspecifiedFields(mcd, scriptController.getCommandPool());
+				scriptController.commands.Add(mcd);
+				newEditor = addCommandEditor(mcd);
 			}
 			editors[newEditor].SetPosition(new Vector2(20, -20) + windowController.GetPosition());
 		}
