@@ -76,7 +76,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
                 // Makes sure the custom campaigns directory exists before the load box opens.
                 System.IO.Directory.CreateDirectory(paths.getCampaignPaths()["Custom campaigns"]);
-                loadBoxController.init("Load audio file", "", this as IFileRequester, "mp3,wav", null, LoadBoxController.FileboxMode.OpenFileForEach, true, editorLauncherManager.campaignPackage.assetBundle);
+                loadBoxController.init("Load audio file", "", this, "mp3,wav", null, LoadBoxController.FileboxMode.OpenFileForEach, true, editorLauncherManager.campaignPackage.assetBundle);
 
             }
         }

@@ -62,7 +62,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
             {
 
                 System.IO.Directory.CreateDirectory(paths.getCampaignPaths()["Custom campaigns"]);
-                loadBoxController.init("Load cutscene file", "", this as IFileRequester, "playable", null, LoadBoxController.FileboxMode.OpenFileForEach, true, editorLauncherManager.campaignPackage.assetBundle);
+                loadBoxController.init("Load cutscene file", "", this, "playable", null, LoadBoxController.FileboxMode.OpenFileForEach, true, editorLauncherManager.campaignPackage.assetBundle);
 
             }
         }

@@ -54,7 +54,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
         public void changeHandler(object sender, JALNERO.Core.Events.Args.EditorEventArgsItemGroup e)
         {
-            ItemGroupData oldData = (ItemGroupData)getValue<ItemGroupData>();
+            ItemGroupData oldData = getValue<ItemGroupData>();
             populateOptions();
             if (oldData != null && objectsFromOptions.Contains(oldData))
             {

@@ -72,7 +72,7 @@ namespace JALNERO.Editors.UI.Mission.Forms
         /// </summary>
         public void changeHandler(object sender, EditorEventArgsObjective e)
         {
-            DFScriptController.ObjectiveData oldData = (DFScriptController.ObjectiveData)getValue<DFScriptController.ObjectiveData>();
+            DFScriptController.ObjectiveData oldData = getValue<DFScriptController.ObjectiveData>();
             populateOptions();
             if (oldData != null && objectsFromOptions.Contains(oldData))
             {
