@@ -98,8 +98,8 @@ namespace JALNERO.Editors.UI.Mission.Forms
         {
             List<ItemGroupData> allGroups = missionData.itemGroups;
 
-            List<string> objectiveOptionLabels = new List<string>();
-            objectiveOptionLabels.Add("<Select>");
+            List<string> optionLabels = new List<string>();
+            optionLabels.Add("<Select>");
 
             dropDownMissionItemGroups.Clear();
 
@@ -108,12 +108,12 @@ namespace JALNERO.Editors.UI.Mission.Forms
                 if (!selectedMissionItemGroups.Contains(allGroups[i]))
                 {
                     dropDownMissionItemGroups.Add(allGroups[i]);
-                    objectiveOptionLabels.Add(allGroups[i].displayName);
+                    optionLabels.Add(allGroups[i].displayName);
                 }
             }
 
             itemGroupsDropDown.options.Clear();
-            itemGroupsDropDown.AddOptions(objectiveOptionLabels);
+            itemGroupsDropDown.AddOptions(optionLabels);
             itemGroupsDropDown.value = 0;
         }
 

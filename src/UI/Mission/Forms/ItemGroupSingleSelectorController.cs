@@ -84,11 +84,11 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
             for (int i = 0; i < objectsFromOptions.Count; i++)
             {
-                ItemGroupData preset = (ItemGroupData)objectsFromOptions[i];
+                ItemGroupData itemGroup = (ItemGroupData)objectsFromOptions[i];
 
-                if (preset != null)
+                if (itemGroup != null)
                 {
-                    if (preset.refName == stringVersion)
+                    if (itemGroup.refName == stringVersion)
                     {
                         // The value is only set when it differs, so an unchanged selection raises
                         // no dropdown change.

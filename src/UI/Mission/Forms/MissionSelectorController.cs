@@ -68,10 +68,10 @@ namespace JALNERO.Editors.UI.Mission.Forms
         {
             for (int i = 0; i < objectsFromOptions.Count; i++)
             {
-                MissionData preset = (MissionData)objectsFromOptions[i];
-                if (preset != null)
+                MissionData mission = (MissionData)objectsFromOptions[i];
+                if (mission != null)
                 {
-                    if (preset.refName == stringVersion)
+                    if (mission.refName == stringVersion)
                     {
                         if (dropDownField.value != i)
                         {

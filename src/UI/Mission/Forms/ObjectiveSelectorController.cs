@@ -90,11 +90,11 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
             for (int i = 0; i < objectsFromOptions.Count; i++)
             {
-                DFScriptController.ObjectiveData preset = (DFScriptController.ObjectiveData)objectsFromOptions[i];
+                DFScriptController.ObjectiveData objective = (DFScriptController.ObjectiveData)objectsFromOptions[i];
 
-                if (preset != null)
+                if (objective != null)
                 {
-                    if (preset.refName == stringVersion)
+                    if (objective.refName == stringVersion)
                     {
                         if (dropDownField.value != i)
                         {

@@ -52,10 +52,10 @@ namespace JALNERO.Editors.UI.Mission.Forms
         {
             for (int i = 0; i < objectsFromOptions.Count; i++)
             {
-                ShipData preset = (ShipData)objectsFromOptions[i];
-                if (preset != null)
+                ShipData ship = (ShipData)objectsFromOptions[i];
+                if (ship != null)
                 {
-                    if (preset.prefabName == stringVersion)
+                    if (ship.prefabName == stringVersion)
                     {
                         if (dropDownField.value != i)
                         {

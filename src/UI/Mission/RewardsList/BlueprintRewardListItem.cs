@@ -64,9 +64,9 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
 
                 else if (missionRewardData.rewardType == AwardFactory.AwardType.ModuleAward)
 				{
-					ModuleData shipData = GameDataGlobal.find<ModuleData>(missionRewardData.rewardPrefabName);
-					thumbnailImage.sprite = shipData.icon;
-					blueprintDropDown.value = optionsToObjects.IndexOf(shipData);
+					ModuleData moduleData = GameDataGlobal.find<ModuleData>(missionRewardData.rewardPrefabName);
+					thumbnailImage.sprite = moduleData.icon;
+					blueprintDropDown.value = optionsToObjects.IndexOf(moduleData);
 				}
 
             }
