@@ -58,11 +58,10 @@ namespace JALNERO.Editors.UI.Mission.RewardsList
         ItemGroupsListItem addSpawnEditor(ItemGroupData mi)
 		{
 
-			GameObject template = spawnTemplate;
 
             
 
-			GameObject go = UIController.createFromTemplate(template, true, true);
+			GameObject go = UIController.createFromTemplate(spawnTemplate, true, true);
             ItemGroupsListItem item = go.GetComponent<ItemGroupsListItem>();
 
 
