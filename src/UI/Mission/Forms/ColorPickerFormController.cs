@@ -68,37 +68,37 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
             string[] splitVals = stringVersion.Replace("RGBA(", "").Replace(")", "").Split(',');
 
-            float n1;
-            if (!float.TryParse(splitVals[0], out n1))
+            float r;
+            if (!float.TryParse(splitVals[0], out r))
             {
-                n1 = 0.5f;
+                r = 0.5f;
 
             }
 
-            float n2;
-            if (!float.TryParse(splitVals[1], out n2))
+            float g;
+            if (!float.TryParse(splitVals[1], out g))
             {
-                n2 = 0.5f;
+                g = 0.5f;
 
             }
 
-            float n3;
-            if (!float.TryParse(splitVals[2], out n3))
+            float b;
+            if (!float.TryParse(splitVals[2], out b))
             {
-                n3 = 0.5f;
+                b = 0.5f;
 
             }
 
-            float n4;
-            if (!float.TryParse(splitVals[3], out n4))
+            float a;
+            if (!float.TryParse(splitVals[3], out a))
             {
-                n4 = 0.5f;
+                a = 0.5f;
 
             }
 
           
 
-            Color setColor = new Color(n1, n2, n3, n4);
+            Color setColor = new Color(r, g, b, a);
 
        
 
