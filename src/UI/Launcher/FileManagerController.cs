@@ -24,20 +24,20 @@ namespace JALNERO.Editors.UI.Launcher
 
         public void newHandler()
         {
-            Dictionary<string, string> pathsArray = paths.getCampaignPaths(Application.isEditor);
+            Dictionary<string, string> campaignPaths = paths.getCampaignPaths(Application.isEditor);
             // Creating the folder first ensures the dialog always has an existing folder to open;
             // it does nothing if the folder already exists.
-            Directory.CreateDirectory(pathsArray["Custom campaigns"]);
+            Directory.CreateDirectory(campaignPaths["Custom campaigns"]);
 
-            loadBoxController.init("New project", pathsArray["Custom campaigns"], this, "", pathsArray, LoadBoxController.FileboxMode.SaveAs);
+            loadBoxController.init("New project", campaignPaths["Custom campaigns"], this, "", campaignPaths, LoadBoxController.FileboxMode.SaveAs);
         }
 
         public void loadHandler()
         {
-            Dictionary<string, string> pathsArray = paths.getCampaignPaths(Application.isEditor);
-            Directory.CreateDirectory(pathsArray["Custom campaigns"]);
+            Dictionary<string, string> campaignPaths = paths.getCampaignPaths(Application.isEditor);
+            Directory.CreateDirectory(campaignPaths["Custom campaigns"]);
 
-            loadBoxController.init("Load project", pathsArray["Custom campaigns"], this, "", pathsArray, LoadBoxController.FileboxMode.Open);
+            loadBoxController.init("Load project", campaignPaths["Custom campaigns"], this, "", campaignPaths, LoadBoxController.FileboxMode.Open);
         }
 
         public void saveHandler()
