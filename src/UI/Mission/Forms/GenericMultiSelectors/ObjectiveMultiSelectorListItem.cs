@@ -1,6 +1,8 @@
 using JALNERO.Core.Data.DFScript;
 using JALNERO.Core.Events.Args;
 using JALNERO.Editors.Events;
+using JALNERO.Editors.UI.CommonFormElements;
+using JALNERO.UI.WindowTools.Window;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,6 +25,8 @@ namespace JALNERO.Editors.UI.Mission.Forms.GenericMultiSelectors {
         /// Refreshes the label when the changed objective is this row's item.
         /// </summary>
         public void updateListHandler(object sender, EditorEventArgsObjective e) {
+            // Reference comparison, so only the entry holding this exact objective instance
+            // updates.
             if(e.objectiveData == dataItem) {
                 this.references.itemNameLabel.text = ((DFScriptController.ObjectiveData)this.dataItem).displayName;
             }
