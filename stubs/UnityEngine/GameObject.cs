@@ -215,7 +215,7 @@ namespace UnityEngine
         {
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
-            if (value is string || type.IsPrimitive || type.IsEnum || value.GetType().IsValueType && !hasFields(value.GetType())) return value;
+            if (value is string || type.IsPrimitive || type.IsEnum || value.GetType().IsValueType && !hasObjectFields(value.GetType())) return value;
             if (value is Array array)
             {
                 Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
@@ -234,6 +234,6 @@ namespace UnityEngine
             return result;
         }
 
-        private static bool hasFields(Type type) => type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => typeof(Object).IsAssignableFrom(f.FieldType));
+        private static bool hasObjectFields(Type type) => type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => typeof(Object).IsAssignableFrom(f.FieldType));
     }
 }
