@@ -118,9 +118,9 @@ namespace JALNERO.Editors.Events{
 		
 		/* MISSION STARMAP CHANGE EVENTS */
 
-		public void FireMissionStarSystemChange(StarSystem mitd){
+		public void FireMissionStarSystemChange(StarSystem starSystem){
 			EditorEventArgsStarSystem args = new EditorEventArgsStarSystem();
-			args.starSystem = mitd;
+			args.starSystem = starSystem;
 			this.OnMissionStarSystemChange(args);
 		}
 		
@@ -284,9 +284,9 @@ namespace JALNERO.Editors.Events{
 
 		/* FACTION EVENTS */
 		
-		public void FireEditorFactionDataChange(Faction miod){
+		public void FireEditorFactionDataChange(Faction faction){
 			EditorEventArgsFaction args = new EditorEventArgsFaction();
-			args.factionData = miod;
+			args.factionData = faction;
 			this.OnEditorFactionDataChange(args);
 		}
 		
@@ -299,9 +299,9 @@ namespace JALNERO.Editors.Events{
 		}
 		public event EventHandler<EditorEventArgsFaction> EditorFactionDataChange;
 		
-		public void FireFactionChange(Faction migd){
+		public void FireFactionChange(Faction faction){
 			EditorEventArgsFaction args = new EditorEventArgsFaction();
-			args.factionData = migd;
+			args.factionData = faction;
 			this.OnFactionChange(args);
 		}
 		
@@ -318,9 +318,9 @@ namespace JALNERO.Editors.Events{
 
 		/* TECH TREE ITEM EVENT */
 
-		public void FireEditorTechTreeItemDataChange(TechTreeItemData miod){
+		public void FireEditorTechTreeItemDataChange(TechTreeItemData techTreeItemData){
 			EditorEventArgsTechTreeItemData args = new EditorEventArgsTechTreeItemData();
-			args.techTreeItemData = miod;
+			args.techTreeItemData = techTreeItemData;
 			this.OnEditorTechTreeItemDataChange(args);
 		}
 		
