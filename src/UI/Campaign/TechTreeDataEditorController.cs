@@ -135,24 +135,24 @@ namespace JALNERO.Editors.UI.Campaign
             Debug.Log("OnPointerDownDelegate called.");
         }
 
-        public void init(TechTreeData cd)
+        public void init(TechTreeData techTreeData)
         {
-            if (cd != null)
+            if (techTreeData != null)
             {
-                this.techTreeData = cd;
+                this.techTreeData = techTreeData;
                 formContainer.SetActive(true);
 
                 _formIsBeingManaged = true;
-                nameField.text = cd.displayName;
-                descriptionField.text = cd.description;
-                orderField.text = cd.order.ToString();
+                nameField.text = techTreeData.displayName;
+                descriptionField.text = techTreeData.description;
+                orderField.text = techTreeData.order.ToString();
 
                 // The selector works on TechFactionData, so each tech reference is wrapped as a
                 // level entry under faction 0 and unwrapped again in formChangeDelegate.
                 TechFactionData techFactionData = new TechFactionData() { factionId = 0, levelData = new List<TechLevelData>() };
-                for (int i = 0; i < cd.reverseEngineerableTech.Count; i++)
+                for (int i = 0; i < techTreeData.reverseEngineerableTech.Count; i++)
                 {
-                    techFactionData.levelData.Add(new TechLevelData() { techPrefabName = cd.reverseEngineerableTech[i].gameDataPrefabName });
+                    techFactionData.levelData.Add(new TechLevelData() { techPrefabName = techTreeData.reverseEngineerableTech[i].gameDataPrefabName });
                 }
                 this.reverseEngineeredTechField.setValue(techFactionData);
 
