@@ -33,14 +33,14 @@ namespace JALNERO.Editors.UI.Launcher.Auth
 
             authenticator.authScreens.showBusyScreen("Authenticating with mod.io...");
             // The ticket is sent as Base64 text, using its full length.
-            var a = await ModIO.ModIOUnityAsync.AuthenticateUserViaSteam(EncodeEncryptedAppTicket(encryptedAppTicket, (uint)encryptedAppTicket.Length), null, tcHash);
+            var result = await ModIO.ModIOUnityAsync.AuthenticateUserViaSteam(EncodeEncryptedAppTicket(encryptedAppTicket, (uint)encryptedAppTicket.Length), null, tcHash);
 
-            if (a.Succeeded())
+            if (result.Succeeded())
             {
                 authenticator.OnAuthSuccess();
             } else
             {
-                authenticator.OnAuthFail(a);
+                authenticator.OnAuthFail(result);
             }
 
         }
