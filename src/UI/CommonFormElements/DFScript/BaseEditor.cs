@@ -674,20 +674,20 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var multiSelectController = createOrFindMultiSelect<ObjectiveMultiSelectorController>(memberInfo);
                 generatedInput = multiSelectController.gameObject;
                 multiSelectController.multiSelectorReferences = multiSelectController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                List<string> objectiveNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    objectiveNames = new List<string>();
                 }
                 else
                 {
                     // Comma-separated names: "a,b" gives ["a","b"]. An empty string gives one
                     // empty entry, not an empty list.
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    objectiveNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
                 multiSelectController.onValueChanged.RemoveListener(formUpdateHandler);
-                multiSelectController.init(memberInfo.Name, scriptController, itemGroupNames);
+                multiSelectController.init(memberInfo.Name, scriptController, objectiveNames);
                 multiSelectController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(List<DFScriptController.TriggerData>))
@@ -695,18 +695,18 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var multiSelectController = createOrFindMultiSelect<TriggerMultiSelectorController>(memberInfo);
                 generatedInput = multiSelectController.gameObject;
                 multiSelectController.multiSelectorReferences = multiSelectController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                List<string> triggerNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    triggerNames = new List<string>();
                 }
                 else
                 {
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    triggerNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
                 multiSelectController.onValueChanged.RemoveListener(formUpdateHandler);
-                multiSelectController.init(memberInfo.Name, scriptController, itemGroupNames);
+                multiSelectController.init(memberInfo.Name, scriptController, triggerNames);
                 multiSelectController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(ItemGroupData))
@@ -735,22 +735,22 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             else if (fieldInfo.FieldType == typeof(List<MissionData>))
             {
-                var objectiveMultiSelectorController = createOrFindMultiSelect<MissionMultiSelectorController>(memberInfo);
-                generatedInput = objectiveMultiSelectorController.gameObject;
-                objectiveMultiSelectorController.multiSelectorReferences = objectiveMultiSelectorController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                var missionMultiSelectorController = createOrFindMultiSelect<MissionMultiSelectorController>(memberInfo);
+                generatedInput = missionMultiSelectorController.gameObject;
+                missionMultiSelectorController.multiSelectorReferences = missionMultiSelectorController.gameObject.GetComponent<MultiSelectorReferences>();
+                List<string> missionNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    missionNames = new List<string>();
                 }
                 else
                 {
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    missionNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
-                objectiveMultiSelectorController.onValueChanged.RemoveListener(formUpdateHandler);
-                objectiveMultiSelectorController.init(memberInfo.Name, scriptController, itemGroupNames);
-                objectiveMultiSelectorController.onValueChanged.AddListener(formUpdateHandler);
+                missionMultiSelectorController.onValueChanged.RemoveListener(formUpdateHandler);
+                missionMultiSelectorController.init(memberInfo.Name, scriptController, missionNames);
+                missionMultiSelectorController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(ShipData))
             {
