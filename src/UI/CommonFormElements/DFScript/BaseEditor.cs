@@ -1338,32 +1338,32 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             else if (fieldInfo.FieldType == typeof(List<FactionReference>))
             {
-                var factionData = (List<FactionReference>)data;
+                var factions = (List<FactionReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < factionData.Count; i++)
+                for (int i = 0; i < factions.Count; i++)
                 {
-                    returnedData.Add(factionData[i].factionId.ToString());
+                    returnedData.Add(factions[i].factionId.ToString());
                 }
                 return string.Join(",", returnedData);
             }
             else if (fieldInfo.FieldType == typeof(List<ShipDataReference>))
             {
-                var shipData = (List<ShipDataReference>)data;
+                var shipDataReferences = (List<ShipDataReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < shipData.Count; i++)
+                for (int i = 0; i < shipDataReferences.Count; i++)
                 {
-                    returnedData.Add(shipData[i].shipDataPrefabName);
+                    returnedData.Add(shipDataReferences[i].shipDataPrefabName);
                 }
 
                 return string.Join(",", returnedData);
             }
             else if (fieldInfo.FieldType == typeof(List<GameDataTechUnlockReference>))
             {
-                var techData = (List<GameDataTechUnlockReference>)data;
+                var techUnlockReferences = (List<GameDataTechUnlockReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < techData.Count; i++)
+                for (int i = 0; i < techUnlockReferences.Count; i++)
                 {
-                    returnedData.Add(techData[i].gameDataPrefabName);
+                    returnedData.Add(techUnlockReferences[i].gameDataPrefabName);
                 }
                 return string.Join(",", returnedData);
             }
