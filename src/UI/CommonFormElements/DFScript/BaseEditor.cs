@@ -1487,7 +1487,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                     {
                         // Expansion starts from whatever bottom padding the collapse left behind
                         // and tweens it back to zero.
-                        var top = contentsVerticalLayoutGroup.padding.bottom;
+                        var bottomPadding = contentsVerticalLayoutGroup.padding.bottom;
                         LeanTween.value(collapsibleArea.gameObject, (float value) =>
                         {
                             var newPadding = new RectOffset(
@@ -1497,7 +1497,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                                 Mathf.RoundToInt(value));
                             contentsVerticalLayoutGroup.padding = newPadding;
                         }
-                        , top, 0f, timeSec)
+                        , bottomPadding, 0f, timeSec)
                             .setEaseOutSine();
                     }
                     
