@@ -10,9 +10,9 @@ namespace JALNERO.Editors.UI.CommonFormElements.Replacements {
         /// mouse movement is seen while the list is shown.
         /// </summary>
         protected override GameObject CreateBlocker(Canvas rootCanvas) {
-            var input = base.CreateBlocker(rootCanvas);
-            input.AddComponent<MouseDetector>();
-            return input;
+            var blocker = base.CreateBlocker(rootCanvas);
+            blocker.AddComponent<MouseDetector>();
+            return blocker;
         }
     }
 }
