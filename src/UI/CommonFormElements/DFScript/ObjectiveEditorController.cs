@@ -74,8 +74,8 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
 			applyToGameData(objectiveDataValues, objectiveData);
 
 			Type conditionType = Type.GetType(scriptController.getFullyQualifiedConditionName(objectiveData.conditionType.ToString()));
-			Dictionary<string, object> conditionData = getValuesForType(conditionType);
-			applyToCondition(conditionType, conditionData);
+			Dictionary<string, object> conditionValues = getValuesForType(conditionType);
+			applyToCondition(conditionType, conditionValues);
 			Service<EditorEvents>.GetInstance().FireEditorObjectiveDataChange(objectiveData);
 
 
