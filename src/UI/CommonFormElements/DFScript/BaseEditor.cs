@@ -674,20 +674,20 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var multiSelectController = createOrFindMultiSelect<ObjectiveMultiSelectorController>(memberInfo);
                 generatedInput = multiSelectController.gameObject;
                 multiSelectController.multiSelectorReferences = multiSelectController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                List<string> objectiveNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    objectiveNames = new List<string>();
                 }
                 else
                 {
                     // Comma-separated names: "a,b" gives ["a","b"]. An empty string gives one
                     // empty entry, not an empty list.
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    objectiveNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
                 multiSelectController.onValueChanged.RemoveListener(formUpdateHandler);
-                multiSelectController.init(memberInfo.Name, scriptController, itemGroupNames);
+                multiSelectController.init(memberInfo.Name, scriptController, objectiveNames);
                 multiSelectController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(List<DFScriptController.TriggerData>))
@@ -695,18 +695,18 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                 var multiSelectController = createOrFindMultiSelect<TriggerMultiSelectorController>(memberInfo);
                 generatedInput = multiSelectController.gameObject;
                 multiSelectController.multiSelectorReferences = multiSelectController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                List<string> triggerNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    triggerNames = new List<string>();
                 }
                 else
                 {
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    triggerNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
                 multiSelectController.onValueChanged.RemoveListener(formUpdateHandler);
-                multiSelectController.init(memberInfo.Name, scriptController, itemGroupNames);
+                multiSelectController.init(memberInfo.Name, scriptController, triggerNames);
                 multiSelectController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(ItemGroupData))
@@ -735,22 +735,22 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             else if (fieldInfo.FieldType == typeof(List<MissionData>))
             {
-                var objectiveMultiSelectorController = createOrFindMultiSelect<MissionMultiSelectorController>(memberInfo);
-                generatedInput = objectiveMultiSelectorController.gameObject;
-                objectiveMultiSelectorController.multiSelectorReferences = objectiveMultiSelectorController.gameObject.GetComponent<MultiSelectorReferences>();
-                List<string> itemGroupNames = null;
+                var missionMultiSelectorController = createOrFindMultiSelect<MissionMultiSelectorController>(memberInfo);
+                generatedInput = missionMultiSelectorController.gameObject;
+                missionMultiSelectorController.multiSelectorReferences = missionMultiSelectorController.gameObject.GetComponent<MultiSelectorReferences>();
+                List<string> missionNames = null;
                 if (fieldData == null)
                 {
-                    itemGroupNames = new List<string>();
+                    missionNames = new List<string>();
                 }
                 else
                 {
-                    itemGroupNames = new List<string>(fieldData.ToString().Split(','));
+                    missionNames = new List<string>(fieldData.ToString().Split(','));
                 }
 
-                objectiveMultiSelectorController.onValueChanged.RemoveListener(formUpdateHandler);
-                objectiveMultiSelectorController.init(memberInfo.Name, scriptController, itemGroupNames);
-                objectiveMultiSelectorController.onValueChanged.AddListener(formUpdateHandler);
+                missionMultiSelectorController.onValueChanged.RemoveListener(formUpdateHandler);
+                missionMultiSelectorController.init(memberInfo.Name, scriptController, missionNames);
+                missionMultiSelectorController.onValueChanged.AddListener(formUpdateHandler);
             }
             else if (fieldInfo.FieldType == typeof(ShipData))
             {
@@ -1338,32 +1338,32 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
             }
             else if (fieldInfo.FieldType == typeof(List<FactionReference>))
             {
-                var factionData = (List<FactionReference>)data;
+                var factions = (List<FactionReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < factionData.Count; i++)
+                for (int i = 0; i < factions.Count; i++)
                 {
-                    returnedData.Add(factionData[i].factionId.ToString());
+                    returnedData.Add(factions[i].factionId.ToString());
                 }
                 return string.Join(",", returnedData);
             }
             else if (fieldInfo.FieldType == typeof(List<ShipDataReference>))
             {
-                var shipData = (List<ShipDataReference>)data;
+                var shipDataReferences = (List<ShipDataReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < shipData.Count; i++)
+                for (int i = 0; i < shipDataReferences.Count; i++)
                 {
-                    returnedData.Add(shipData[i].shipDataPrefabName);
+                    returnedData.Add(shipDataReferences[i].shipDataPrefabName);
                 }
 
                 return string.Join(",", returnedData);
             }
             else if (fieldInfo.FieldType == typeof(List<GameDataTechUnlockReference>))
             {
-                var techData = (List<GameDataTechUnlockReference>)data;
+                var techUnlockReferences = (List<GameDataTechUnlockReference>)data;
                 List<string> returnedData = new List<string>();
-                for (int i = 0; i < techData.Count; i++)
+                for (int i = 0; i < techUnlockReferences.Count; i++)
                 {
-                    returnedData.Add(techData[i].gameDataPrefabName);
+                    returnedData.Add(techUnlockReferences[i].gameDataPrefabName);
                 }
                 return string.Join(",", returnedData);
             }
@@ -1487,7 +1487,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                     {
                         // Expansion starts from whatever bottom padding the collapse left behind
                         // and tweens it back to zero.
-                        var top = contentsVerticalLayoutGroup.padding.bottom;
+                        var bottomPadding = contentsVerticalLayoutGroup.padding.bottom;
                         LeanTween.value(collapsibleArea.gameObject, (float value) =>
                         {
                             var newPadding = new RectOffset(
@@ -1497,7 +1497,7 @@ namespace JALNERO.Editors.UI.CommonFormElements.DFScript
                                 Mathf.RoundToInt(value));
                             contentsVerticalLayoutGroup.padding = newPadding;
                         }
-                        , top, 0f, timeSec)
+                        , bottomPadding, 0f, timeSec)
                             .setEaseOutSine();
                     }
                     
