@@ -231,14 +231,14 @@ namespace JALNERO.Editors.UI.Mission
 
                 // The true argument includes inactive children, so fields in hidden tabs are wired
                 // as well.
-                foreach (InputField fieldButton in formContainer.GetComponentsInChildren<InputField>(true))
+                foreach (InputField inputField in formContainer.GetComponentsInChildren<InputField>(true))
                 {
-                    fieldButton.onValueChanged.AddListener(delegate(string a) { formChangeDelegate(); });
+                    inputField.onValueChanged.AddListener(delegate(string a) { formChangeDelegate(); });
                 }
 
-                foreach (Toggle fieldButton in formContainer.GetComponentsInChildren<Toggle>(true))
+                foreach (Toggle toggle in formContainer.GetComponentsInChildren<Toggle>(true))
                 {
-                    fieldButton.onValueChanged.AddListener(delegate(bool a) { formChangeDelegate(); });
+                    toggle.onValueChanged.AddListener(delegate(bool a) { formChangeDelegate(); });
                 }
 
                 ItemGroupSelectorController[] itemFormSelectors = formContainer.GetComponentsInChildren<ItemGroupSelectorController>(true);

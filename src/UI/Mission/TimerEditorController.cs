@@ -28,9 +28,9 @@ namespace JALNERO.Editors.UI.Mission
 
         public SlidingPanelController slidingPanelController;
 
-        public void init(IActuatorListController objectivesList, MissionData.MissionTimerData missionTimerData, DFScriptController scriptController, State state)
+        public void init(IActuatorListController timersList, MissionData.MissionTimerData missionTimerData, DFScriptController scriptController, State state)
         {
-            this.timersListController = objectivesList;
+            this.timersListController = timersList;
             this.missionTimerData = missionTimerData;
             this.scriptController = scriptController;
             this.state = state;

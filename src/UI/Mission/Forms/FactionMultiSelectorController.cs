@@ -49,17 +49,17 @@ namespace JALNERO.Editors.UI.Mission.Forms
         /// Selections are matched to factions by factionId. Ids with no matching faction are
         /// dropped silently, and an id matched by two factions adds both.
         /// </summary>
-        public void init(FactionData factionData, List<FactionReference> selectedFactionsInt, Faction myFaction)
+        public void init(FactionData factionData, List<FactionReference> selectedFactionReferences, Faction myFaction)
         {
             this.factionData = factionData;
             this.myFaction = myFaction;
             selectedFactions = new List<Faction>();
 
-            for (int i = 0; i < selectedFactionsInt.Count; i++)
+            for (int i = 0; i < selectedFactionReferences.Count; i++)
             {
                 for (int j = 0; j < factionData.factions.Count; j++)
                 {
-                    if (factionData.factions[j].factionId == selectedFactionsInt[i].factionId)
+                    if (factionData.factions[j].factionId == selectedFactionReferences[i].factionId)
                     {
                         selectedFactions.Add(factionData.factions[j]);
                     }

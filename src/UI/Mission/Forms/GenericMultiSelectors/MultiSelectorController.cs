@@ -105,15 +105,15 @@ namespace JALNERO.Editors.UI.Mission.Forms.GenericMultiSelectors {
         /// <summary>
         /// The dropdown is rebuilt so the removed item can be picked again.
         /// </summary>
-        public virtual void removeSelectedItemFromList(MultiSelectorListItem dataItemToRemove) {
-            this.selectedItemsUI.Remove(dataItemToRemove);
-            Debug.Log(dataItemToRemove.dataItem);
-            Debug.Log(this.selectedItems.Contains(dataItemToRemove.dataItem));
-            this.selectedItems.Remove(dataItemToRemove.dataItem);
-            Debug.Log(this.selectedItems.Contains(dataItemToRemove.dataItem));
+        public virtual void removeSelectedItemFromList(MultiSelectorListItem listItemToRemove) {
+            this.selectedItemsUI.Remove(listItemToRemove);
+            Debug.Log(listItemToRemove.dataItem);
+            Debug.Log(this.selectedItems.Contains(listItemToRemove.dataItem));
+            this.selectedItems.Remove(listItemToRemove.dataItem);
+            Debug.Log(this.selectedItems.Contains(listItemToRemove.dataItem));
 
             this.updateDropDownList();
-            Destroy(dataItemToRemove.gameObject);
+            Destroy(listItemToRemove.gameObject);
         }
 
         /// <summary>
