@@ -117,11 +117,11 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			if (outputPort != null)
 			{
 				//Clear existing input connection (if any)
-				Forms.OutputPortController existingInputPort = findInputSource(e.nodeRefName, e.portName);
-				if (existingInputPort != null)
+				Forms.OutputPortController existingSourcePort = findInputSource(e.nodeRefName, e.portName);
+				if (existingSourcePort != null)
 				{
-					existingInputPort.removeItem(e.nodeRefName, e.portName);
-					initOutputController(existingInputPort);
+					existingSourcePort.removeItem(e.nodeRefName, e.portName);
+					initOutputController(existingSourcePort);
 				}
 
 				DFScriptController.Output newOutput = new DFScriptController.Output();

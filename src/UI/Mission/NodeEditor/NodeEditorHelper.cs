@@ -718,11 +718,11 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 				nodeConnectorHelper.initOutputController(upstreamPorts[i]);
 			}
 			// ToList copies the ports before they are changed.
-			List<OutputPortController> buildInPorts = ed.getOutputControllers().Values.ToList();
-			for (int i = 0; i < buildInPorts.Count; i++)
+			List<OutputPortController> ownOutputPorts = ed.getOutputControllers().Values.ToList();
+			for (int i = 0; i < ownOutputPorts.Count; i++)
 			{
-				buildInPorts[i].removeAll();
-				nodeConnectorHelper.initOutputController(buildInPorts[i]);
+				ownOutputPorts[i].removeAll();
+				nodeConnectorHelper.initOutputController(ownOutputPorts[i]);
 			}
 			if (ed.dataSource is DFScriptController.ObjectiveData)
 			{
