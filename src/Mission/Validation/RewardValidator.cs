@@ -65,7 +65,7 @@ namespace JALNERO.Editors.Mission.Validation {
         /// Returns an empty list, so the reward list as a whole is never checked. Keeps the same
         /// call shape as the other validators.
         /// </summary>
-        public List<ValidationError> validateGroup(List<MissionData.MissionRewardData> reward) {
+        public List<ValidationError> validateGroup(List<MissionData.MissionRewardData> rewards) {
             List<ValidationError> errors = new List<ValidationError>();
             return errors;
         }

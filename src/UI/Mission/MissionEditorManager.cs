@@ -146,18 +146,18 @@ namespace JALNERO.Editors.UI.Mission {
 
             currentFile = newFile;
             
-            var loadedObject = GameData.load<MissionData>(currentFile);
+            var loadedObjects = GameData.load<MissionData>(currentFile);
             // An empty file aborts loading; with several items only the first is used.
-            if (loadedObject.Count == 0) {
+            if (loadedObjects.Count == 0) {
                 Debug.LogError("No data found in this file");
                 return;
             }
-            else if (loadedObject.Count > 1) {
+            else if (loadedObjects.Count > 1) {
                 Debug.LogError("Multiple items were found in this file");
             }
 
             missionData = new MissionData();
-            missionData.parse(loadedObject[0]);
+            missionData.parse(loadedObjects[0]);
             missionData.setCampaignPackage(editorLauncherManager.campaignPackage);
             // Starmap comes before the form and map editor, which read the state it sets up.
             updateStarmap(editorLauncherManager.campaignPackage.starmapData);

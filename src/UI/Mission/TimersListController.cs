@@ -98,11 +98,11 @@ namespace JALNERO.Editors.UI.Mission
         public void removeAllEditors()
         {
             // Iterates a copy because removeEditor changes timerEditors.
-            List<TimerEditorController> tec = new List<TimerEditorController>(timerEditors);
+            List<TimerEditorController> editors = new List<TimerEditorController>(timerEditors);
 
-            for (int i = 0; i < tec.Count; i++)
+            for (int i = 0; i < editors.Count; i++)
             {
-                removeEditor(tec[i]);
+                removeEditor(editors[i]);
             }
         }
 

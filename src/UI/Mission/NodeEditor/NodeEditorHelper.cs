@@ -889,11 +889,11 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			foreach (KeyValuePair<System.Reflection.MemberInfo, OutputPortController> item in ports)
 			{
-				List<DFScriptController.Output> value = item.Value.getValue();
-				for (int i = 0; i < value.Count; i++)
+				List<DFScriptController.Output> outputs = item.Value.getValue();
+				for (int i = 0; i < outputs.Count; i++)
 				{
 					// Returns null if no node has the target refName, e.g. one that failed to build; that link is skipped.
-					BaseEditor editor = findEditorByRefName(value[i].targetRefName);
+					BaseEditor editor = findEditorByRefName(outputs[i].targetRefName);
 					if (editor != null && connectedEditors.Contains(editor) == false && previouslyFoundEditors.Contains(editor) == false)
 					{
 						connectedEditors.Add(editor);
