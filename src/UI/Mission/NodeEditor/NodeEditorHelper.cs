@@ -84,7 +84,7 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			nodeConnectorHelper.unregisterEvents();
 		}
 
-		private void scrollHandler(Vector2 arg0)
+		private void scrollHandler(Vector2 scrollPosition)
 		{
 			foreach (KeyValuePair<BaseEditor, WindowController> val in editors)
 			{

@@ -36,9 +36,9 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
             inputField.onValueChanged.AddListener(labelValueChange);
         }
 
-        private void labelValueChange(string arg0)
+        private void labelValueChange(string newLabel)
         {
-            dfScriptItem.itemLabel = arg0;
+            dfScriptItem.itemLabel = newLabel;
         }
 
         public void showLabel()

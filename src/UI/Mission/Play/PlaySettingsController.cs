@@ -416,13 +416,13 @@ namespace JALNERO.Editors.UI.Mission.Play
             {
 
                 List<StarSystemData> locationStarSystems = new List<StarSystemData>();
-                StarSystemData temp;
+                StarSystemData linkedStarSystem;
                 for (int i = 0; i < locationStarSystem.links.Count; i++)
                 {
-                    temp = campaignPackage.starmapData.findStarSystem(locationStarSystem.links[i]);
-                    if (temp != null)
+                    linkedStarSystem = campaignPackage.starmapData.findStarSystem(locationStarSystem.links[i]);
+                    if (linkedStarSystem != null)
                     {
-                        locationStarSystems.Add(temp);
+                        locationStarSystems.Add(linkedStarSystem);
                     }
                 }
 
