@@ -98,14 +98,13 @@ namespace JALNERO.Editors.UI.Mission.Forms
 
           
 
-            Color setColor = new Color(r, g, b, a);
 
        
 
 
             // Setting CurrentColor raises the picker's change event, which also updates
             // colorOutput.
-            colorPickerControl.CurrentColor = setColor;
+            colorPickerControl.CurrentColor = new Color(r, g, b, a);
 
         }
 
