@@ -84,7 +84,7 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			nodeConnectorHelper.unregisterEvents();
 		}
 
-		private void scrollHandler(Vector2 arg0)
+		private void scrollHandler(Vector2 scrollPosition)
 		{
 			foreach (KeyValuePair<BaseEditor, WindowController> val in editors)
 			{
@@ -718,11 +718,11 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 				nodeConnectorHelper.initOutputController(upstreamPorts[i]);
 			}
 			// ToList copies the ports before they are changed.
-			List<OutputPortController> buildInPorts = ed.getOutputControllers().Values.ToList();
-			for (int i = 0; i < buildInPorts.Count; i++)
+			List<OutputPortController> ownOutputPorts = ed.getOutputControllers().Values.ToList();
+			for (int i = 0; i < ownOutputPorts.Count; i++)
 			{
-				buildInPorts[i].removeAll();
-				nodeConnectorHelper.initOutputController(buildInPorts[i]);
+				ownOutputPorts[i].removeAll();
+				nodeConnectorHelper.initOutputController(ownOutputPorts[i]);
 			}
 			if (ed.dataSource is DFScriptController.ObjectiveData)
 			{
@@ -889,11 +889,11 @@ namespace JALNERO.Editors.UI.Mission.NodeEditor
 			}
 			foreach (KeyValuePair<System.Reflection.MemberInfo, OutputPortController> item in ports)
 			{
-				List<DFScriptController.Output> value = item.Value.getValue();
-				for (int i = 0; i < value.Count; i++)
+				List<DFScriptController.Output> outputs = item.Value.getValue();
+				for (int i = 0; i < outputs.Count; i++)
 				{
 					// Returns null if no node has the target refName, e.g. one that failed to build; that link is skipped.
-					BaseEditor editor = findEditorByRefName(value[i].targetRefName);
+					BaseEditor editor = findEditorByRefName(outputs[i].targetRefName);
 					if (editor != null && connectedEditors.Contains(editor) == false && previouslyFoundEditors.Contains(editor) == false)
 					{
 						connectedEditors.Add(editor);
