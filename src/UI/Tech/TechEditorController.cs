@@ -148,20 +148,20 @@ namespace JALNERO.Editors.UI.Tech
 
             // Create a list of techs and create a tech unlock item for each one
             List<IGameDataTechUnlock> techList = GameData.globalTechList.Values.ToList();
-            for (int item = 0; item < techList.Count; item++) {
-                if (techList[item].getVisibleOnTechTree()) {
+            for (int i = 0; i < techList.Count; i++) {
+                if (techList[i].getVisibleOnTechTree()) {
                     TechUnlockItem techUnlockItem = UIController.createFromTemplate<TechUnlockItem>(templateItem.gameObject, true, true);
                     // The cast throws InvalidCastException if an entry is not a GameDataGlobal.
-                    techUnlockItem.init((GameDataGlobal)techList[item], factionId, selectSingle, allowFactionSelect);
+                    techUnlockItem.init((GameDataGlobal)techList[i], factionId, selectSingle, allowFactionSelect);
 
                     
                     techUnlockItems.Add(techUnlockItem);
                     // Techs that are not turret, ship or module stay under the template's parent.
-                    if (techList[item] is TurretData) {
+                    if (techList[i] is TurretData) {
                         techUnlockItem.transform.SetParent(turretList.transform);
-                    } else if (techList[item] is ShipData) {
+                    } else if (techList[i] is ShipData) {
                         techUnlockItem.transform.SetParent(shipList.transform);
-                    } else if (techList[item] is ModuleData) {
+                    } else if (techList[i] is ModuleData) {
                         techUnlockItem.transform.SetParent(moduleList.transform);
                     }
                 }
