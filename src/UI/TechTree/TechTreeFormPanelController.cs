@@ -32,31 +32,31 @@ namespace JALNERO.Editors.UI.TechTree
         /// </summary>
         public void reorder(int dir)
         {
-            List<TechTreeItemData> parentList = new List<TechTreeItemData>();
+            List<TechTreeItemData> sameLevelItems = new List<TechTreeItemData>();
             for (var i = 0; i < techTreeEditorManager.techTreeData.techTreeItems.Count; i++)
             {
                 if (techTreeEditorManager.techTreeData.techTreeItems[i].treeLevel == selectedItem.treeLevel)
                 {
-                    parentList.Add(techTreeEditorManager.techTreeData.techTreeItems[i]);
+                    sameLevelItems.Add(techTreeEditorManager.techTreeData.techTreeItems[i]);
                 }
             }
 
-            int index = parentList.IndexOf(selectedItem);
+            int index = sameLevelItems.IndexOf(selectedItem);
             int insertPos = -1;
             if (dir == -1 && index > 0)
             {
                 // The item is removed before the neighbour's index is read, so that index is
                 // already shifted.
                 techTreeEditorManager.techTreeData.techTreeItems.Remove(selectedItem);
-                insertPos = techTreeEditorManager.techTreeData.techTreeItems.IndexOf(parentList[index - 1]);
+                insertPos = techTreeEditorManager.techTreeData.techTreeItems.IndexOf(sameLevelItems[index - 1]);
             }
 
-            if (dir == 1 && index < parentList.Count - 1)
+            if (dir == 1 && index < sameLevelItems.Count - 1)
             {
                 techTreeEditorManager.techTreeData.techTreeItems.Remove(selectedItem);
                 // The +1 places the item after the next sibling. Example: at [A,S,B], moving S
                 // down removes it to give [A,B], B's index is 1, and inserting at 2 gives [A,B,S].
-                insertPos = techTreeEditorManager.techTreeData.techTreeItems.IndexOf(parentList[index + 1]) + 1;
+                insertPos = techTreeEditorManager.techTreeData.techTreeItems.IndexOf(sameLevelItems[index + 1]) + 1;
             }
 
             if (insertPos != -1)
