@@ -147,7 +147,7 @@ namespace JALNERO.Editors.UI.TechTree
         /// Builds one entry per non-spacer item, each at level 1 with faction id 0. For example, 5
         /// items including 2 spacers give 3 entries.
         /// </summary>
-        public static List<TechFactionData> convertFactionDataToTechFactionData(TechTreeData currentTechTree)
+        public static List<TechFactionData> convertTechTreeToTechFactionData(TechTreeData currentTechTree)
         {
             List<TechFactionData> techFactionDataList = new List<TechFactionData>();
             for (var i = 0; i < currentTechTree.techTreeItems.Count; i++)

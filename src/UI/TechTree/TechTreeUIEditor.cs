@@ -129,7 +129,7 @@ namespace JALNERO.Editors.UI.TechTree {
                 addSpacer(row);
             }
             else {
-                techEditorController.init(this, TechTreeEditorManager.convertFactionDataToTechFactionData(techTreeEditorManager.techTreeData), null, "Select tech", false, true, true);
+                techEditorController.init(this, TechTreeEditorManager.convertTechTreeToTechFactionData(techTreeEditorManager.techTreeData), null, "Select tech", false, true, true);
             }
 
             // Set after init returns; the selection result is expected to arrive later.

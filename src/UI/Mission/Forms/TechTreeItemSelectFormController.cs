@@ -46,7 +46,7 @@ namespace JALNERO.Editors.UI.Mission.Forms {
 
             //If we have a tech tree, show that
             if (currentTechTree != null) {
-                techTreeData = JALNERO.Editors.UI.TechTree.TechTreeEditorManager.convertFactionDataToTechFactionData(currentTechTree);
+                techTreeData = JALNERO.Editors.UI.TechTree.TechTreeEditorManager.convertTechTreeToTechFactionData(currentTechTree);
             } else {
                 techTreeData = new List<TechFactionData>();
             }
