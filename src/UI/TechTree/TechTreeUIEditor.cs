@@ -179,7 +179,7 @@ namespace JALNERO.Editors.UI.TechTree {
         protected override GameObject addRow() {
             GameObject row = base.addRow();
             // Right padding matches the add button's width to leave room for it at the row end.
-            row.GetComponent<HorizontalLayoutGroup>().padding.right = Mathf.RoundToInt(addButtonTemplate.GetComponent<RectTransform>().sizeDelta.x);;
+            row.GetComponent<HorizontalLayoutGroup>().padding.right = Mathf.RoundToInt(addButtonTemplate.GetComponent<RectTransform>().sizeDelta.x);
 
             return row;
         }
