@@ -129,7 +129,7 @@ namespace JALNERO.Editors.UI.TechTree {
                 addSpacer(row);
             }
             else {
-                techEditorController.init(this, TechTreeEditorManager.convertFactionDataToTechFactionData(techTreeEditorManager.techTreeData), null, "Select tech", false, true, true);
+                techEditorController.init(this, TechTreeEditorManager.convertTechTreeToTechFactionData(techTreeEditorManager.techTreeData), null, "Select tech", false, true, true);
             }
 
             // Set after init returns; the selection result is expected to arrive later.
@@ -179,7 +179,7 @@ namespace JALNERO.Editors.UI.TechTree {
         protected override GameObject addRow() {
             GameObject row = base.addRow();
             // Right padding matches the add button's width to leave room for it at the row end.
-            row.GetComponent<HorizontalLayoutGroup>().padding.right = Mathf.RoundToInt(addButtonTemplate.GetComponent<RectTransform>().sizeDelta.x);;
+            row.GetComponent<HorizontalLayoutGroup>().padding.right = Mathf.RoundToInt(addButtonTemplate.GetComponent<RectTransform>().sizeDelta.x);
 
             return row;
         }
